@@ -1,0 +1,28 @@
+using System;
+using Galbenia.Report.Kernel;
+
+namespace Galbenia.Report.Controls.Internal
+{
+    class SaveFileDialog
+    {
+        private String fullName;
+        /// <summary>
+        /// 保存文件的全名
+        /// </summary>
+        public String FullName { get { return fullName; } }
+        /// <summary>
+        /// Empty or null until ShowDialog has returned a chosen path.
+        /// </summary>
+        public String FileName { get { return System.IO.Path.GetFileName(fullName); } }
+
+        internal bool? ShowDialog()
+        {
+            fullName = ReportService.Instance.GetSaveFileName(Filter, DefaultExt);
+            // A null or empty path from the service means the user cancelled, reported as false.
+            return string.IsNullOrEmpty(fullName) ? false : true;
+        }
+
+        internal String Filter { get; set; }    //文件类型过滤器
+        internal String DefaultExt { get; set; }   //默认的后缀
+    }
+}

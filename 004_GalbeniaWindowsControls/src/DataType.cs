@@ -1,0 +1,13 @@
+namespace Galbenia.Windows.Controls
+{
+    /// <summary>
+    /// Unknown is 0, so an unset value reads as Unknown.
+    /// </summary>
+    public enum DataType
+    {
+        Unknown,
+        String,
+        Number,
+        DateTime
+    }
+}

@@ -1,0 +1,29 @@
+using System.Windows.Input;
+
+namespace Galbenia.Windows.Controls
+{
+    public class TreeNodeKeyDownEventArgs : TreeNodeEventArgsBase 
+    {
+        private KeyEventArgs e;
+        internal TreeNodeKeyDownEventArgs(TreeNode node, KeyEventArgs e)
+            : base(node)
+        {
+            this.e = e;
+        }
+
+        public Key Key
+        {
+            get { return e.Key; }
+        }
+
+        /// <summary>
+        /// Writes go to the wrapped key event, and any assignment marks it handled, even false, so
+        /// handling cannot be undone here.
+        /// </summary>
+        public bool Handled
+        {
+            get { return e.Handled; }
+            set { e.Handled = true; }
+        }
+    }
+}

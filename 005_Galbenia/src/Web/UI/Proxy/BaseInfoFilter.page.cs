@@ -1,0 +1,21 @@
+using Galbenia.Collections;
+using Galbenia.Data;
+using Galbenia.Web.Client.UI.Form;
+using Galbenia.Web.Client.UI.Form.ControlsV21;
+using Galbenia.Web.UI.Page.Element;
+namespace Galbenia.Web.UI.Proxy
+{
+    /// <summary>
+    /// Client proxy for the base info filter page service at the given ajax address.
+    /// </summary>
+    public class BaseInfoFilterServiceProxy :
+		Galbenia.Net.PageServiceProxy
+    {
+        public BaseInfoFilterServiceProxy() :
+            base("Galbenia.XiWa/Galbenia.Web.UI.BaseInfoFilterService.ajax")
+        {
+
+        }
+    }
+
+}

@@ -1,0 +1,21 @@
+using Galbenia.Collections;
+using Galbenia.Data;
+using Galbenia.Web.Client.UI.Form;
+using Galbenia.Web.Client.UI.Form.ControlsV21;
+using Galbenia.Web.UI.Page.Element;
+namespace Galbenia.Web.UI.Proxy
+{
+    /// <summary>
+    /// Client proxy for the distributing report page service at the given ajax address.
+    /// </summary>
+    public class DistributingReportServiceProxy :
+		Galbenia.Net.PageServiceProxy
+    {
+        public DistributingReportServiceProxy() :
+            base("Galbenia.XiWa/Galbenia.Web.UI.DistributingReportService.ajax")
+        {
+
+        }
+    }
+
+}

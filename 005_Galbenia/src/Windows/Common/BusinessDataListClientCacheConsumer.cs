@@ -1,0 +1,23 @@
+using Galbenia.Windows.Common;
+using Galbenia.Windows.Controls;
+using Galbenia.Windows.Controls.Extensions;
+using System.Windows.Controls;
+using System.Windows;
+
+using System.Windows.Media.Effects;
+
+namespace Galbenia.Windows.Common
+{
+  /// <summary>
+  /// SetData ignores the value it receives, so any cached list data handed to this consumer is
+  /// dropped.
+  /// </summary>
+  public class BusinessDataListClientCacheConsumer : IClientCacheConsumer
+  {
+
+    public void SetData(
+      object value)
+    {
+    }
+  }
+}

@@ -1,0 +1,21 @@
+namespace Galbenia.Windows.Controls.IxveRix.UI
+{
+    /// <summary>
+    /// 表格定位范围
+    /// </summary>
+    internal enum GridLocateRange
+    {
+        /// <summary>
+        /// 全部
+        /// </summary>
+        All,
+        /// <summary>
+        /// 从当前行向下
+        /// </summary>
+        CurrentDown,
+        /// <summary>
+        /// 从当前行向上
+        /// </summary>
+        CurrentUp
+    }
+}

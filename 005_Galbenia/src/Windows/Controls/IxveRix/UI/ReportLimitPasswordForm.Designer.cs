@@ -1,0 +1,9 @@
+namespace Galbenia.Windows.Controls.IxveRix.UI {
+    /// <summary>
+    /// コンポーネントをコード ビハインド ファイルで使用可能にする部分クラスです。
+    /// </summary>
+    public partial class ReportLimitPasswordForm : global::Galbenia.Windows.Controls.Form {
+
+        internal global::Galbenia.Windows.Controls.PasswordEdit password;
+    }
+}

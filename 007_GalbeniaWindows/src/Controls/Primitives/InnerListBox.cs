@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Galbenia.Windows.Controls.Primitives
+{
+	/// <summary>
+	/// List box that picks up its own default style.
+	/// </summary>
+	public class InnerListBox : ListBox
+	{
+		public InnerListBox()
+		{
+			DefaultStyleKey = typeof(InnerListBox);
+		}
+	}
+}

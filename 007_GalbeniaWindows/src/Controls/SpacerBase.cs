@@ -1,0 +1,54 @@
+namespace Galbenia.Windows.Controls {
+	/// <summary>
+	/// Invisible layout element whose visibility is subject to version permits.
+	/// </summary>
+	public abstract class SpacerBase : System.Windows.FrameworkElement,IVersionPermitControl,IVersionPermitControlInit{
+		public override void OnApplyTemplate() {
+			base.OnApplyTemplate();
+			// The ref flag makes permit initialization run once, whether from template application
+			// or from an explicit init call.
+			VersionPermitManager.CheckInitVersionPermit(ref versionPermitInited,this);
+		}
+
+		#region IVersionPermitControl Members
+		bool versionPermitInited;
+		void IVersionPermitControlInit.CheckInitVersionPermit() {
+			VersionPermitManager.CheckInitVersionPermit(ref versionPermitInited, this);
+		}
+
+		public bool IsVisible {
+			get {
+				return UIUtils.GetVisible(this);
+			}
+			set {
+				// The requested value may be overridden by the permit check. Setting it marks
+				// permits as applied, so a later init will not reset it.
+				value = VersionPermitManager.GetVisible(this, value);
+				DoSetVisible(value);
+				versionPermitInited = true;
+			}
+		}
+		/// <summary>
+		/// Internal path used by the permit manager; it bypasses the permit check.
+		/// </summary>
+		void IVersionPermitControl.SetVisibleInternal(bool value) {
+			DoSetVisible(value);
+		}
+
+		private void DoSetVisible(bool value) {
+			UIUtils.SetVisibleEx(this, value);
+		}
+
+		string versionTag;
+		public string VersionTag {
+			get { return versionTag; }
+			set { versionTag = value; }
+		}
+		string moduleTag;
+		public string ModuleTag {
+			get { return moduleTag; }
+			set { moduleTag = value; }
+		}
+		#endregion
+	}
+}

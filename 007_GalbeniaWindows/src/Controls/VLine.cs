@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using Galbenia.Core;
+using Galbenia.Collections;
+using Galbenia.Windows.Common;
+
+namespace Galbenia.Windows.Controls
+{
+    public class VLine : Control
+    {
+        public VLine()
+        {
+            // The look comes only from the default style keyed to this type.
+            DefaultStyleKey = typeof(VLine);
+        }
+    }
+}
