@@ -126,7 +126,7 @@ namespace Galbenia.Data
 			set
 			{
 				DataColumn dataColumn = _table.Columns[columnName];
-				this[dataColumn] = value;
+				this[dataColumn.Index] = value;
 			}
 		}
 
@@ -188,7 +188,8 @@ namespace Galbenia.Data
 			}
 			else
 			{
-				return (T)Convert.ChangeType(_item, typeof(T), null);
+				// A value that already is a T (for example IComparable) is returned as it is.
+				return _item is T ? (T)_item : (T)Convert.ChangeType(_item, typeof(T), null);
 			}
 		}
 

@@ -15,7 +15,7 @@ namespace Galbenia.Data.SqlStatementEvaluator
             }
 
             // A null field never matches.
-            if (dataRow[FieldName] == null)
+            if (dataRow[FieldName] == DBNull.Value)
             {
                 return false;
             }

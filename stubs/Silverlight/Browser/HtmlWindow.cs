@@ -1,0 +1,85 @@
+// Stand-in for Silverlight's System.Windows.Browser.HtmlWindow (the browser host is not
+// available here). CreateInstance("ActiveXObject", progId) creates the stand-in object whose
+// class carries that ProgId, as the page's ActiveX control would be created.
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.InteropServices;
+
+namespace System.Windows.Browser
+{
+    public sealed class HtmlWindow : ScriptObject
+    {
+        private static readonly Dictionary<string, Type> progIds = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+
+        internal HtmlWindow()
+            : base(null)
+        {
+        }
+
+        public ScriptObject CreateInstance(string typeName, params object[] args)
+        {
+            if (typeName != "ActiveXObject" || args == null || args.Length == 0)
+            {
+                throw new InvalidOperationException("Failed to create " + typeName);
+            }
+
+            string progId = (string)args[0];
+            Type type = FindProgId(progId);
+            if (type == null)
+            {
+                throw new InvalidOperationException("Automation server can't create object: " + progId);
+            }
+
+            return new ScriptObject(Activator.CreateInstance(type));
+        }
+
+        /// <summary>
+        /// The registry of ProgIds: classes marked with ProgIdAttribute in the loaded assemblies.
+        /// </summary>
+        private static Type FindProgId(string progId)
+        {
+            lock (progIds)
+            {
+                Type type;
+                if (progIds.TryGetValue(progId, out type))
+                {
+                    return type;
+                }
+
+                foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    if (assembly.IsDynamic || assembly.GlobalAssemblyCache)
+                    {
+                        continue;
+                    }
+
+                    Type[] types;
+                    try
+                    {
+                        types = assembly.GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException ex)
+                    {
+                        types = ex.Types;
+                    }
+
+                    foreach (Type candidate in types)
+                    {
+                        if (candidate == null)
+                        {
+                            continue;
+                        }
+
+                        object[] attributes = candidate.GetCustomAttributes(typeof(ProgIdAttribute), false);
+                        if (attributes.Length > 0)
+                        {
+                            progIds[((ProgIdAttribute)attributes[0]).Value] = candidate;
+                        }
+                    }
+                }
+
+                return progIds.TryGetValue(progId, out type) ? type : null;
+            }
+        }
+    }
+}
