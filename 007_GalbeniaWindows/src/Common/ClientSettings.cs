@@ -5,9 +5,7 @@ using System.Text;
 
 using Galbenia.Common;
 using Galbenia.Collections;
-using Galbenia.Resources.StringFiles;
 using Galbenia.Windows.Controls;
-using Galbenia.Proxy;
 
 namespace Galbenia.Windows.Common
 {

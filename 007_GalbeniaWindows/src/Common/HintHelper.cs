@@ -4,7 +4,6 @@ using System.Windows.Controls;
 
 using System.Windows.Threading;
 using Galbenia.Windows.Controls.Primitives;
-using ToolTip = Galbenia.Windows.Controls.Primitives.ToolTip;
 
 namespace Galbenia.Windows.Common
 {

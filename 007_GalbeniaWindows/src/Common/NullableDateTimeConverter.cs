@@ -5,7 +5,6 @@ namespace Galbenia.Windows.Common
 	using System.ComponentModel;
 	using System.Globalization;
 	using System.Windows;
-	using System.Windows.Collections;
 	using System.Windows.Controls;
 	using System.Windows.Markup;
 	using Galbenia.Common;

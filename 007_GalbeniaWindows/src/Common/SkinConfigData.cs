@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
 using Galbenia.Common;
-using Galbenia.Security;
 
 namespace Galbenia.Windows.Common
 {

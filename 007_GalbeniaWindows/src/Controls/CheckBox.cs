@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Galbenia.Core;
 using Galbenia.Collections;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls.Primitives;

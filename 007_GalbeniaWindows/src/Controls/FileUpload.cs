@@ -6,11 +6,9 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
-using System.Net.Browser;
 using System.Threading;
 
 using Galbenia.Collections;
-using Galbenia.Core;
 using Galbenia.Net;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Data;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Galbenia.Core;
 using Galbenia.Collections;
 using Galbenia.Windows.Common;
 

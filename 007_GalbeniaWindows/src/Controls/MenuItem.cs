@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Galbenia.Windows.Common;
 using System.Linq;
-using System.Runtime.InteropServices.Automation;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
@@ -16,7 +15,6 @@ using Galbenia.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Threading;
 using System.Collections.Specialized;
-using Galbenia.Windows.Common.Page;
 
 namespace Galbenia.Windows.Controls
 {

@@ -5,17 +5,12 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using Galbenia.Collections;
 using Galbenia.Common;
-using Galbenia.Providers;
 using System.ComponentModel;
 using System.Windows.Browser;
-using Galbenia.Xml;
 using Galbenia.Windows.Common;
 using System.Windows.Controls.Primitives;
 using Galbenia.Windows.Controls.Primitives;
-using Galbenia.Windows.Controls.Interactivity;
 using Galbenia.Windows.Data;
-using Galbenia.Resources;
-using Galbenia.Windows.Reports;
 using Galbenia.Windows.Editors;
 
 namespace Galbenia.Windows.Controls

@@ -7,7 +7,6 @@ using Galbenia.Common;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls;
 using Galbenia.Windows.Gaml;
-using Galbenia.Windows.Gaml.Path;
 
 namespace Galbenia.Windows.Controls {
 	/// <summary>

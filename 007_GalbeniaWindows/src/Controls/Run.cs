@@ -6,16 +6,11 @@ using System.Windows.Ink;
 using System.Windows.Markup;
 using Galbenia.Common;
 using Galbenia.Collections;
-using Galbenia.Xml;
 using Galbenia.Windows.Common;
 using System.Windows.Browser;
-using Galbenia.Windows.ComponentModel;
 using Galbenia.Windows.Data;
 using Galbenia.Windows.Controls.Primitives;
 using Galbenia.Net;
-using Galbenia.Logging;
-using Galbenia.Resources;
-using Galbenia.Windows.Controls.Interactivity;
 using Galbenia.Windows.Editors;
 
 namespace Galbenia.Windows.Controls

@@ -7,7 +7,6 @@ using Galbenia.Collections;
 using Galbenia.Windows;
 using Galbenia.Windows.Controls;
 using Galbenia.Windows.Controls.Primitives;
-using Galbenia.Windows.UI;
 
 namespace Galbenia.Windows.Controls {
     internal static class TypeManager {

@@ -3,14 +3,11 @@ using Galbenia.Collections;
 using System.Windows.Controls;
 using System.Windows;
 using Galbenia.Windows.Common;
-using Galbenia.Resources;
 using Galbenia.Windows;
 using Galbenia.Windows.Controls.Primitives;
 using System.Linq.Expressions;
-using Galbenia.Xml;
 using Galbenia.Common;
 using System.Windows.Input;
-using Galbenia.Windows.Controls.Interactivity;
 using Galbenia.Windows.Data;
 using Galbenia.Windows.Editors;
 

@@ -4,7 +4,6 @@ using System.Reflection;
 using Galbenia.Windows.Controls;
 using Galbenia.Collections;
 using Galbenia.Windows.Gaml;
-using Galbenia.Windows.Common.Collections;
 
 namespace Galbenia.Windows.Gaml
 {

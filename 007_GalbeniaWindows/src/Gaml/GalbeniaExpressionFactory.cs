@@ -1,5 +1,4 @@
 using System;
-using Galbenia.Expressions;
 using Galbenia.Collections;
 using System.Windows;
 using System.Windows.Resources;

@@ -9,7 +9,6 @@ using Galbenia.Collections;
 using Galbenia.Common;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls;
-using Galbenia.Windows.Exceptions;
 
 namespace Galbenia.Windows.Gaml
 {

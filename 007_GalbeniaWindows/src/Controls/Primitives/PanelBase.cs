@@ -42,7 +42,7 @@ namespace Galbenia.Windows.Controls.Primitives {
             // A horizontal panel inside a vertical panel skips building its own layout group when
             // the parent's items qualify as horizontal panels in a vertical panel, but it is still
             // marked initialized.
-            if (this.direction == LayoutDirection.Horiz && base.Parent is PanelBase && ((PanelBase)base.Parent).direction == LayoutDirection.Vert) {
+            if (this.direction == LayoutDirection.Horz && base.Parent is PanelBase && ((PanelBase)base.Parent).direction == LayoutDirection.Vert) {
                 int num;
                 flag = LayoutGroup.IsHPanelsInVPanel(((PanelBase)base.Parent).Items, out num);
             }

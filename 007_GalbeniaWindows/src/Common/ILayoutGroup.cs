@@ -1,0 +1,7 @@
+namespace Galbenia.Windows.Common {
+    /// <summary>
+    /// 布局组
+    /// </summary>
+    public interface ILayoutGroup {
+    }
+}
