@@ -1,0 +1,849 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Media;
+using Galbenia.Collections;
+using Galbenia.Common;
+using Galbenia.Net;
+using Galbenia.Windows.Common;
+using Galbenia.Windows.Controls.Primitives;
+using Galbenia.Windows.Data;
+using Galbenia.Windows.Gaml;
+using Galbenia.Windows.Validation;
+
+namespace Galbenia.Windows.Controls {
+
+    /// <summary>
+    /// 窗体。由 gaml 或 xaml 载入，作为主页面、MDI 页面、弹出窗体或 Run 中的子页面显示。
+    /// </summary>
+    public class Form : UserControl {
+
+        #region 静态成员
+
+        private static Assembly defaultAssembly;
+        private static int lastID;
+        private static readonly IDictionary<string, Form> cachedForms = new Dictionary<string, Form>();
+
+        /// <summary>
+        /// 程序的装配件，gaml 页面和 Action 类默认从这里查找。
+        /// </summary>
+        public static Assembly DefaultAssembly {
+            get { return defaultAssembly; }
+            set { defaultAssembly = value; }
+        }
+
+        /// <summary>
+        /// 程序装配件的名称。
+        /// </summary>
+        public static string DefaultAssemblyName {
+            get { return defaultAssembly == null ? null : ReflectionUtils.GetAssemblyName(defaultAssembly); }
+        }
+
+        /// <summary>
+        /// 创建编译过的 xaml 页面：类名由装配件名和 url 推出，例如 "UI/Design.xaml" 为 "&lt;装配件&gt;.UI.Design"。
+        /// </summary>
+        public static Form Create(string url) {
+            if (string.IsNullOrEmpty(url)) throw new ArgumentNullException("url");
+            if (defaultAssembly == null) throw new InvalidOperationException("没有设置 Form.DefaultAssembly");
+            string path = url;
+            int dotIndex = path.LastIndexOf('.');
+            if (dotIndex > 0) {
+                path = path.Substring(0, dotIndex);
+            }
+            string typeName = DefaultAssemblyName + "." + path.Replace('/', '.');
+            Type formType = defaultAssembly.GetType(typeName);
+            if (formType == null || !typeof(Form).IsAssignableFrom(formType)) {
+                throw new InvalidOperationException("找不到页面 " + url);
+            }
+            Form form = (Form)Activator.CreateInstance(formType);
+            form.Url = url;
+            return form;
+        }
+
+        /// <summary>
+        /// 取缓存的窗体，没有时创建并缓存；isNew 表示是否新建。
+        /// </summary>
+        public static Form GetCachedForm(string url, out bool isNew) {
+            Form form;
+            isNew = !cachedForms.TryGetValue(url, out form);
+            if (isNew) {
+                form = PageManager.CreateForm(url);
+                cachedForms[url] = form;
+            }
+            return form;
+        }
+
+        public static void RemoveCachedForm(string url) {
+            cachedForms.Remove(url);
+        }
+
+        /// <summary>
+        /// 焦点移到 control 之后（forward 为 false 时为之前）的控件。isTabStop 为 true 时只找 IsTabStop 的控件。
+        /// </summary>
+        internal static void FocusNextControl(IControl control, bool forward, bool? isTabStop) {
+            Form form = UIUtils.FindForm(control as DependencyObject);
+            if (form == null) return;
+            IList<IControl> controls = form.Controls;
+            int count = controls.Count;
+            int index = controls.IndexOf(control);
+            for (int i = 1; i <= count; i++) {
+                int next = forward ? index + i : index - i;
+                next = ((next % count) + count) % count;
+                IControl candidate = controls[next];
+                if (candidate == control) break;
+                if (!candidate.CanFocus || !candidate.IsVisible || !candidate.IsEnabled) continue;
+                if (isTabStop == true && !candidate.IsTabStop) continue;
+                if (candidate.Focus()) return;
+            }
+        }
+
+        #endregion
+
+        #region 字段
+
+        private PageAction action;
+        private string url;
+        private IHashObject pageParams;
+        private IHashObject formParams;
+        private string title;
+        private Form parentForm;
+        private readonly List<Form> childForms = new List<Form>();
+        private readonly ControlCollection controls = new ControlCollection();
+        private readonly ServerContext serverContext = new ServerContext();
+        private IFormDataController dataController = new HashObjectDataController();
+        private readonly ValidationResults validationResults = new ValidationResults();
+        private readonly List<ShortcutInfo> shortcuts = new List<ShortcutInfo>();
+        private readonly IHashObject controlConfigs = new HashObject();
+        private WebServiceProxy service;
+        private Type webServiceProxyType;
+        private ExpressionList expressionList;
+        private FormFocusRestorer formFocusRestorer;
+        private Popup popup;
+        private HintBox validationHintBox;
+        private IControl focusedControl;
+        private bool isInitialized;
+        private bool isModal;
+        private bool isClosing;
+        private bool isClosed;
+        private bool isLoading;
+        private bool showCloseButton = true;
+        private readonly string id;
+
+        #endregion
+
+        public Form() {
+            this.id = "F" + (++lastID);
+        }
+
+        #region 属性
+
+        /// <summary>
+        /// 窗体的动作。设置时调用 InitializeAction，以便把控件的事件接到动作上。
+        /// </summary>
+        public PageAction Action {
+            get { return action; }
+            internal set {
+                action = value;
+                if (value != null) {
+                    InitializeAction();
+                }
+            }
+        }
+
+        public string Url {
+            get { return url; }
+            set { url = value; }
+        }
+
+        public IHashObject PageParams {
+            get { return pageParams; }
+            set { pageParams = value; }
+        }
+
+        public IHashObject FormParams {
+            get { return formParams; }
+            set { formParams = value; }
+        }
+
+        public string Title {
+            get { return title; }
+            set { title = value; }
+        }
+
+        /// <summary>
+        /// 每个窗体唯一的编号，用于区分不同窗体中同名的控件组。
+        /// </summary>
+        public string ID {
+            get { return id; }
+        }
+
+        internal string InternalID {
+            get { return id; }
+        }
+
+        public Form ParentForm {
+            get { return parentForm; }
+            set { parentForm = value; }
+        }
+
+        /// <summary>
+        /// 用 Run 嵌入在本窗体中的子窗体。
+        /// </summary>
+        public IList<Form> ChildForms {
+            get { return childForms; }
+        }
+
+        /// <summary>
+        /// 窗体中按出现顺序排列的所有控件。
+        /// </summary>
+        public ControlCollection Controls {
+            get { return controls; }
+        }
+
+        public ServerContext ServerContext {
+            get { return serverContext; }
+        }
+
+        public IFormDataController DataController {
+            get { return dataController; }
+            set { dataController = value; }
+        }
+
+        internal Type WebServiceProxyType {
+            get { return webServiceProxyType; }
+            set { webServiceProxyType = value; }
+        }
+
+        public bool HasService {
+            get { return webServiceProxyType != null; }
+        }
+
+        /// <summary>
+        /// 窗体的服务代理，第一次读取时按 WebServiceProxyType 创建，所有者为本窗体。
+        /// </summary>
+        public WebServiceProxy Service {
+            get {
+                if (service == null && webServiceProxyType != null) {
+                    service = (WebServiceProxy)Activator.CreateInstance(webServiceProxyType);
+                    service.OwningForm = this;
+                }
+                return service;
+            }
+        }
+
+        internal ExpressionList ExpressionList {
+            get { return expressionList; }
+            set { expressionList = value; }
+        }
+
+        /// <summary>
+        /// 从开始载入到界面生成所用的毫秒数。
+        /// </summary>
+        public int ClientElapsedUI { get; set; }
+
+        public bool IsModal {
+            get { return isModal; }
+        }
+
+        public bool IsClosing {
+            get { return isClosing; }
+        }
+
+        public bool IsClosed {
+            get { return isClosed; }
+        }
+
+        /// <summary>
+        /// 正在从服务器取上下文数据。
+        /// </summary>
+        public bool IsLoading {
+            get { return isLoading; }
+        }
+
+        /// <summary>
+        /// 嵌在其他窗体中的子窗体。
+        /// </summary>
+        public bool IsChild {
+            get { return parentForm != null && parentForm.childForms.Contains(this); }
+        }
+
+        public bool IsActive {
+            get { return PageManager.IsActiveForm(this); }
+        }
+
+        /// <summary>
+        /// 窗体正在等待服务器返回时暂时不能操作。
+        /// </summary>
+        public bool IsTemporaryDisabled { get; set; }
+
+        public bool FullWindow { get; set; }
+
+        public bool DisableAutoFocus { get; set; }
+
+        public bool DisableShowWaitingImmediately { get; set; }
+
+        /// <summary>
+        /// 弹出窗体是否显示关闭按钮。
+        /// </summary>
+        public bool ShowCloseButton {
+            get { return showCloseButton; }
+            set { showCloseButton = value; }
+        }
+
+        /// <summary>
+        /// 为 true 时窗体在关闭前不能被关闭（例如正显示消息框）。
+        /// </summary>
+        public bool NotifyDisableClose { get; set; }
+
+        internal bool RestorePluginFocus { get; set; }
+
+        internal FormFocusRestorer FormFocusRestorer {
+            get { return formFocusRestorer; }
+        }
+
+        /// <summary>
+        /// 当前拥有焦点的控件。
+        /// </summary>
+        public IControl FocusedControl {
+            get { return focusedControl; }
+            set {
+                focusedControl = value;
+                UIElement element = value as UIElement;
+                if (element != null && !element.IsKeyboardFocusWithin) {
+                    value.Focus();
+                }
+            }
+        }
+
+        /// <summary>
+        /// 客户区的大小：设了宽高时为宽高，否则为程序宿主的大小。
+        /// </summary>
+        public Size ClientSize {
+            get {
+                Size hostSize = UIUtils.ApplicationHostSize;
+                double width = double.IsNaN(Width) || FullWindow ? hostSize.Width : Width;
+                double height = double.IsNaN(Height) || FullWindow ? hostSize.Height : Height;
+                return new Size(width, height);
+            }
+        }
+
+        #endregion
+
+        #region 事件
+
+        /// <summary>
+        /// 窗体初始化完成。
+        /// </summary>
+        public new event EventHandler Loaded;
+
+        /// <summary>
+        /// 载入失败。
+        /// </summary>
+        public event EventHandler Failed;
+
+        /// <summary>
+        /// 按下确定，可取消。
+        /// </summary>
+        public event EventHandler<CancelEventArgs> Ok;
+
+        /// <summary>
+        /// 正在关闭，可取消。
+        /// </summary>
+        public event EventHandler<CancelEventArgs> Closing;
+
+        public event EventHandler Closed;
+
+        /// <summary>
+        /// 窗体中绑定了数据的控件值发生变化。
+        /// </summary>
+        public event EventHandler Change;
+
+        #endregion
+
+        #region 初始化
+
+        /// <summary>
+        /// 得到动作后接上控件的事件；由生成的代码重写。
+        /// </summary>
+        protected virtual void InitializeAction() {
+        }
+
+        /// <summary>
+        /// 初始化窗体；重写时先调用基类，基类初始化动作。
+        /// </summary>
+        public virtual void Initialize() {
+            if (action != null) {
+                action.Initialize();
+            }
+        }
+
+        /// <summary>
+        /// 计算表达式、收集控件、绑定数据并调用 Initialize，只执行一次。
+        /// </summary>
+        internal void InternalInitialize() {
+            if (isInitialized) return;
+            isInitialized = true;
+            isLoading = false;
+            int startTickCount = Environment.TickCount;
+            if (expressionList != null) {
+                expressionList.FormInitControl = controls;
+            }
+            CollectControls(this);
+            if (expressionList != null) {
+                expressionList.Evaluate(this, serverContext);
+            }
+            if (action == null) {
+                PageManager.ConvertLanguageForXaml(this);
+            }
+            DataBind();
+            Initialize();
+            ClientElapsedUI += Environment.TickCount - startTickCount;
+            EventHandler handler = Loaded;
+            if (handler != null) {
+                handler(this, EventArgs.Empty);
+            }
+            if (!DisableAutoFocus) {
+                FocusForm();
+            }
+        }
+
+        /// <summary>
+        /// 按逻辑树顺序收集控件，并告知它们所属的窗体；子窗体的控件不收集。
+        /// </summary>
+        private void CollectControls(DependencyObject parent) {
+            foreach (object child in LogicalTreeHelper.GetChildren(parent)) {
+                DependencyObject element = child as DependencyObject;
+                if (element == null || element is Form) continue;
+                if (element is IFormInject) {
+                    ((IFormInject)element).SetForm(this);
+                }
+                if (element is IControl && !controls.Contains((IControl)element)) {
+                    controls.Add((IControl)element);
+                }
+                if (element is IControlAttach) {
+                    ((IControlAttach)element).AttachTo(this);
+                }
+                CollectControls(element);
+            }
+        }
+
+        /// <summary>
+        /// 控件增减后重新收集。
+        /// </summary>
+        internal void ReinitControls() {
+            controls.Clear();
+            CollectControls(this);
+        }
+
+        /// <summary>
+        /// 从数据控制器向所有绑定控件填入数据。
+        /// </summary>
+        public void DataBind() {
+            foreach (IControl control in controls) {
+                IDataBoundControl bound = control as IDataBoundControl;
+                if (bound != null) {
+                    bound.DataBind(dataController);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 窗体需要的服务器上下文数据由各控件声明；有需要时异步取回后再调用 onLoaded，并返回 true。
+        /// </summary>
+        public bool CheckGetContextDataFromServer(WebServiceSucceedEventHandler onLoaded) {
+            return CheckGetContextDataFromServer(onLoaded, null, true);
+        }
+
+        public bool CheckGetContextDataFromServer(WebServiceSucceedEventHandler onLoaded, Form waitingForm, bool showWaiting) {
+            IDictionary<string, IServerContextConsumer> consumers = new Dictionary<string, IServerContextConsumer>();
+            FindServerContextConsumers(this, consumers);
+            if (consumers.Count == 0 || !HasService) {
+                return false;
+            }
+            string[] names = new string[consumers.Count];
+            consumers.Keys.CopyTo(names, 0);
+            isLoading = true;
+            Service.Invoke<IHashObject>("GetContextData", new HashObject("names", names), delegate(IHashObject result) {
+                if (!isLoading) return;
+                isLoading = false;
+                if (result != null) {
+                    foreach (KeyValuePair<string, object> pair in result) {
+                        serverContext.Data[pair.Key] = pair.Value;
+                        IServerContextConsumer consumer;
+                        if (consumers.TryGetValue(pair.Key, out consumer)) {
+                            consumer.SetServerContextValue(pair.Value);
+                        }
+                    }
+                }
+                onLoaded();
+            }, delegate(Exception ex) {
+                isLoading = false;
+                EventHandler handler = Failed;
+                if (handler != null) {
+                    handler(this, EventArgs.Empty);
+                }
+                UIUtils.HandleException(ex);
+            });
+            return true;
+        }
+
+        /// <summary>
+        /// 控件（如由 "${名称}" 指定数据源的图表）声明所需的服务器上下文，按名称收集。
+        /// </summary>
+        private static void FindServerContextConsumers(DependencyObject parent, IDictionary<string, IServerContextConsumer> consumers) {
+            foreach (object child in LogicalTreeHelper.GetChildren(parent)) {
+                IServerContextConsumer consumer = child as IServerContextConsumer;
+                if (consumer != null) {
+                    _RequiredServerContextInfo info = consumer.GetRequiredServerContextInfo();
+                    if (info != null) {
+                        consumers[info.Name] = consumer;
+                    }
+                }
+                if (child is DependencyObject && !(child is Form)) {
+                    FindServerContextConsumers((DependencyObject)child, consumers);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 放弃尚未返回的上下文数据请求。
+        /// </summary>
+        public void AbortGetContextDataFromServer() {
+            isLoading = false;
+            if (service != null) {
+                service.Abort();
+            }
+        }
+
+        internal void AddChild(Form childForm) {
+            if (!childForms.Contains(childForm)) {
+                childForms.Add(childForm);
+            }
+        }
+
+        internal void RemoveChild(Form childForm) {
+            childForms.Remove(childForm);
+            childForm.NotifyFormExit();
+        }
+
+        #endregion
+
+        #region 控件查找
+
+        /// <summary>
+        /// 按名称查找控件，找不到时返回 null。
+        /// </summary>
+        public object FindControl(string name) {
+            if (string.IsNullOrEmpty(name)) return null;
+            object found = FindName(name);
+            if (found != null) return found;
+            foreach (IControl control in controls) {
+                if (control.Name == name) return control;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// 按名称取控件，找不到或类型不符时抛出异常。
+        /// </summary>
+        public T GetControl<T>(string name) {
+            object found = FindControl(name);
+            if (found == null) {
+                throw new ControlException(string.Format("窗体中找不到控件“{0}”", name));
+            }
+            if (!(found is T)) {
+                throw new ControlException(string.Format("控件“{0}”的类型 {1} 不是 {2}", name, found.GetType().Name, typeof(T).Name));
+            }
+            return (T)found;
+        }
+
+        /// <summary>
+        /// 创建属于本窗体的控件。
+        /// </summary>
+        public T CreateControl<T>() where T : new() {
+            T control = new T();
+            if (control is IFormInject) {
+                ((IFormInject)(object)control).SetForm(this);
+            }
+            return control;
+        }
+
+        #endregion
+
+        #region 数据与验证
+
+        /// <summary>
+        /// 验证所有控件，把控件值写入数据控制器，返回数据；验证不通过时提示并中止。
+        /// </summary>
+        public IHashObject SaveData() {
+            foreach (IControl control in controls) {
+                IValidation validation = control as IValidation;
+                if (validation != null && control.IsVisible) {
+                    string message = null;
+                    if (!validation.Validate(ref message)) {
+                        ErrorAbort(message, control);
+                    }
+                }
+            }
+            foreach (IControl control in controls) {
+                IEditControlCommit commit = control as IEditControlCommit;
+                if (commit != null) {
+                    commit.CommitEdit();
+                }
+                IDataBoundControl bound = control as IDataBoundControl;
+                if (bound != null) {
+                    bound.SaveData(dataController, false);
+                }
+            }
+            return dataController.DataSource;
+        }
+
+        /// <summary>
+        /// 只验证一个控件，结果显示在控件旁边。
+        /// </summary>
+        internal bool RevalidateControl(IControl control) {
+            IValidation validation = control as IValidation;
+            if (validation == null) return true;
+            string message = null;
+            if (validation.Validate(ref message)) {
+                ClearErrors(control);
+                return true;
+            }
+            validationResults.Remove(control);
+            validationResults.Add(new ValidationResult(message, control));
+            ShowValidationHint(message, control);
+            return false;
+        }
+
+        /// <summary>
+        /// 记下错误，在控件旁提示，把焦点移到控件上并中止当前操作。
+        /// </summary>
+        public void ErrorAbort(string message, IControl control) {
+            validationResults.Remove(control, true);
+            validationResults.Add(new ValidationResult(message, control) { IsAbort = true });
+            ShowValidationHint(message, control);
+            if (control != null && control.CanFocus) {
+                control.Focus();
+            }
+            throw new AbortException(message);
+        }
+
+        public void ClearErrors(IControl control) {
+            validationResults.Remove(control);
+            validationResults.Remove(control, true);
+            if (validationResults.IsValid) {
+                CheckHideValidationHintBox();
+            }
+        }
+
+        private void ShowValidationHint(string message, IControl control) {
+            if (validationHintBox == null) {
+                validationHintBox = new HintBox();
+            }
+            validationHintBox.Show(message, control as UIElement);
+        }
+
+        internal void CheckHideValidationHintBox() {
+            if (validationHintBox != null && validationHintBox.IsVisible) {
+                validationHintBox.Hide();
+            }
+        }
+
+        /// <summary>
+        /// 通知窗体绑定数据的控件值已改变。
+        /// </summary>
+        public void RaiseChange() {
+            EventHandler handler = Change;
+            if (handler != null) {
+                handler(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// 保存控件的个人配置，下次打开时由 ApplyConfig 使用。
+        /// </summary>
+        public void SaveControlConfig(string controlName, IHashObject config) {
+            controlConfigs[controlName] = config;
+        }
+
+        #endregion
+
+        #region 焦点与快捷键
+
+        /// <summary>
+        /// 焦点移到窗体：移到上次的焦点控件，没有时移到第一个可获得焦点的控件。
+        /// </summary>
+        public void FocusForm() {
+            if (focusedControl != null && focusedControl.CanFocus && focusedControl.Focus()) {
+                return;
+            }
+            foreach (IControl control in controls) {
+                if (control.CanFocus && control.IsVisible && control.IsEnabled && control.IsTabStop && control.Focus()) {
+                    return;
+                }
+            }
+            base.Focus();
+        }
+
+        public new bool Focus() {
+            FocusForm();
+            return true;
+        }
+
+        internal void DisableFormFocusRestorer() {
+            if (formFocusRestorer != null) {
+                formFocusRestorer.Disable();
+            }
+        }
+
+        /// <summary>
+        /// 注册快捷键，按下时在本窗体激活的情况下执行 handler。
+        /// </summary>
+        internal void AddShortcut(object owner, Shortcut shortcut, Action handler) {
+            shortcuts.Add(new ShortcutInfo { Owner = owner, Shortcut = shortcut, Handler = handler });
+            GalbeniaBrowser.RegisterHotKeyMethod(this, shortcut, delegate { handler(); });
+        }
+
+        /// <summary>
+        /// 执行与按键匹配的快捷键；执行了返回 true。
+        /// </summary>
+        internal bool DoProcessHotkey(KeyEventArgs e) {
+            foreach (ShortcutInfo info in shortcuts) {
+                if (KeyboardUtils.MatchShortcut(info.Shortcut, e)) {
+                    e.Handled = true;
+                    info.Handler();
+                    return true;
+                }
+            }
+            foreach (Form child in childForms) {
+                if (child.DoProcessHotkey(e)) return true;
+            }
+            return false;
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e) {
+            base.OnKeyDown(e);
+            if (!e.Handled && !DoProcessHotkey(e) && !isModal) {
+                PageManager.NonModalFormsProcessHotkey(e);
+            }
+        }
+
+        private class ShortcutInfo {
+            internal object Owner;
+            internal Shortcut Shortcut;
+            internal Action Handler;
+        }
+
+        #endregion
+
+        #region 显示与关闭
+
+        /// <summary>
+        /// 以模式窗体弹出。
+        /// </summary>
+        public void ShowModal() {
+            isModal = true;
+            ShowPopup();
+        }
+
+        /// <summary>
+        /// 以非模式窗体弹出。
+        /// </summary>
+        public void ShowModaless() {
+            isModal = false;
+            ShowPopup();
+        }
+
+        private void ShowPopup() {
+            formFocusRestorer = new FormFocusRestorer(this);
+            PageManager.AddPopupForm(this);
+            WebServiceSucceedEventHandler onLoaded = delegate {
+                InternalInitialize();
+                popup = UIUtils.ShowPopupForm(this);
+            };
+            if (!CheckGetContextDataFromServer(onLoaded)) {
+                onLoaded();
+            }
+        }
+
+        /// <summary>
+        /// 确定：触发 Ok，未被取消时关闭窗体。
+        /// </summary>
+        public void DoOk() {
+            CancelEventArgs e = new CancelEventArgs();
+            EventHandler<CancelEventArgs> handler = Ok;
+            if (handler != null) {
+                handler(this, e);
+            }
+            if (!e.Cancel) {
+                Close();
+            }
+        }
+
+        /// <summary>
+        /// 关闭窗体：触发 Closing，未被取消时关闭并触发 Closed，焦点回到打开它的窗体。
+        /// </summary>
+        public void Close() {
+            if (isClosed || isClosing || NotifyDisableClose) return;
+            CancelEventArgs e = new CancelEventArgs();
+            EventHandler<CancelEventArgs> closing = Closing;
+            if (closing != null) {
+                closing(this, e);
+            }
+            if (e.Cancel) return;
+
+            isClosing = true;
+            try {
+                CheckHideValidationHintBox();
+                if (popup != null) {
+                    popup.IsOpen = false;
+                    popup = null;
+                }
+                PageManager.RemovePopupForm(this);
+                NotifyFormExit();
+                isClosed = true;
+                EventHandler closed = Closed;
+                if (closed != null) {
+                    closed(this, EventArgs.Empty);
+                }
+            }
+            finally {
+                isClosing = false;
+            }
+            if (formFocusRestorer != null) {
+                formFocusRestorer.Restore();
+                formFocusRestorer = null;
+            }
+        }
+
+        /// <summary>
+        /// 窗体退出：通知控件并释放资源，子窗体一并退出。
+        /// </summary>
+        internal void NotifyFormExit() {
+            foreach (Form child in childForms.ToArray()) {
+                child.NotifyFormExit();
+            }
+            foreach (IControl control in controls) {
+                if (control is INotifyFormClosed) {
+                    ((INotifyFormClosed)control).DoFormClosed();
+                }
+                if (control is IControlDispose) {
+                    ((IControlDispose)control).Dispose();
+                }
+            }
+            if (expressionList != null) {
+                expressionList.Dispose();
+            }
+            if (action != null) {
+                action.Dispose();
+            }
+        }
+
+        #endregion
+    }
+}
