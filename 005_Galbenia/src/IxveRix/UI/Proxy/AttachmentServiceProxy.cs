@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Galbenia.Net;
 using Galbenia.Collections;
-using Galbenia.Runtime.Serialization;
-using Galbenia.Net.Services;
 
 namespace Galbenia.IxveRix.UI.Proxy
 {

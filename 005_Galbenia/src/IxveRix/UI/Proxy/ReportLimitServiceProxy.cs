@@ -1,5 +1,4 @@
 using Galbenia.Windows.Controls;
-using Galbenia.Windows.Controls.Extensions;
 using Galbenia.Net;
 using Galbenia.Collections;
 

@@ -2,7 +2,6 @@ namespace Galbenia.IxveRix.UI.Proxy {
     using Galbenia.Collections;
     using Galbenia.Data;
     using Galbenia.Net;
-    using Galbenia.Services;
     
     
     /// <summary>

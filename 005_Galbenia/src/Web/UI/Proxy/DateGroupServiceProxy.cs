@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Galbenia.Windows.Controls;
-using Galbenia.Windows.Controls.Extensions;
 using Galbenia.Collections;
 using Galbenia.Windows.Common;
 using Galbenia.Net;

@@ -1,8 +1,5 @@
 using Galbenia.Collections;
 using Galbenia.Data;
-using Galbenia.Web.Client.UI.Form;
-using Galbenia.Web.Client.UI.Form.ControlsV21;
-using Galbenia.Web.UI.Page.Element;
 namespace Galbenia.Web.UI.Proxy
 {
     /// <summary>

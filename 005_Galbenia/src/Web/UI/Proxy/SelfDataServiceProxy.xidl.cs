@@ -2,7 +2,6 @@ namespace Galbenia.Web.UI.Proxy {
     using Galbenia.Collections;
     using Galbenia.Data;
     using Galbenia.Net;
-    using Galbenia.Services;
     using System.Collections;
     using System.Collections.Generic;
     

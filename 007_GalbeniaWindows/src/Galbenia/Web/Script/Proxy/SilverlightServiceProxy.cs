@@ -1,4 +1,3 @@
-using Galbenia.Core;
 using Galbenia.Net;
 using Galbenia.Collections;
 using System.Collections.Generic;
