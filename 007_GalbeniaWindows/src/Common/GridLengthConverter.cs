@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using Galbenia.Windows.Controls.Primitives;
+using Galbenia.Silverlight.Extensions;
 
 namespace Galbenia.Windows.Common {
     /// <summary>

@@ -124,7 +124,7 @@ namespace Galbenia.Windows.Controls {
         private ExpressionList expressionList;
         private FormFocusRestorer formFocusRestorer;
         private Popup popup;
-        private HintBox validationHintBox;
+        private Galbenia.Windows.Controls.Primitives.HintBox validationHintBox;
         private IControl focusedControl;
         private bool isInitialized;
         private bool isModal;
@@ -643,7 +643,7 @@ namespace Galbenia.Windows.Controls {
 
         private void ShowValidationHint(string message, IControl control) {
             if (validationHintBox == null) {
-                validationHintBox = new HintBox();
+                validationHintBox = new Galbenia.Windows.Controls.Primitives.HintBox();
             }
             validationHintBox.Show(message, control as UIElement);
         }

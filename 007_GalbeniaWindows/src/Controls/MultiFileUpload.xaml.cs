@@ -12,12 +12,6 @@ using MessageBox = Galbenia.Windows.Common.MessageBox;
 
 namespace Galbenia.Windows.Controls
 {
-	/// <summary>
-	/// Raised once the whole batch has been uploaded; carries no per-file detail.
-	/// </summary>
-	public delegate void MultiFileUploadSucceedEventHandler();
-	public delegate void MultiFileUploadFailedEventHandler(string message);
-
 	public partial class MultiFileUpload : UserControl
 	{
 		private static readonly Point _zeroPoint = new Point(0, 0);

@@ -432,7 +432,7 @@ namespace Galbenia.Windows.Controls {
 		
 		internal static void ConvertLanguageForXaml(Form form) {
 			// Chinese clients and forms that have an Action skip conversion here.
-			if (ClientSettings.Language == ClientLanguage.Chinese || form.Action != null) {
+			if (ClientSettings.Language == LanguageKind.SimpleChinese || form.Action != null) {
 				//Web端使用.gaml解析，在解析的时候会转换
 				return;
 			}

@@ -61,7 +61,7 @@ namespace Galbenia.Windows.Controls
             this.form = form;
         }
 
-        public Galbenia.Windows.Common.Form Form
+        public Form Form
         {
             get
             {

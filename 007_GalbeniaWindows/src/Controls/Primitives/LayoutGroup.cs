@@ -6,6 +6,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using Galbenia.Windows.Common;
+using Galbenia.Silverlight.Extensions;
 using System.Collections.Generic;
 
 namespace Galbenia.Windows.Controls.Primitives {

@@ -207,6 +207,11 @@ namespace Galbenia.Windows.Controls.Primitives {
             set;
         }
 
+        public int LabelAlignLength {
+            get;
+            set;
+        }
+
         public HorizontalAlignment HAlign {
             get {
                 return base.HorizontalAlignment;
@@ -269,6 +274,9 @@ namespace Galbenia.Windows.Controls.Primitives {
         string IControl.Name {
             get {
                 return base.Name;
+            }
+            set {
+                base.Name = value;
             }
         }
 

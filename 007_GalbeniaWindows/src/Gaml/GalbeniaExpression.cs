@@ -1,0 +1,18 @@
+namespace Galbenia.Windows.Gaml {
+		// The expression inside one ${...}, evaluated against the form's context.
+		internal class GalbeniaExpression : Expression {
+				private readonly ExpressionBase expression;
+
+				public GalbeniaExpression(ExpressionBase expression) {
+						this.expression = expression;
+				}
+
+				public override string ExpressionText {
+						get { return "${" + expression.Text + "}"; }
+				}
+
+				public override object Evaluate(GamlContext context) {
+						return expression.Evaluate(context);
+				}
+		}
+}
