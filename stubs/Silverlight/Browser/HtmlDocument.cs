@@ -3,11 +3,45 @@
 // read at each use; the site root is the folder of that address.
 namespace System.Windows.Browser
 {
-    public sealed class HtmlDocument : ScriptObject
+    public sealed class HtmlDocument : HtmlObject
     {
+        private readonly HtmlElement body = new HtmlElement("body");
+
         internal HtmlDocument()
-            : base(null)
         {
+        }
+
+        public HtmlElement Body
+        {
+            get { return this.body; }
+        }
+
+        public HtmlElement CreateElement(string tagName)
+        {
+            return new HtmlElement(tagName);
+        }
+
+        /// <summary>The element with that id under the body, or null.</summary>
+        public HtmlElement GetElementById(string id)
+        {
+            return Find(this.body, id);
+        }
+
+        private static HtmlElement Find(HtmlElement parent, string id)
+        {
+            foreach (HtmlElement child in parent.Children)
+            {
+                if (child.Id == id)
+                {
+                    return child;
+                }
+                HtmlElement found = Find(child, id);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
         }
 
         public Uri DocumentUri

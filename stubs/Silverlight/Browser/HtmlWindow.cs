@@ -7,13 +7,27 @@ using System.Runtime.InteropServices;
 
 namespace System.Windows.Browser
 {
-    public sealed class HtmlWindow : ScriptObject
+    public sealed class HtmlWindow : HtmlObject
     {
         private static readonly Dictionary<string, Type> progIds = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
 
         internal HtmlWindow()
-            : base(null)
         {
+        }
+
+        /// <summary>The part of the page's address after '#'.</summary>
+        public string CurrentBookmark { get; set; }
+
+        /// <summary>
+        /// Opens an address in a browser window. There is no browser here: the window is created
+        /// empty and the address kept in its "location" property.
+        /// </summary>
+        public HtmlWindow Navigate(Uri navigateToUri, string target)
+        {
+            HtmlWindow window = new HtmlWindow();
+            window.SetProperty("location", navigateToUri.ToString());
+            window.SetProperty("name", target);
+            return window;
         }
 
         public ScriptObject CreateInstance(string typeName, params object[] args)

@@ -1,5 +1,7 @@
 // Stand-in for Silverlight's System.Windows.Browser.ScriptObject (the browser host is not
-// available here): it wraps a managed object and dispatches script calls to it by member name.
+// available here): it wraps a managed object and dispatches script calls to it by member name. A
+// page object without a managed object (window, document, element) keeps its properties in a bag.
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 
@@ -8,6 +10,7 @@ namespace System.Windows.Browser
     public class ScriptObject
     {
         private readonly object managedObject;
+        private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 
         protected internal ScriptObject(object managedObject)
         {
@@ -24,6 +27,10 @@ namespace System.Windows.Browser
         public virtual object Invoke(string name, params object[] args)
         {
             args = args ?? new object[0];
+            if (this.managedObject == null)
+            {
+                throw new InvalidOperationException("Failed to Invoke: " + name);
+            }
             foreach (MethodInfo method in this.managedObject.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
             {
                 ParameterInfo[] parameters = method.GetParameters();
@@ -49,6 +56,33 @@ namespace System.Windows.Browser
             }
 
             throw new InvalidOperationException("Failed to Invoke: " + name);
+        }
+
+        /// <summary>A property of the managed object, or of the page object's bag; null when missing.</summary>
+        public object GetProperty(string name)
+        {
+            if (this.managedObject != null)
+            {
+                PropertyInfo property = this.managedObject.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+                return property == null ? null : property.GetValue(this.managedObject, null);
+            }
+            object value;
+            return this.properties.TryGetValue(name, out value) ? value : null;
+        }
+
+        public void SetProperty(string name, object value)
+        {
+            if (this.managedObject != null)
+            {
+                PropertyInfo property = this.managedObject.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+                if (property == null)
+                {
+                    throw new InvalidOperationException("Failed to set property: " + name);
+                }
+                property.SetValue(this.managedObject, ConvertArgument(value, property.PropertyType), null);
+                return;
+            }
+            this.properties[name] = value;
         }
 
         private static object ConvertArgument(object value, Type type)

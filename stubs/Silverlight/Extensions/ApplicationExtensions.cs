@@ -13,6 +13,12 @@ namespace System.Windows
             {
                 get { return SilverlightHost.Current; }
             }
+
+            /// <summary>The stand-in plug-in runs in its (stand-in) browser page.</summary>
+            public bool IsRunningOutOfBrowser
+            {
+                get { return false; }
+            }
         }
     }
 }
@@ -27,6 +33,36 @@ namespace System.ComponentModel
             public static bool IsInDesignTool
             {
                 get { return false; }
+            }
+        }
+    }
+}
+
+namespace System.Windows.Media
+{
+    using System.Collections.Generic;
+
+    /// <summary>Silverlight-only member of WPF's VisualTreeHelper.</summary>
+    public static class VisualTreeHelperExtensions
+    {
+        extension(VisualTreeHelper)
+        {
+            /// <summary>The elements of subtree under a point given in the host's coordinates.</summary>
+            public static IEnumerable<UIElement> FindElementsInHostCoordinates(Point intersectingPoint, UIElement subtree)
+            {
+                List<UIElement> result = new List<UIElement>();
+                Window window = Application.Current == null ? null : Application.Current.MainWindow;
+                Point local = window != null ? window.TranslatePoint(intersectingPoint, subtree) : intersectingPoint;
+                VisualTreeHelper.HitTest(subtree, null, hit =>
+                {
+                    UIElement element = hit.VisualHit as UIElement;
+                    if (element != null)
+                    {
+                        result.Add(element);
+                    }
+                    return HitTestResultBehavior.Continue;
+                }, new PointHitTestParameters(local));
+                return result;
             }
         }
     }
