@@ -47,7 +47,7 @@ namespace System.Windows.Browser
 
                 try
                 {
-                    return method.Invoke(this.managedObject, values);
+                    return ToScriptValue(method.Invoke(this.managedObject, values));
                 }
                 catch (TargetInvocationException ex)
                 {
@@ -64,7 +64,7 @@ namespace System.Windows.Browser
             if (this.managedObject != null)
             {
                 PropertyInfo property = this.managedObject.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-                return property == null ? null : property.GetValue(this.managedObject, null);
+                return property == null ? null : ToScriptValue(property.GetValue(this.managedObject, null));
             }
             object value;
             return this.properties.TryGetValue(name, out value) ? value : null;
@@ -83,6 +83,19 @@ namespace System.Windows.Browser
                 return;
             }
             this.properties[name] = value;
+        }
+
+        /// <summary>
+        /// As a browser hands script values to managed code: numbers, strings, booleans and dates
+        /// as they are, any other object wrapped as a ScriptObject.
+        /// </summary>
+        private static object ToScriptValue(object value)
+        {
+            if (value == null || value is string || value is ScriptObject || value is DateTime || value.GetType().IsPrimitive || value is decimal)
+            {
+                return value;
+            }
+            return new ScriptObject(value);
         }
 
         private static object ConvertArgument(object value, Type type)
