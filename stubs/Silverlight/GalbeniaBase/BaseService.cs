@@ -1,0 +1,73 @@
+// Stand-in for the printing ActiveX control "GalbeniaBase.BaseService" (not available here): the
+// root object that the page creates. It keeps its two sub-objects, ReportService (the printing
+// device, see ReportService.cs) and PosService (the point-of-sale devices, of which the receipt
+// printer BillPrintService is kept), and the hot keys registered with it. There is no screen to
+// capture here; the machine's id is its name.
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace GalbeniaBase
+{
+    [ProgId("GalbeniaBase.BaseService")]
+    public class BaseService
+    {
+        private readonly ReportService reportService = new ReportService();
+        private readonly PosService posService;
+        private readonly List<int[]> hotKeys = new List<int[]>();
+
+        public BaseService()
+        {
+            this.posService = new PosService(this.reportService);
+        }
+
+        public ReportService ReportService
+        {
+            get { return this.reportService; }
+        }
+
+        public PosService PosService
+        {
+            get { return this.posService; }
+        }
+
+        /// <summary>The hot keys registered so far, each as { id, modifier, vk }.</summary>
+        public IList<int[]> HotKeys
+        {
+            get { return this.hotKeys; }
+        }
+
+        public string GetLocalHardId()
+        {
+            return Environment.MachineName;
+        }
+
+        /// <summary>The captured image as Base64 text; there is no screen here, so it is empty.</summary>
+        public string GetCaptureImage(int mode)
+        {
+            return string.Empty;
+        }
+
+        public bool RegisterHotKey(int id, int modifier, int vk, object facade)
+        {
+            this.hotKeys.Add(new int[] { id, modifier, vk });
+            return true;
+        }
+    }
+
+    /// <summary>The point-of-sale devices of the control; only the receipt printer is called.</summary>
+    public class PosService
+    {
+        private readonly BillPrintService billPrintService;
+
+        internal PosService(ReportService reportService)
+        {
+            this.billPrintService = new BillPrintService(reportService);
+        }
+
+        public BillPrintService BillPrintService
+        {
+            get { return this.billPrintService; }
+        }
+    }
+}
