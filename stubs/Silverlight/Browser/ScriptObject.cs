@@ -1,5 +1,6 @@
 // Stand-in for Silverlight's System.Windows.Browser.ScriptObject (the browser host is not
-// available here): it wraps a managed object and dispatches script calls to it by member name. A
+// available here): it wraps a managed object and dispatches script calls to it by member name
+// (without regard to case, as an ActiveX object answers). A
 // page object without a managed object (window, document, element) keeps its properties in a bag.
 using System.Collections.Generic;
 using System.Globalization;
@@ -34,7 +35,7 @@ namespace System.Windows.Browser
             foreach (MethodInfo method in this.managedObject.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
             {
                 ParameterInfo[] parameters = method.GetParameters();
-                if (method.Name != name || parameters.Length != args.Length)
+                if (!string.Equals(method.Name, name, StringComparison.OrdinalIgnoreCase) || parameters.Length != args.Length)
                 {
                     continue;
                 }
@@ -63,7 +64,7 @@ namespace System.Windows.Browser
         {
             if (this.managedObject != null)
             {
-                PropertyInfo property = this.managedObject.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+                PropertyInfo property = this.managedObject.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
                 return property == null ? null : ToScriptValue(property.GetValue(this.managedObject, null));
             }
             object value;
@@ -74,7 +75,7 @@ namespace System.Windows.Browser
         {
             if (this.managedObject != null)
             {
-                PropertyInfo property = this.managedObject.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+                PropertyInfo property = this.managedObject.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
                 if (property == null)
                 {
                     throw new InvalidOperationException("Failed to set property: " + name);
