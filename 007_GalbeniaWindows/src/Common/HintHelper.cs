@@ -4,6 +4,7 @@ using System.Windows.Controls;
 
 using System.Windows.Threading;
 using Galbenia.Windows.Controls.Primitives;
+using ToolTip = Galbenia.Windows.Controls.Primitives.ToolTip;
 
 namespace Galbenia.Windows.Common
 {

@@ -845,5 +845,16 @@ namespace Galbenia.Windows.Controls {
         }
 
         #endregion
+
+        #region 皮肤
+
+        /// <summary>
+        /// 把皮肤配置应用到窗体中已生成的元素（包括其中的子窗体）；不改变当前皮肤。
+        /// </summary>
+        public void ApplyUserSkinConfig(SkinConfigData configData) {
+            UISkin.ApplySkinConfig(this, new InternalSkinConfigData(configData));
+        }
+
+        #endregion
     }
 }

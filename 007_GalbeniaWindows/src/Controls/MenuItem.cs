@@ -53,7 +53,7 @@ namespace Galbenia.Windows.Controls
         private event RoutedEventHandler _Checked;
 
         private Popup _popup;
-        private Image _icon;
+        private System.Windows.Controls.Image _icon;
         private ContentControl _elementContent;
         private Polygon _polygon;
         private UIElement _checkIcon;
@@ -181,7 +181,7 @@ namespace Galbenia.Windows.Controls
         {
             base.OnApplyTemplate();
             _popup = (Popup)GetTemplateChild("Popup");
-            _icon = (Image)GetTemplateChild("ElementIcon");
+            _icon = (System.Windows.Controls.Image)GetTemplateChild("ElementIcon");
             _elementContent = (ContentControl)GetTemplateChild("ElementContent");
             _polygon = (Polygon)GetTemplateChild("ElementChildren");
             _checkIcon = (UIElement)GetTemplateChild("CheckIcon");

@@ -19,7 +19,7 @@ namespace Galbenia.Windows.Controls {
 			new PropertyMetadata(false, OnIsOpenPropertyChanged));
 
 		private Popup _popup;
-		private Control _itemsRoot;
+		private System.Windows.Controls.Control _itemsRoot;
 		private Canvas popupChildCanvas;
 		private Canvas outsidePopupCanvas;
 		private IPopupMenuMouseRightButtonDownHandler mouseRightButtonDownHandler;
@@ -46,7 +46,7 @@ namespace Galbenia.Windows.Controls {
 			base.OnApplyTemplate();
 
 			_popup = (Popup)this.GetTemplateChild("Popup");
-			_itemsRoot = (Control)this.GetTemplateChild("ItemsRoot");
+			_itemsRoot = (System.Windows.Controls.Control)this.GetTemplateChild("ItemsRoot");
 
 			popupChildCanvas = new Canvas();
 			_popup.Child = popupChildCanvas;

@@ -1,3 +1,5 @@
+using Galbenia.Windows.Common;
+
 namespace Galbenia.Windows.Controls {
 	/// <summary>
 	/// Invisible layout element whose visibility is subject to version permits.

@@ -41,7 +41,7 @@ namespace Galbenia.Windows.Controls
             }
             // Converts the value into a GridLength before storing it. A non-null value is
             // therefore always a GridLength when BlockBase casts it.
-            value = GridLengthConverter.FromObject(value);
+            value = Galbenia.Windows.Common.GridLengthConverter.FromObject(value);
             element.SetValue(RowHeightProperty, value);
         }
 

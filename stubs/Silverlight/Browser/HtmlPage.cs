@@ -3,7 +3,7 @@
 // document, which gives the page's address.
 namespace System.Windows.Browser
 {
-    public static class HtmlPage
+    public static partial class HtmlPage
     {
         private static readonly HtmlWindow window = new HtmlWindow();
         private static readonly HtmlDocument document = new HtmlDocument();
