@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace System.Windows.Browser
 {
-    public static class HtmlPage
+    public static partial class HtmlPage
     {
         private static readonly HtmlWindow window = new HtmlWindow();
         private static readonly HtmlDocument document = new HtmlDocument();
