@@ -340,9 +340,9 @@ namespace Galbenia.Windows.Common
                 {
                     (control as IControl).Focus();
                 }
-                else if (control is Control)
+                else if (control is System.Windows.Controls.Control)
                 {
-                    (control as Control).Focus();
+                    (control as System.Windows.Controls.Control).Focus();
                 }
             }
             if (ClickCallback != null)

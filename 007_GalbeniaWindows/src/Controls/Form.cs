@@ -21,7 +21,7 @@ namespace Galbenia.Windows.Controls {
     /// <summary>
     /// 窗体。由 gaml 或 xaml 载入，作为主页面、MDI 页面、弹出窗体或 Run 中的子页面显示。
     /// </summary>
-    public class Form : UserControl {
+    public class Form : UserControl, IWebServiceProxyOwningForm {
 
         #region 静态成员
 
@@ -581,26 +581,35 @@ namespace Galbenia.Windows.Controls {
         /// 验证所有控件，把控件值写入数据控制器，返回数据；验证不通过时提示并中止。
         /// </summary>
         public IHashObject SaveData() {
-            foreach (IControl control in controls) {
-                IValidation validation = control as IValidation;
-                if (validation != null && control.IsVisible) {
-                    string message = null;
-                    if (!validation.Validate(ref message)) {
-                        ErrorAbort(message, control);
+            SaveData(null, dataController, true, true);
+            return dataController.DataSource;
+        }
+
+        /// <summary>
+        /// 把控件值写入 dataController：validate 为 true 时先验证（sender 除外），commitEdit 为 true 时先提交编辑中的值。
+        /// </summary>
+        public void SaveData(object sender, IFormDataController dataController, bool validate, bool commitEdit) {
+            if (validate) {
+                foreach (IControl control in controls) {
+                    IValidation validation = control as IValidation;
+                    if (validation != null && control != sender && control.IsVisible) {
+                        string message = null;
+                        if (!validation.Validate(ref message)) {
+                            ErrorAbort(message, control);
+                        }
                     }
                 }
             }
             foreach (IControl control in controls) {
                 IEditControlCommit commit = control as IEditControlCommit;
-                if (commit != null) {
+                if (commitEdit && commit != null) {
                     commit.CommitEdit();
                 }
                 IDataBoundControl bound = control as IDataBoundControl;
                 if (bound != null) {
-                    bound.SaveData(dataController, false);
+                    bound.SaveData(dataController, !validate);
                 }
             }
-            return dataController.DataSource;
         }
 
         /// <summary>
@@ -615,7 +624,7 @@ namespace Galbenia.Windows.Controls {
                 return true;
             }
             validationResults.Remove(control);
-            validationResults.Add(new ValidationResult(message, control));
+            validationResults.Add(new Galbenia.Windows.Validation.ValidationResult(message, control));
             ShowValidationHint(message, control);
             return false;
         }
@@ -625,7 +634,7 @@ namespace Galbenia.Windows.Controls {
         /// </summary>
         public void ErrorAbort(string message, IControl control) {
             validationResults.Remove(control, true);
-            validationResults.Add(new ValidationResult(message, control) { IsAbort = true });
+            validationResults.Add(new Galbenia.Windows.Validation.ValidationResult(message, control) { IsAbort = true });
             ShowValidationHint(message, control);
             if (control != null && control.CanFocus) {
                 control.Focus();

@@ -44,12 +44,12 @@ namespace Galbenia.Windows.Controls
             // inner image first, or it would keep raising events into this control.
             if(image != null)
             {
-                image.ImageOpened -= new EventHandler<RoutedEventArgs>(Image_ImageOpened);
+                image.Loaded -= new RoutedEventHandler(Image_ImageOpened);
                 image.ImageFailed -= new EventHandler<ExceptionRoutedEventArgs>(Image_ImageFailed);
             }
 
             image = (System.Windows.Controls.Image)innerElement;
-            image.ImageOpened += new EventHandler<RoutedEventArgs>(Image_ImageOpened);
+            image.Loaded += new RoutedEventHandler(Image_ImageOpened);
             image.ImageFailed += new EventHandler<ExceptionRoutedEventArgs>(Image_ImageFailed);
 
             // The hand cursor is set only if a Click handler is attached before Initialize runs; a
@@ -66,7 +66,7 @@ namespace Galbenia.Windows.Controls
         {
             if(image != null)
             {
-                image.ImageOpened -= new EventHandler<RoutedEventArgs>(Image_ImageOpened);
+                image.Loaded -= new RoutedEventHandler(Image_ImageOpened);
                 image.ImageFailed -= new EventHandler<ExceptionRoutedEventArgs>(Image_ImageFailed);
             }
             base.Dispose();

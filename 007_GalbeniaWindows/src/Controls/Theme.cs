@@ -2,6 +2,7 @@ using Galbenia.Silverlight.Extensions;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Windows;
 using System.Windows.Markup;

@@ -19,7 +19,7 @@ namespace Galbenia.Windows.Controls
     public class VerificationCode : Control, IDataBoundControl
     {
         //bitmap
-        private Image image;
+        private System.Windows.Controls.Image image;
         //验证码的位数
         private int length;
         /// <summary>
@@ -39,7 +39,7 @@ namespace Galbenia.Windows.Controls
             base.Initialize();
             this.Cursor = System.Windows.Input.Cursors.Hand;
             UIUtils.SetHint(this, "点击图片 重新获得验证码");
-            image = (Image)innerElement;
+            image = (System.Windows.Controls.Image)innerElement;
             InitImage();
         }
         /// <summary>

@@ -12,3 +12,18 @@ namespace System.Windows.Input
         }
     }
 }
+
+namespace System.Windows.Input
+{
+    /// <summary>Silverlight-only member of WPF's FocusManager: the element that has keyboard focus.</summary>
+    public static class FocusManagerExtensions
+    {
+        extension(FocusManager)
+        {
+            public static object GetFocusedElement()
+            {
+                return Keyboard.FocusedElement;
+            }
+        }
+    }
+}

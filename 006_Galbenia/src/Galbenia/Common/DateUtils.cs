@@ -23,6 +23,40 @@ namespace Galbenia.Common
         }
 
         /// <summary>
+        ///     今天的日期。
+        /// </summary>
+        public static DateTime Today
+        {
+            get { return DateTime.Today; }
+        }
+
+        /// <summary>
+        ///     转换为“yyyy-MM-dd”；null 为空串。
+        /// </summary>
+        public static string DateToStr(object value)
+        {
+            if (value == null) return string.Empty;
+            return Convert.ToDateTime(value, CultureInfo.InvariantCulture).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        ///     转换为“HH:mm:ss”；null 为空串。
+        /// </summary>
+        public static string TimeToStr(object value)
+        {
+            if (value == null) return string.Empty;
+            return Convert.ToDateTime(value, CultureInfo.InvariantCulture).ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        ///     两个日期相差的天数（date1 减 date2），不计时间部分。
+        /// </summary>
+        public static int GetDaysBetween(DateTime date1, DateTime date2)
+        {
+            return (date1.Date - date2.Date).Days;
+        }
+
+        /// <summary>
         ///     解析日期或日期时间字符串；不能解析时返回 null。
         /// </summary>
         public static DateTime? StrToDate(string str)

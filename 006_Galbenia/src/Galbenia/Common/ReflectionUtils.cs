@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 
 namespace Galbenia.Common
 {
@@ -29,6 +30,17 @@ namespace Galbenia.Common
                 underlyingType == typeof(string) ||
                 underlyingType == typeof(DateTime) ||
                 underlyingType == typeof(Guid);
+        }
+    
+
+        /// <summary>
+        ///     装配件的简单名称，例如 "Galbenia.Report"。
+        /// </summary>
+        public static string GetAssemblyName(Assembly assembly)
+        {
+            string fullName = assembly.FullName;
+            int i = fullName.IndexOf(',');
+            return i < 0 ? fullName : fullName.Substring(0, i);
         }
     }
 }

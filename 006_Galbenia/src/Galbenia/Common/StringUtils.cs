@@ -32,5 +32,46 @@ namespace Galbenia.Common
             sb.Append(str, start, str.Length - start);
             return sb.ToString();
         }
+    
+
+        /// <summary>
+        ///     按字节计的长度：ASCII 字符 1 个字节，其他字符 2 个字节。
+        /// </summary>
+        public static int GetByteLength(string str)
+        {
+            if (string.IsNullOrEmpty(str))
+            {
+                return 0;
+            }
+
+            int length = 0;
+            foreach (char c in str)
+            {
+                length += c < 0x80 ? 1 : 2;
+            }
+            return length;
+        }
+
+        /// <summary>
+        ///     取不超过 byteLength 个字节的开头部分（字节数同 GetByteLength）。
+        /// </summary>
+        public static string SubstringByByte(string str, int byteLength)
+        {
+            if (string.IsNullOrEmpty(str))
+            {
+                return str;
+            }
+
+            int length = 0;
+            for (int i = 0; i < str.Length; i++)
+            {
+                length += str[i] < 0x80 ? 1 : 2;
+                if (length > byteLength)
+                {
+                    return str.Substring(0, i);
+                }
+            }
+            return str;
+        }
     }
 }
