@@ -125,7 +125,7 @@ namespace Galbenia.Windows.Controls {
             if ( ShowCalculator ) {
                 // The icon is looked up only when the calculator is enabled, so setting
                 // ShowCalculator after initialization does not add the icon.
-                Image calcIcon = GetTemplateChild( "CalcIcon" ) as Image;
+                System.Windows.Controls.Image calcIcon = GetTemplateChild( "CalcIcon" ) as System.Windows.Controls.Image;
                 if ( calcIcon != null ) {
                     //设置图片,避免XAML中的图片链接问题
                     calcIcon.Source = UIUtils.GetImageSource( typeof( NumberEdit ), "Themes/Icons/calc.png" );

@@ -64,6 +64,8 @@ namespace Galbenia.Windows.Controls.Primitives {
 	protected virtual void DoBeforeButtonClick() { }
 
 	private void InnerButtonEdit_ButtonClick(object sender, EventArgs e) {
+		// A box that is read-only for every purpose ignores its button.
+		if (GetRealIsReadOnly()) return;
 		DoBeforeButtonClick();
 		DoButtonClick();
 	}

@@ -8,6 +8,8 @@ using System.Windows.Media;
 
 namespace Galbenia.Windows.Controls.Primitives
 {
+	using Button = System.Windows.Controls.Button;
+
 	/// <summary>
 	/// Represents a day button in a <see cref="T:System.Windows.Controls.Calendar"/>.
 	/// </summary>

@@ -2,6 +2,8 @@ using System.Windows.Controls;
 
 namespace Galbenia.Windows.Controls.Primitives
 {
+	using ListBox = System.Windows.Controls.ListBox;
+
 	/// <summary>
 	/// List box that picks up its own default style.
 	/// </summary>

@@ -10,8 +10,8 @@ using Galbenia.Windows.Gaml;
 namespace Galbenia.Windows.Controls.Primitives
 {
     /// <summary>
-    /// Holds list data for derived controls. The setters only store values, and any binding of
-    /// DataSource into Items happens elsewhere.
+    /// Holds list data for derived controls. The setters only store values; setting DataSource
+    /// also calls DoDataSourceChanged, where a derived control binds it into Items.
     /// </summary>
     public abstract class SelectableListBase : EditBase, IListControl
     {
@@ -29,7 +29,7 @@ namespace Galbenia.Windows.Controls.Primitives
         public object DataSource
         {
             get { return _dataSource; }
-            set { _dataSource = value; }
+            set { _dataSource = value; DoDataSourceChanged(); }
         }
         string _dataValueField;
         /// <summary>
@@ -59,6 +59,18 @@ namespace Galbenia.Windows.Controls.Primitives
             {
                 return items;
             }
+        }
+
+        protected virtual void DoDataSourceChanged()
+        {
+        }
+
+        /// <summary>
+        /// Fills the inner control from Items; derived controls call it once the inner control
+        /// exists.
+        /// </summary>
+        protected virtual void DoInitElements()
+        {
         }
     }
 }

@@ -3,6 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 
 namespace Galbenia.Windows.Controls.Primitives {
+    using Button = System.Windows.Controls.Button;
+    using Control = System.Windows.Controls.Control;
+
     /// <summary>
     /// 提供数据用于 SpinButton 的 IncDec 事件
     /// </summary>

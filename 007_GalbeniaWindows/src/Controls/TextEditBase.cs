@@ -7,16 +7,16 @@ using System.ComponentModel;
 using Galbenia.Windows.Common;
 using Galbenia.Common;
 
-namespace Galbenia.Windows.Controls.Primitives
+namespace Galbenia.Windows.Controls
 {
 	[TemplatePart(Name = "InnerControl", Type = typeof(System.Windows.Controls.TextBox))]
-	public class TextEditBase : EditBase
+	public class TextEditBase : EditBase, ITextEditControl
 	{
 		public static readonly DependencyProperty IsReadOnlyProperty =
 			DependencyProperty.Register("IsIsReadOnly", typeof(bool), typeof(TextEditBase), null);
 
-		private EventHandler<CancelEventArgs> m_EnterPress;
-		public event EventHandler<CancelEventArgs> EnterPress
+		private EventHandler<EnterPressEventArgs> m_EnterPress;
+		public event EventHandler<EnterPressEventArgs> EnterPress
 		{
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
@@ -46,6 +46,12 @@ namespace Galbenia.Windows.Controls.Primitives
 			{
 				DoTextChanged();
 			});
+			// Only the InnerTextEdit part reports double clicks; a plain TextBox part has none.
+			Primitives.InnerTextEdit innerTextEdit = textBox as Primitives.InnerTextEdit;
+			if (innerTextEdit != null)
+			{
+				innerTextEdit.DoubleClick += (sender, e) => DoDoubleClick();
+			}
 
 			RefreshText();
 			RefreshStyle();
@@ -61,6 +67,7 @@ namespace Galbenia.Windows.Controls.Primitives
 		{
 			base.DoGotFocus(e);
 			isTextChanged = false;
+			DoSelectAllOnGotFocus();
 
 			// Resetting this lets the lost-focus check validate again unless the text was already
 			// checked while focused.
@@ -90,15 +97,44 @@ namespace Galbenia.Windows.Controls.Primitives
 			}
 		}
 
-		protected override void DoEnterPress(CancelEventArgs e)
+		protected override void DoEnterPress(EnterPressEventArgs e)
 		{
+			InternalDoEnterPress(e);
+		}
+
+		/// <summary>
+		/// DoEnterPressing runs first; when it cancels, the text is not validated and no EnterPress
+		/// handler runs, and focus moves on only if it left FocusNext set. Otherwise the text is
+		/// validated, the handlers run, and DoEnterPressed follows.
+		/// </summary>
+		protected internal virtual void InternalDoEnterPress(EnterPressEventArgs e)
+		{
+			DoEnterPressing(e);
+			if (e.Cancel)
+			{
+				if (e.FocusNext)
+				{
+					FocusNext();
+				}
+				return;
+			}
+
 			NonInPlaceValidate();
 
-			EventHandler<CancelEventArgs> handler = m_EnterPress;
+			EventHandler<EnterPressEventArgs> handler = m_EnterPress;
 			if (handler != null)
 			{
 				handler(this, e);
 			}
+			DoEnterPressed();
+		}
+
+		protected virtual void DoEnterPressing(EnterPressEventArgs e)
+		{
+		}
+
+		protected virtual void DoEnterPressed()
+		{
 		}
 
 		public override object Value
@@ -119,7 +155,7 @@ namespace Galbenia.Windows.Controls.Primitives
 			{
 				// Before the template is applied the stored text is returned; afterwards the
 				// trimmed box text is returned, and reading it also runs the instant validation.
-				return (textBox != null) ? GetText() : text;
+				return GetText();
 			}
 			set
 			{
@@ -127,8 +163,9 @@ namespace Galbenia.Windows.Controls.Primitives
 			}
 		}
 		private string text = string.Empty;
-		private string GetText()
+		protected virtual string GetText()
 		{
+			if (textBox == null) return this.text;
 			string text = textBox.Text.Trim();
 			CheckTextValid(text);
 			return text;
@@ -140,12 +177,31 @@ namespace Galbenia.Windows.Controls.Primitives
 			RefreshText();
 		}
 
+		/// <summary>
+		/// Reads the text once so that its instant checks run; read-only and disabled boxes are not
+		/// checked.
+		/// </summary>
+		protected void ValidateText()
+		{
+			GetText();
+		}
+
 		private void NonInPlaceValidate()
 		{
 			if (!IsInPlace)
 			{
 				GetText();
 			}
+		}
+
+		/// <summary>
+		/// Stores the text and shows it, without going through SetText, so overrides of SetText
+		/// can use it to show a formatted value.
+		/// </summary>
+		protected void RefreshText(string text)
+		{
+			this.text = text;
+			RefreshText();
 		}
 
 		private void RefreshText()
@@ -420,6 +476,70 @@ namespace Galbenia.Windows.Controls.Primitives
 			{
 				maxByteLength = value;
 			}
+		}
+
+		/// <summary>
+		/// Called each time the box gets focus; the whole text is selected so typing replaces it.
+		/// </summary>
+		protected virtual void DoSelectAllOnGotFocus()
+		{
+			SelectAll();
+		}
+
+		/// <summary>
+		/// Called when the inner box is double-clicked.
+		/// </summary>
+		protected virtual void DoDoubleClick()
+		{
+		}
+
+		/// <summary>
+		/// Whether the box is read-only for every purpose; subclasses that set IsReadOnly only to
+		/// stop typing return false here.
+		/// </summary>
+		protected virtual bool GetRealIsReadOnly()
+		{
+			return IsReadOnly;
+		}
+
+		private string hhHint;
+		/// <summary>
+		/// 旧窗体里使用的提示文本（截断前的完整标题）。
+		/// </summary>
+		public string HHHint
+		{
+			get
+			{
+				return hhHint;
+			}
+			set
+			{
+				hhHint = value;
+			}
+		}
+
+		private string typeName;
+		/// <summary>
+		/// Type name of the edit; DoTypeNameChanged runs only when the name really changes.
+		/// </summary>
+		public string TypeName
+		{
+			get
+			{
+				return typeName;
+			}
+			set
+			{
+				if (typeName != value)
+				{
+					typeName = value;
+					DoTypeNameChanged();
+				}
+			}
+		}
+
+		protected virtual void DoTypeNameChanged()
+		{
 		}
 	}
 }
