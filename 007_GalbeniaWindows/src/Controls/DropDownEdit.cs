@@ -114,13 +114,15 @@ namespace Galbenia.Windows.Controls
 
 		/// <summary>
 		/// 选中项的序号，-1 表示未选中。设置时显示该项的文本，但不触发 Change 事件。
+		/// The index is kept even when no such item exists yet, because markup sets it before the
+		/// items are added.
 		/// </summary>
 		public int SelectedIndex
 		{
 			get { return selectedIndex; }
 			set
 			{
-				selectedIndex = (value >= 0 && value < items.Count) ? value : -1;
+				selectedIndex = value;
 				RefreshSelectedText();
 			}
 		}
@@ -130,7 +132,7 @@ namespace Galbenia.Windows.Controls
 		/// </summary>
 		public object SelectedItem
 		{
-			get { return selectedIndex >= 0 ? items[selectedIndex].Data : null; }
+			get { return (selectedIndex >= 0 && selectedIndex < items.Count) ? items[selectedIndex].Data : null; }
 		}
 
 		public override object Value
@@ -228,10 +230,10 @@ namespace Galbenia.Windows.Controls
 			{
 				listBox.Items.Add(new ListBoxItem { Content = item.Text });
 			}
-			listBox.SelectedIndex = selectedIndex;
-			if (selectedIndex >= 0)
+			listBox.SelectedIndex = selectedIndex < items.Count ? selectedIndex : -1;
+			if (listBox.SelectedIndex >= 0)
 			{
-				listBox.ScrollIntoView(listBox.Items[selectedIndex]);
+				listBox.ScrollIntoView(listBox.SelectedItem);
 			}
 		}
 

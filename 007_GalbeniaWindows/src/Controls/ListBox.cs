@@ -31,8 +31,8 @@ namespace Galbenia.Windows.Controls
 
 			// Assumes the template part is an InnerListBox; anything else fails on the next line.
 			listBox = innerControl as InnerListBox;
+			// Also attaches the selection handler.
 			DoInitElements();
-			listBox.SelectionChanged += ListBox_SelectionChanged;
 			listBox.MouseLeftButtonUp += ListBox_MouseLeftButtonUp;
 
 			RefreshStyle();
@@ -103,13 +103,15 @@ namespace Galbenia.Windows.Controls
 
 		/// <summary>
 		/// 选中项的序号，-1 表示未选中。设置时不触发 Change 事件。
+		/// Before the template is applied the index is kept as given, since markup sets it before
+		/// the items are added.
 		/// </summary>
 		public int SelectedIndex
 		{
 			get { return selectedIndex; }
 			set
 			{
-				selectedIndex = (value >= 0 && value < Items.Count) ? value : -1;
+				selectedIndex = (listBox == null || (value >= 0 && value < Items.Count)) ? value : -1;
 				if (listBox != null)
 				{
 					listBox.SelectionChanged -= ListBox_SelectionChanged;
