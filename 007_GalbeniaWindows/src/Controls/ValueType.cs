@@ -1,15 +1,20 @@
 namespace Galbenia.Windows.Controls {
     /// <summary>
-    /// 日期控件的值的类型
+    /// 控件值的类型
     /// </summary>
     public enum ValueType {
         /// <summary>
-        /// DateTime
+        /// 控件自己的类型（日期控件为日期）
         /// </summary>
         Default,
 
         /// <summary>
-        /// 日期文字
+        /// 日期
+        /// </summary>
+        Date,
+
+        /// <summary>
+        /// 字符串
         /// </summary>
         String
     }
