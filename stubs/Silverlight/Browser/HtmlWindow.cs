@@ -84,7 +84,17 @@ namespace System.Windows.Browser
                             continue;
                         }
 
-                        object[] attributes = candidate.GetCustomAttributes(typeof(ProgIdAttribute), false);
+                        object[] attributes;
+                        try
+                        {
+                            attributes = candidate.GetCustomAttributes(typeof(ProgIdAttribute), false);
+                        }
+                        catch (Exception)
+                        {
+                            // A type whose attributes need an assembly that is not here (WPF under
+                            // Mono) is no ActiveX stand-in.
+                            continue;
+                        }
                         if (attributes.Length > 0)
                         {
                             progIds[((ProgIdAttribute)attributes[0]).Value] = candidate;

@@ -23,7 +23,7 @@ namespace Galbenia.Windows.Controls.Primitives {
         public LoadingSpin() {
             InitializeComponent();
             intervalTimer.Completed += OnIntervalTimerCompleted;
-            animations = new List<Storyboard> { CycleAnimation0, CycleAnimation1, CycleAnimation2, CycleAnimation3, CycleAnimation4, CycleAnimation5, CycleAnimation6, CycleAnimation7, CycleAnimation8, CycleAnimation9 };
+            animations = new List<Storyboard> { (Storyboard)Resources["CycleAnimation0"], (Storyboard)Resources["CycleAnimation1"], (Storyboard)Resources["CycleAnimation2"], (Storyboard)Resources["CycleAnimation3"], (Storyboard)Resources["CycleAnimation4"], (Storyboard)Resources["CycleAnimation5"], (Storyboard)Resources["CycleAnimation6"], (Storyboard)Resources["CycleAnimation7"], (Storyboard)Resources["CycleAnimation8"], (Storyboard)Resources["CycleAnimation9"] };
         }
 
         private void OnIntervalTimerCompleted(object sender, EventArgs e) {
