@@ -3,7 +3,6 @@ using Galbenia.Windows.Controls;
 using System.Windows;
 using Galbenia.Windows.Controls.Primitives;
 using Galbenia.Windows.Common;
-using Galbenia.Windows.Controls.Common;
 using System.Windows.Controls;
 
 namespace Galbenia.Windows.Controls

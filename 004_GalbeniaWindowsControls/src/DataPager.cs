@@ -12,7 +12,6 @@ namespace Galbenia.Windows.Controls {
     using Galbenia.Collections;
     using Galbenia.Net;
     using Galbenia.Web.Script.Proxy;
-    using Galbenia.Windows.Controls.Extensions;
     using Galbenia.Windows.Controls.Primitives;
     using Galbenia.Windows.Resources;
 

@@ -7,7 +7,6 @@ using System.Windows.Resources;
 using Galbenia.Windows.Common;
 using System.Windows.Controls.Primitives;
 using Galbenia.Windows.Controls.Primitives;
-using SLVisifire.Resource;
 
 namespace Galbenia.Windows.Controls
 {

@@ -6,8 +6,6 @@ using System.Windows.Resources;
 using Galbenia.Windows.Common;
 using System.Windows.Controls.Primitives;
 using Galbenia.Windows.Controls.Primitives;
-using SLVisifire.Resource;
-using Galbenia.Windows.Controls.Input;
 
 namespace Galbenia.Windows.Controls
 {

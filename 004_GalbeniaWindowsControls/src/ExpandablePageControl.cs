@@ -2,7 +2,6 @@ namespace Galbenia.Windows.Controls {
     using Galbenia.Collections;
     using Galbenia.Windows.Common;
     using Galbenia.Windows.Controls.Primitives;
-    using Galbenia.Windows.Design;
     using System;
     using System.Collections;
     using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Galbenia.Common;
-using Galbenia.Silverlight.Services;
 using System.Windows.Browser;
 using Galbenia.Windows.Controls;
 using System.Windows;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using Galbenia.ExceptionHandles;
 using Galbenia.Windows.Controls;
 using Galbenia.Common;
-using Galbenia.Data.QueryCommons;
 
 namespace Galbenia.Windows.Controls
 {

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using Galbenia.Common;
 using Galbenia.Net;
-using Galbenia.Silverlight;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls.Primitives;
 

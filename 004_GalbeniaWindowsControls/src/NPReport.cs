@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Browser;
 using System.Windows.Controls;
-using Galbenia.Silverlight;
 
 namespace Galbenia.Windows.Controls
 {

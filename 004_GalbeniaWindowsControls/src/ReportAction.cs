@@ -2,19 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Galbenia.Collections;
-using Galbenia.Effects;
-using Galbenia.Silverlight;
 using Galbenia.Windows.Common;
-using Galbenia.Windows.Controls.Resources;
-using SLVisifire.Charts;
 using Galbenia.Net;
-using Galbenia.Windows.Controls.Web;
-using Galbenia.Silverlight.Web;
-using Galbenia.Services;
-using Galbenia.Silverlight.Authentication;
-using Galbenia.Silverlight.Data;
-using Galbenia.Windows.Controls.ServiceProxies;
-using Galbenia.Silverlight.ThirdParty.SVGHelper;
 
 namespace Galbenia.Windows.Controls {
   /// <summary>

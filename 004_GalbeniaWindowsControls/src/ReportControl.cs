@@ -1,10 +1,8 @@
 using System.Windows;
 using Galbenia.Common;
 using System.Windows.Controls;
-using Galbenia.Data.QueryCommons;
 using System.Windows.Browser;
 using Galbenia.Windows.Controls.Primitives;
-using SilverlightAssistant;
 
 namespace Galbenia.Windows.Controls
 {

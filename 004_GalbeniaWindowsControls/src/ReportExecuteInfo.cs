@@ -1,6 +1,4 @@
 using Galbenia.Collections;
-using Galbenia.Silverlight;
-using Galbenia.Silverlight.ThirdParty.SVGHelper;
 using Galbenia.Windows.Common;
 
 namespace Galbenia.Windows.Controls {

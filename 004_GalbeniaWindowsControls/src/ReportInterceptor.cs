@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Galbenia.Collections;
-using Galbenia.Loader;
 using Galbenia.Windows.Common;
 using Galbenia.Common;
 

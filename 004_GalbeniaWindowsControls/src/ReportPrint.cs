@@ -2,13 +2,9 @@ using System;
 using System.Windows;
 using System.Windows.Browser;
 using Galbenia.Common;
-using Galbenia.Windows.Controls.Binding;
-using Galbenia.Windows.Binding;
 using Galbenia.Windows.Common;
 
 using Galbenia.Windows.Controls;
-using Galbenia.Windows.Controls.Data;
-using Galbenia.Windows.Controls.Design;
 using Galbenia.Windows.Controls.Primitives; 
 namespace Galbenia.Windows.Controls
 { 

@@ -6,7 +6,6 @@ namespace Galbenia.Windows.Controls {
     using System.Windows.Ink;
     using System.Windows.Media.Animation;
 
-    using Galbenia.Windows.Controls.Common;
     using Galbenia.Windows.Controls.Primitives;
     using Galbenia.Windows.Common;
 

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
 
-using Galbenia.Windows.Controls.Common;
 
 namespace Galbenia.Windows.Controls.Primitives
 {

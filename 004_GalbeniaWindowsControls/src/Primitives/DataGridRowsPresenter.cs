@@ -4,9 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Galbenia.Windows.Common;
 
-using Galbenia.Windows.Controls.Common;
 using Galbenia.Windows.Controls;
-using Galbenia.Windows.Interactivity;
 
 namespace Galbenia.Windows.Controls.Primitives
 {

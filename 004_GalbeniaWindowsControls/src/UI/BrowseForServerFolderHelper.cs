@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Galbenia.ComponentModel;
 using Galbenia.Web.Script.Proxy;
 using Galbenia.Collections;
 using Galbenia.Net;

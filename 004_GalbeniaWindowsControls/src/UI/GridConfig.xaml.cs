@@ -2,12 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-using Galbenia.Windows.UI;
-using Galbenia.Windows.UI.Macros;
-using Galbenia.Windows.UI.Events;
 using Galbenia.Windows.Common;
 using Galbenia.Collections;
-using Galbenia.Windows.Collections;
 
 namespace Galbenia.Windows.Controls.UI {
 	public partial class GridConfig : Form {
