@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Browser;
-using Galbenia.Silverlight;
 
 namespace Galbenia.BaseOcx.Common
 {

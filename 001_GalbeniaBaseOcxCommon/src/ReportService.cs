@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Browser;
-using Galbenia.Silverlight;
 
 namespace Galbenia.BaseOcx.Common
 {
