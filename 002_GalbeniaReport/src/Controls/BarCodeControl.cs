@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Controls.Primitives;
-using Galbenia.Report.Events;
 using Galbenia.Report.Elements;
 using Galbenia.Report.Themes;
 using Galbenia.Report.Toolkit.BarCode;

@@ -1,5 +1,4 @@
 using System.Windows;
-using Galbenia.Report.Data;
 using Galbenia.Report.Elements;
 
 namespace Galbenia.Report.Controls

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Galbenia.Report.BusinessLayer;
 using Galbenia.Report.Elements;
 using Galbenia.Report.Controls;
 using System.Windows.Threading;

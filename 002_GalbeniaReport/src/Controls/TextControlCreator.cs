@@ -1,6 +1,5 @@
 using Galbenia.Report.Elements;
 using System.Windows.Controls;
-using Galbenia.Report.Elements.Internal;
 using Galbenia.Report.Kernel;
 using Galbenia.Report.Common;
 

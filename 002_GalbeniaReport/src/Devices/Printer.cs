@@ -7,7 +7,6 @@ using Point = System.Windows.Point;
 using Rect = System.Windows.Rect;
 using Galbenia.Windows.Common;
 using Galbenia.Report.Controls.Internal;
-using Galbenia.Resources;
 
 namespace  Galbenia.Report.Devices
 {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.IO;
 using System.Text.RegularExpressions;
-using Galbenia.Report.Encode;
 using Galbenia.Report.Controls;
 using Galbenia.Windows.Common;
 using Galbenia.Report.Common;

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using Galbenia.Data;
-using Galbenia.Drawing;
 using Galbenia.Report.Common;
 using Galbenia.Report.Devices;
 using Galbenia.Report.Kernel;
-using Galbenia.Report.Localization;
 using Galbenia.Report.Toolkit.BarCode;
 using Galbenia.Serialization.Xml;
 

@@ -2,7 +2,6 @@ namespace Galbenia.Report.Elements
 {
     using System;
 
-    using Galbenia.Report.Dialogs;
     using Galbenia.Report.Kernel;
     using Galbenia.Serialization.Xml;
     using Galbenia.Windows.Common;

@@ -1,7 +1,6 @@
 using System.Windows;
 using Galbenia.Data;
 using Galbenia.Report.Kernel;
-using Galbenia.Application;
 using Galbenia.Serialization.Xml;
 
 namespace Galbenia.Report.Elements

@@ -3,10 +3,8 @@ namespace Galbenia.Report.Elements
     using System.ComponentModel;
     using System.Xml.Serialization;
     using Galbenia.Report.Devices;
-    using Galbenia.Report.Elements.UI;
     using Galbenia.Report.UI;
     using Galbenia.Serialization.Xml;
-    using DefaultValueAttribute = Galbenia.Serialization.Xml.DefaultValueAttribute;
     using Galbenia.Report.Controls;
 
     /// <summary>

@@ -5,7 +5,6 @@ namespace Galbenia.Report.Elements
     using System.Xml.Serialization;
     using Galbenia.Report.Devices;
     using Galbenia.Serialization.Xml;
-    using DefaultValueAttribute = Galbenia.Serialization.Xml.DefaultValueAttribute;
     using Galbenia.Report.Controls;
 
     /// <summary>

@@ -6,19 +6,14 @@ namespace Galbenia.Report.Kernel {
     using Galbenia.Collections;
     using Galbenia.Data;
     using Galbenia.Report.Elements;
-    using Galbenia.Report.Common.ValueObject;
     using Galbenia.Serialization.Xml;
     using Galbenia.Windows;
     using Galbenia.Windows.Common;
     using Galbenia.Windows.Controls;
-    using Galbenia.Windows.Controls.Resources;
     using System.Windows.Controls;
     using Galbenia.Windows.Controls.Chart;
     using System.Text;
-    using Galbenia.Report.Excel;
     using Galbenia.Report.Common;
-    using Galbenia.Silverlight;
-    using Galbenia.Report.ValueObject;
 
 	/// <summary>
 	/// 打印接口模块（此接口是被顶层控件调用的接口规范，必须保证接口的兼容性）

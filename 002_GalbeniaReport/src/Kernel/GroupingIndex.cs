@@ -1,6 +1,4 @@
-using Galbenia.Orm;
 using Galbenia.Data;
-using Galbenia.Aop;
 using Galbenia.Report.Elements;
 using Galbenia.Serialization;
 

@@ -1,7 +1,5 @@
 using System;
 
-using Galbenia.Drawing;
-using Galbenia.Report.Kernel.Expression;
 using Galbenia.Report.Elements;
 
 namespace Galbenia.Report.Kernel

@@ -6,13 +6,8 @@ using Galbenia.Silverlight.Extensions;
 
 using Galbenia.Report.Elements;
 using Galbenia.Report.Common.Expression.AST;
-using Galbenia.Report.Common.Expression.Evalute;
-using Galbenia.Report.UI.Internal;
-using Galbenia.Report.Kernel.Printing;
 using Galbenia.Serialization.Xml;
 
-using Galbenia.Report.Vml.TreeMap;
-using Galbenia.Report.Exceptions;
 
 namespace Galbenia.Report.Kernel
 {

@@ -1,9 +1,6 @@
 using System;
 using Galbenia.Report.Elements;
 using Galbenia.Data;
-using Galbenia.Report.BusinessLayer;
-using Galbenia.Report.Resources;
-using Galbenia.Report.Core;
 using System.Windows;
 using Galbenia.Windows.Common;
 using Galbenia.Report.Devices;

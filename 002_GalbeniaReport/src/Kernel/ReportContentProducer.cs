@@ -9,7 +9,6 @@ using Galbenia.Report.Devices;
 using System.Windows.Ink;
 using System.Windows;
 using Galbenia.Windows.Common;
-using Galbenia.Report.IO;
 
 namespace Galbenia.Report.Kernel
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using Galbenia.Collections;
 using Galbenia.Common;
 using Galbenia.Data;
-using Galbenia.Report.Common.Resource;
 using Galbenia.Report.Elements;
 using Galbenia.Report.Kernel;
 using Galbenia.Windows.Controls;

@@ -3,7 +3,6 @@ using Galbenia.Windows.Controls;
 using Galbenia.Report.Controls.Internal;
 using Galbenia.Collections;
 using Galbenia.Report.Controls;
-using Galbenia.Resources;
 using Galbenia.Report.Devices;
 using System.Collections;
 using Galbenia.Report.Common;
@@ -13,8 +12,6 @@ using Galbenia.Report.Elements;
 using Galbenia.Report.Kernel;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using Galbenia.Windows.Core;
-using Galbenia.Report.Data;
 
 namespace Galbenia.Report.Themes
 {

@@ -11,8 +11,6 @@ using Galbenia.Report.Kernel;
 
 using Galbenia.Silverlight.Extensions;
 using Galbenia.Report.Controls.Internal;
-using Galbenia.Report.UI.Internal;
-using Galbenia.Silverlight.Common;
 using Galbenia.Report.UI;
 
 using Galbenia.Windows.Common;

@@ -16,7 +16,6 @@ using Galbenia.Report.Controls.CustomEvent;
 using Galbenia.Report.Kernel;
 using Galbenia.Serialization;
 using Galbenia.Serialization.Xml;
-using Galbenia.Report.User;
 using Galbenia.Common;
 using MessageBox = Galbenia.Windows.Common.MessageBox;
 

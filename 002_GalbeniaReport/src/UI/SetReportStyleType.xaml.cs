@@ -5,7 +5,6 @@ using System.Windows.Media.Animation;
 using Galbenia.Report.Elements;
 using Galbenia.Report.Kernel;
 using Galbenia.Windows.Controls;
-using Galbenia.Windows.Controls.Extensions;
 
 namespace Galbenia.Report.UI
 {

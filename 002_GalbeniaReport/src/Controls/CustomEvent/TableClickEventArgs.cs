@@ -1,6 +1,4 @@
-using Galbenia.Report.Data;
 using Galbenia.Report.Elements;
-using Galbenia.Windows.Controls.Ribbon;
 
 namespace Galbenia.Report.Controls.CustomEvent
 {
