@@ -8,6 +8,7 @@ using Galbenia.Report.Elements;
 using Galbenia.Report.UI;
 using Galbenia.Serialization.Xml;
 using System.IO;
+using Galbenia.Documents.Excel;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls;
 using Galbenia.Windows.Controls.Primitives;

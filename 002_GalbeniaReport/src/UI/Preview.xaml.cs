@@ -9,6 +9,7 @@ using System.Windows.Input;
 using Galbenia.Windows.Common;
 using System.Linq;
 using Galbenia.Data;
+using Galbenia.Documents.Excel;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Controls.Primitives;
