@@ -35,7 +35,7 @@ namespace Galbenia.Windows.Controls
         /// </summary>
         protected override ToggleButton CreateElement()
         {
-            return new CheckBox();
+            return new System.Windows.Controls.CheckBox();
         }
 
         /// <summary>

@@ -63,7 +63,7 @@ namespace Galbenia.Windows.Controls
                         object obj = dataSource[i];
                         if (obj is IHashObject)
                         {
-                            dataSource[i] = EntityManager.GetEntity(
+                            dataSource[i] = TypeManager.GetEntity(
                                 DataSourceItemType, obj, true);
                         }
                     }
@@ -75,7 +75,7 @@ namespace Galbenia.Windows.Controls
         internal Type DataSourceItemType { get; set; }
         internal IHashObject CreateRecord()
         {
-            return EntityManager.GetEntity(DataSourceItemType, null, false);
+            return TypeManager.GetEntity(DataSourceItemType, null, false);
         }
 
         public object GetRecord(int rowIndex)

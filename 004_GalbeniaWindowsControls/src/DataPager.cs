@@ -14,6 +14,7 @@ namespace Galbenia.Windows.Controls {
     using Galbenia.Web.Script.Proxy;
     using Galbenia.Windows.Controls.Primitives;
     using Galbenia.Windows.Resources;
+    using ButtonBase = System.Windows.Controls.Primitives.ButtonBase;
 
     [TemplatePart(Name = DATAPAGER_elementSummaryTextBlock, Type = typeof(TextBlock))]
     [TemplatePart(Name = DATAPAGER_elementNumericButtonPanel, Type = typeof(Panel))]

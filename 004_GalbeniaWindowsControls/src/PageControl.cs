@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls.Primitives;
+using TabItem = Galbenia.Windows.Controls.Primitives.TabItem;
 
 namespace Galbenia.Windows.Controls
 {

@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls.Primitives;
+using TabItem = Galbenia.Windows.Controls.Primitives.TabItem;
 using GalbeniaColl = Galbenia.Collections;
 namespace Galbenia.Windows.Controls
 {

@@ -32,7 +32,7 @@ namespace Galbenia.Windows.Controls
         /// </summary>
         protected override ToggleButton CreateElement()
         {
-            return new RadioButton() { GroupName = groupName };
+            return new System.Windows.Controls.RadioButton() { GroupName = groupName };
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using Galbenia.Windows.Controls.Primitives;
+using TabItem = Galbenia.Windows.Controls.Primitives.TabItem;
 
 namespace Galbenia.Windows.Controls
 {

@@ -8,6 +8,7 @@ using System.Linq;
 using Galbenia.Collections;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls.Primitives;
+using TreeViewItem = Galbenia.Windows.Controls.Primitives.TreeViewItem;
 
 namespace Galbenia.Windows.Controls
 {

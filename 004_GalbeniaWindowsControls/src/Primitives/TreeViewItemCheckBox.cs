@@ -18,7 +18,7 @@ namespace Galbenia.Windows.Controls.Primitives
     [TemplateVisualState(GroupName = "ValidationStates", Name = "InvalidFocused")]
     [TemplateVisualState(GroupName = "ValidationStates", Name = "InvalidUnfocused")]
     [TemplateVisualState(GroupName = "CheckStates", Name = "Unchecked")]
-    public sealed class TreeViewItemCheckBox : CheckBox
+    public sealed class TreeViewItemCheckBox : System.Windows.Controls.CheckBox
     {
         private TreeViewItem _parent;
 

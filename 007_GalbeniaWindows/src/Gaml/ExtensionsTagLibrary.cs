@@ -3,8 +3,8 @@ using Galbenia.Silverlight.Extensions;
 namespace Galbenia.Windows.Gaml
 {
     /// <summary>
-    /// Tag library for the extended controls under the prefix "cx". Its third constructor argument
-    /// differs from the one the core library passes.
+    /// Tag library for the extended controls under the prefix "cx". The extended controls build
+    /// into the same assembly as the core library, so both pass the same assembly argument.
     /// </summary>
     internal class ExtensionsTagLibrary : TagLibrary
     {
@@ -31,7 +31,7 @@ namespace Galbenia.Windows.Gaml
         /// Tags here are registered by name only, so the compiler does not tie these strings to any
         /// type.
         /// </summary>
-        public ExtensionsTagLibrary() : base("cx", "Galbenia.Windows.Controls", "Galbenia.Windows.Controls.Extensions")
+        public ExtensionsTagLibrary() : base("cx", "Galbenia.Windows.Controls", "Galbenia.Windows.Controls")
         {
             RegisterTag("Column");
             RegisterTag("TextColumn");
@@ -85,7 +85,7 @@ namespace Galbenia.Windows.Gaml
             RegisterTag("ToolBar");
             RegisterTag("ToolBarItem");
             RegisterTag("ToolBarButton");
-            RegisterTag("ToolBarSeperator");
+            RegisterTag("ToolBarSeparator");
             RegisterTag("DataGridAttach");
             RegisterTag("MenuBarAttach");
             RegisterTag("Attach");
