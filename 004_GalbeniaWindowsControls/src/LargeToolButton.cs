@@ -49,7 +49,7 @@ namespace Galbenia.Windows.Controls
             {
                 StackPanel buttonContent = new StackPanel();
 
-                Image iconImage = CreateIconImage();
+                System.Windows.Controls.Image iconImage = CreateIconImage();
                 iconImage.Margin = new Thickness(0, 0, 0, 1);
                 buttonContent.Children.Add(iconImage);
 
@@ -72,9 +72,9 @@ namespace Galbenia.Windows.Controls
         /// <summary>
         /// The icon is shown at 24 by 24 without stretching, centred in the button.
         /// </summary>
-        private Image CreateIconImage()
+        private System.Windows.Controls.Image CreateIconImage()
         {
-            return new Image()
+            return new System.Windows.Controls.Image()
             {
                 Stretch = Stretch.None,
                 Width = 24,

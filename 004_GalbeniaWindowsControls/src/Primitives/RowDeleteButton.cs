@@ -18,7 +18,7 @@ namespace Galbenia.Windows.Controls.Primitives
 
             // The template must supply an Image named Icon. If it is missing or of another type,
             // the cast or the Source assignment throws.
-            Image img = (Image)this.GetTemplateChild("Icon");
+            System.Windows.Controls.Image img = (System.Windows.Controls.Image)this.GetTemplateChild("Icon");
             img.Source = Common.UIUtils.GetImageSource(typeof(RowDeleteButton),
                 "Themes/DataGrid/rowDelete.png");
         }

@@ -11,8 +11,8 @@ namespace Galbenia.Windows.Controls.Primitives
     /// </summary>
     public class TabNavButtons : Control
     {
-        private ButtonBase prevButton;
-        private ButtonBase nextButton;
+        private System.Windows.Controls.Primitives.ButtonBase prevButton;
+        private System.Windows.Controls.Primitives.ButtonBase nextButton;
 
         /// <summary>
         /// 初始化<see cref="Galbenia.Windows.Controls.Primitives.TabNavButtons"/>类的新实例。
@@ -29,12 +29,12 @@ namespace Galbenia.Windows.Controls.Primitives
         {
             base.OnApplyTemplate();
 
-            // The template must supply both buttons as ButtonBase, otherwise setting Tag fails.
-            this.prevButton = (ButtonBase)this.GetTemplateChild("PrevButton");
+            // The template must supply both buttons as System.Windows.Controls.Primitives.ButtonBase, otherwise setting Tag fails.
+            this.prevButton = (System.Windows.Controls.Primitives.ButtonBase)this.GetTemplateChild("PrevButton");
             // Tag records the direction: false means previous and true means next. Button_Click
             // casts Tag back to bool, so storing anything else in Tag makes clicks throw.
             this.prevButton.Tag = false;
-            this.nextButton = (ButtonBase)this.GetTemplateChild("NextButton");
+            this.nextButton = (System.Windows.Controls.Primitives.ButtonBase)this.GetTemplateChild("NextButton");
             this.nextButton.Tag = true;
 
             this.prevButton.Click += new RoutedEventHandler(this.Button_Click);
@@ -44,7 +44,7 @@ namespace Galbenia.Windows.Controls.Primitives
         /// <summary>
         /// 获取<see cref="Galbenia.Windows.Controls.Primitives.TabNavButtons"/>类的“向前”按钮。
         /// </summary>
-        public ButtonBase PrevButton
+        public System.Windows.Controls.Primitives.ButtonBase PrevButton
         {
             // Null until the template has been applied.
             get
@@ -56,7 +56,7 @@ namespace Galbenia.Windows.Controls.Primitives
         /// <summary>
         /// 获取<see cref="Galbenia.Windows.Controls.Primitives.TabNavButtons"/>类的“向后”按钮。
         /// </summary>
-        public ButtonBase NextButton
+        public System.Windows.Controls.Primitives.ButtonBase NextButton
         {
             get
             {
@@ -73,7 +73,7 @@ namespace Galbenia.Windows.Controls.Primitives
             EventHandler<TabNavButtonClickEventArgs> handler = this.ButtonClick;
             if (handler != null)
             {
-                handler(this, new TabNavButtonClickEventArgs((bool)((FrameworkElement)(sender as ButtonBase)).Tag));
+                handler(this, new TabNavButtonClickEventArgs((bool)((FrameworkElement)(sender as System.Windows.Controls.Primitives.ButtonBase)).Tag));
             }
         }
 

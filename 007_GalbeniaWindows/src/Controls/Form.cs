@@ -865,5 +865,102 @@ namespace Galbenia.Windows.Controls {
         }
 
         #endregion
+
+        #region 004
+
+        /// <summary>
+        /// 页面再次显示时（例如切换到它所在的选项卡）重新计算界面生成所用的时间：从此刻到界面重新布局完毕；子窗体一并重新计算。
+        /// </summary>
+        public void RecalculateElapsedTime() {
+            int startTickCount = Environment.TickCount;
+            Dispatcher.BeginInvoke(new Action(() => {
+                ClientElapsedUI = Environment.TickCount - startTickCount;
+            }), System.Windows.Threading.DispatcherPriority.Loaded);
+            foreach (Form child in childForms) {
+                child.RecalculateElapsedTime();
+            }
+        }
+
+        /// <summary>
+        /// 焦点移到 parent 中：焦点控件已在其中时不变，否则移到其中第一个可获得焦点的控件。
+        /// </summary>
+        public void CheckFocusControls(DependencyObject parent) {
+            if (parent == null) return;
+            if (focusedControl is DependencyObject && IsInside((DependencyObject)focusedControl, parent)
+                && focusedControl.CanFocus && focusedControl.Focus()) {
+                return;
+            }
+            foreach (IControl control in controls) {
+                if (control is DependencyObject && IsInside((DependencyObject)control, parent)
+                    && control.CanFocus && control.IsVisible && control.IsEnabled && control.IsTabStop && control.Focus()) {
+                    return;
+                }
+            }
+        }
+
+        private static bool IsInside(DependencyObject element, DependencyObject parent) {
+            for (DependencyObject d = element; d != null; d = LogicalTreeHelper.GetParent(d) ?? (d is Visual ? VisualTreeHelper.GetParent(d) : null)) {
+                if (d == parent) return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// 按布局树在 panel 中排列控件：节点的控件移到 panel 中，按节点设置标签和可见性；
+        /// applyProperties 时再按节点的 Properties 设置控件的属性。容器节点的子节点排在该容器中。
+        /// </summary>
+        public void ApplyConfig(ItemsControl panel, System.Collections.IList childNodes, bool applyProperties) {
+            if (childNodes == null) return;
+            foreach (ControlNode node in childNodes) {
+                UIElement element = node.Control as UIElement;
+                if (element == null) continue;
+                DependencyObject oldParent = LogicalTreeHelper.GetParent(element);
+                if (oldParent is ItemsControl) {
+                    ((ItemsControl)oldParent).Items.Remove(element);
+                }
+                else if (oldParent is Panel) {
+                    ((Panel)oldParent).Children.Remove(element);
+                }
+                panel.Items.Add(element);
+                if (node.Label != null && element is ILabeledControl) {
+                    ((ILabeledControl)element).Label = node.Label;
+                }
+                if (node.IsVisible.HasValue) {
+                    node.Control.IsVisible = node.IsVisible.Value;
+                }
+                if (applyProperties && node.Properties != null) {
+                    foreach (string key in node.Properties.Keys) {
+                        PropertyInfo property = element.GetType().GetProperty(key);
+                        if (property != null && property.CanWrite) {
+                            property.SetValue(element, node.Properties[key], null);
+                        }
+                    }
+                }
+                if (node.ControlKind == ControlKind.Container && element is ItemsControl) {
+                    ApplyConfig((ItemsControl)element, node.ChildNodes, applyProperties);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 按系统快捷键设置（ClientSettings.SystemShortcutCollection）设置本窗体控件的快捷键：
+        /// 路径从本窗体的 Url 起、以控件名止的设置，赋给该控件的 Shortcut 属性。
+        /// </summary>
+        public void InitSystemShortcut() {
+            SystemShortcutCollection collection = ClientSettings.SystemShortcutCollection;
+            if (collection == null) return;
+            foreach (SystemShortcut systemShortcut in collection) {
+                ControlName path = systemShortcut.ControlName;
+                if (path == null || path.Count < 2 || path[0] != Url) continue;
+                object control = FindControl(path[path.Count - 1]);
+                if (control == null) continue;
+                PropertyInfo property = control.GetType().GetProperty("Shortcut");
+                if (property != null && property.PropertyType == typeof(Shortcut) && property.CanWrite) {
+                    property.SetValue(control, systemShortcut.Shortcut, null);
+                }
+            }
+        }
+
+        #endregion
     }
 }

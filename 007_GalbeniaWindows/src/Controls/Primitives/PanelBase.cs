@@ -301,5 +301,17 @@ namespace Galbenia.Windows.Controls.Primitives {
                 base.IsTabStop = value;
             }
         }
+
+        #region 004
+
+        /// <summary>
+        /// 移除面板中的所有项目。
+        /// </summary>
+        public void Clear()
+        {
+            Items.Clear();
+        }
+
+        #endregion
     }
 }
