@@ -593,7 +593,7 @@ namespace Galbenia.Windows.Controls
         /// </summary>
         public void SaveImage()
         {
-            WriteableBitmap bitmap = new WriteableBitmap(this.chart, null);
+            WriteableBitmap bitmap = WriteableBitmap.Render(this.chart, null);
             if(bitmap != null)
             {
                 SaveFileDialog dialog=new SaveFileDialog();
@@ -620,7 +620,7 @@ namespace Galbenia.Windows.Controls
                 // is something to render.
                 this.ApplyTemplate();
             }
-            WriteableBitmap bitmap = new WriteableBitmap(this.chart, null);
+            WriteableBitmap bitmap = WriteableBitmap.Render(this.chart, null);
             Stream imgStream = GetImageStream(bitmap);
             byte[] imagebyte = new byte[imgStream.Length];
             imgStream.Read(imagebyte, 0, (int)imgStream.Length);

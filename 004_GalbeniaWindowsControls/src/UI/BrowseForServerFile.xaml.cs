@@ -86,7 +86,7 @@ namespace Galbenia.Windows.Controls.UI
         {
             foreach (IHashObject item in list)
             {
-                item["icon"] = @"/Galbenia.Windows.Controls.Extensions;component/UI/Common/file.png";
+                item["icon"] = @"/Galbenia.Windows.Controls;component/UI/Common/file.png";
             }
             gFiles.DataSource = list;
 

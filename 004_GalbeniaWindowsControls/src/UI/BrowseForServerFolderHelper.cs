@@ -98,7 +98,7 @@ namespace Galbenia.Windows.Controls.UI
                 TreeNode node = new TreeNode()
                 {
                     Text = (string)hashOjbect["text"],
-                    Icon = "/Galbenia.Windows.Controls.Extensions;component/UI/Common/folder.png",
+                    Icon = "/Galbenia.Windows.Controls;component/UI/Common/folder.png",
                     Data = hashOjbect,
                     NeedDynamicLoad = (bool)hashOjbect["hasSub"],
                 };

@@ -56,7 +56,7 @@ namespace Galbenia.Windows.Controls.UI
 				return;
 			}
 			_contentLoaded = true;
-			System.Windows.Application.LoadComponent(this, new Uri("/Galbenia.Windows.Controls.Extensions;component/UI/DataGrid/GridFilter.xaml", UriKind.Relative));
+			System.Windows.Application.LoadComponent(this, new Uri("/Galbenia.Windows.Controls;component/UI/DataGrid/GridFilter.xaml", UriKind.Relative));
 			this.edColumns = (DropDownEdit)base.FindName("edColumns");
 			this.pLike = (VPanel)base.FindName("pLike");
 			this.edValue = (TextEdit)base.FindName("edValue");
