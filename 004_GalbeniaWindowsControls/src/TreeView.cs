@@ -4,10 +4,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
+using System.Windows.Media;
+using System.Windows.Threading;
 using System.Linq;
 using Galbenia.Collections;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls.Primitives;
+using TreeViewItem = Galbenia.Windows.Controls.Primitives.TreeViewItem;
 
 namespace Galbenia.Windows.Controls
 {
