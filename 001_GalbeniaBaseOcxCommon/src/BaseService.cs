@@ -60,7 +60,7 @@ namespace Galbenia.BaseOcx.Common
             get
             {
                 ReportService service = new ReportService();
-                service.Init((ScriptObject)Service.GetProperty("ReportService"));
+                ((LocalService)service).Init((ScriptObject)Service.GetProperty("ReportService"));
                 return service;
             }
         }

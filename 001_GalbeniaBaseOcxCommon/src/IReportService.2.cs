@@ -52,10 +52,9 @@ namespace Galbenia.BaseOcx.Common
         String[] GetPrinterPapers(Int32 printerIndex);
 
         /// <summary>
-        /// Built from the host's "width;height" answer. Throws if the answer has fewer than two
-        /// parts.
+        /// The host's "width;height" answer, in hundredths of a millimetre.
         /// </summary>
-        Size GetPrinterPaperSize(Int32 printerIndex, Int32 paperIndex);
+        String GetPrinterPaperSize(Int32 printerIndex, Int32 paperIndex);
 
         void SetPrinterPaper(Int32 printerIndex, Int32 paperIndex);
 

@@ -26,8 +26,8 @@ namespace Galbenia.BaseOcx.Common
         Int32 GetPrinterIndex();
        
         /// <summary>
-        /// Names arrive as one ';'-separated list, with surrounding quotes stripped.
+        /// Names arrive as one ';'-separated list, passed on as the host gives it.
         /// </summary>
-        String[] GetPrinters();      
+        String GetPrinters();      
     }
 }

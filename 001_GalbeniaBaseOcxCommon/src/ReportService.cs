@@ -177,10 +177,10 @@ namespace Galbenia.BaseOcx.Common
             return (Int32)rs;
         }
 
-        public String[] GetPrinters()
+        public String GetPrinters()
         {
-            // The host returns one ';'-separated list. SplitString strips the quotes.
-            return SplitString((Service.Invoke("GetPrinters", new object[] { })).ToString(), ';');
+            // The host returns one ';'-separated list; the caller splits it.
+            return (Service.Invoke("GetPrinters", new object[] { })).ToString();
         }
 
         public void SaveDatasetToFile()
@@ -195,17 +195,11 @@ namespace Galbenia.BaseOcx.Common
             return SplitString((String)Service.Invoke("GetPrinterPapers", new object[] { printerIndex }), ';');
         }
 
-        public Size GetPrinterPaperSize(Int32 printerIndex, Int32 paperIndex)
+        public String GetPrinterPaperSize(Int32 printerIndex, Int32 paperIndex)
         {
-            // The host answers "width;height", so "210;297" gives Width 210 and Height 297. Fewer
-            // than two parts throws IndexOutOfRangeException. Decimal.Parse follows the current
-            // culture's number format.
-            String s = (Service.Invoke("GetPrinterPaperSize",new object[] {printerIndex, paperIndex })).ToString();
-            Size size = new Size();
-            String[] list = AppUtils.SplitString(s, ';');            
-            size.Width = Convert.ToDouble(Decimal.Parse(list[0]));
-            size.Height = Convert.ToDouble(Decimal.Parse(list[1]));
-            return size;
+            // The host answers "width;height" in hundredths of a millimetre, so A4 is
+            // "21000;29700"; the caller splits it.
+            return (Service.Invoke("GetPrinterPaperSize",new object[] {printerIndex, paperIndex })).ToString();
         }
 
         public void SetPrinterPaper(Int32 printerIndex, Int32 paperIndex)
@@ -417,6 +411,89 @@ namespace Galbenia.BaseOcx.Common
         public void SetIsTransparence(Boolean isTransparence)
         {
             Service.Invoke("SetIsTransparence", new object[] { isTransparence });
+        }
+
+        public Int32 MeasureEnglishCharHeight(Int32 printerIndex, String s, Int32 width, Boolean textWrapping)
+        {
+            Double height = (Double)Service.Invoke("MeasureEnglishCharHeight", new object[] { printerIndex, s, width, textWrapping });
+            return (Int32)height;
+        }
+
+        public String[] ConvertTemplate(String fileName, String templateName)
+        {
+            return SplitString(Service.Invoke("ConvertTemplate", new object[] { fileName, templateName }).ToString(), ';');
+        }
+
+        public void ShowHelp()
+        {
+            Service.Invoke("ShowHelp", new object[] { });
+        }
+
+        public void PosPrint(String moduleFileName, Boolean design, Int32 detailTableCount)
+        {
+            Service.Invoke("PosPrint", new object[] { moduleFileName, design, detailTableCount });
+        }
+
+        public void GalbeniaPosPrint(String moduleFileName, Boolean design, Int32 detailTableCount)
+        {
+            Service.Invoke("GalbeniaPosPrint", new object[] { moduleFileName, design, detailTableCount });
+        }
+
+        public void PosPreview(Int32 paperWidth, String moduleFileName, Int32 detailTableCount)
+        {
+            Service.Invoke("PosPreview", new object[] { paperWidth, moduleFileName, detailTableCount });
+        }
+
+        public void SetIsPosPrintLimit(Boolean isLimit, Boolean useGalbeniaPos)
+        {
+            Service.Invoke("SetIsPosPrintLimit", new object[] { isLimit, useGalbeniaPos });
+        }
+
+        public void SetPosPrintLimitTimes(Int32 times, Boolean useGalbeniaPos)
+        {
+            Service.Invoke("SetPosPrintLimitTimes", new object[] { times, useGalbeniaPos });
+        }
+
+        public Int32 GetPosPrintCount()
+        {
+            Double count = (Double)Service.Invoke("GetPosPrintCount", new object[] { });
+            return (Int32)count;
+        }
+
+        public void SetIsBarPrintLimit(Boolean isLimit)
+        {
+            Service.Invoke("SetIsBarPrintLimit", new object[] { isLimit });
+        }
+
+        public void SetBarPrintLimitTimes(Int32 times)
+        {
+            Service.Invoke("SetBarPrintLimitTimes", new object[] { times });
+        }
+
+        public Int32 GetBarcodePrintCount()
+        {
+            Double count = (Double)Service.Invoke("GetBarcodePrintCount", new object[] { });
+            return (Int32)count;
+        }
+
+        public void PrintBarcode(Int32 count)
+        {
+            Service.Invoke("PrintBarcode", new object[] { count });
+        }
+
+        public void BarcodeConfig()
+        {
+            Service.Invoke("BarcodeConfig", new object[] { });
+        }
+
+        /// <summary>
+        /// Binds the wrappers to the BaseService object the page hands over, so the next Instance
+        /// read gives the report service of that object.
+        /// </summary>
+        internal static new void Init(ScriptObject baseService)
+        {
+            Close();
+            BaseService.Init(baseService);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Galbenia.Report.Common
             try
             {
                 // A failure here is dropped so that logging can never interrupt the caller.
-                Kernel.ReportService.Instance.Log(message);               
+                ReportService.Instance.Log(message);               
             }
             catch (Exception ex)
             {
@@ -26,7 +26,7 @@ namespace Galbenia.Report.Common
         {
             try
             {
-                Kernel.ReportService.Instance.ProcessMessages();
+                ReportService.Instance.ProcessMessages();
             }
             catch (Exception ex) { }
         }
@@ -37,7 +37,7 @@ namespace Galbenia.Report.Common
 
         public void CopyTextToClipboard(string text)
         {
-            Kernel.ReportService.Instance.CopyTextToClipboard(text); 
+            ReportService.Instance.CopyTextToClipboard(text); 
         }
     }
 }

@@ -588,7 +588,7 @@ namespace Galbenia.Report.Elements
             if ((device.RenderState == RenderState.Design) && IsSelected)
                 device.FillRect("black", rect);
             else
-                device.FillRect(this.DefaultBackColor, rect);
+                device.FillRect(DefaultBackColor, rect);
             
             // Any failure while loading or decoding the image is ignored. The cell keeps only its
             // filled background.

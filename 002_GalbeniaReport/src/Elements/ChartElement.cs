@@ -67,12 +67,12 @@ namespace Galbenia.Report.Elements
             this.chartBytes = chartElement.chartBytes;
         }
 
-        private ChartMode mode = ChartMode.Histogram;
+        private ChartMode mode = ChartMode.Bar;
         /// <summary>
         /// Gets the chart mode.
         /// </summary>
         /// <value>The chart mode.</value>
-        [DefaultValue(ChartMode.Histogram)]
+        [DefaultValue(ChartMode.Bar)]
         public ChartMode Mode
         {
             get { return mode; }

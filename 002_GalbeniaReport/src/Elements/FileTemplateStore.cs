@@ -130,7 +130,7 @@ namespace Galbenia.Report.Elements
         {
             get
             {
-                return Galbenia.Report.Kernel.ReportService.Instance;
+                return Galbenia.BaseOcx.Common.ReportService.Instance;
             }
         }
 

@@ -1,6 +1,5 @@
 namespace Galbenia.Report.Elements
 {
-    using System.ComponentModel;
     using System.Xml.Serialization;
     using Galbenia.Report.Devices;
     using Galbenia.Report.UI;

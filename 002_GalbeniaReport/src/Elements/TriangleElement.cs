@@ -1,7 +1,6 @@
 namespace Galbenia.Report.Elements
 {
     using System;
-    using System.ComponentModel;
     using System.Xml.Serialization;
     using Galbenia.Report.Devices;
     using Galbenia.Serialization.Xml;

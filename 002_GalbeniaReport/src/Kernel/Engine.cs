@@ -11,12 +11,14 @@ using System.IO;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls;
 using Galbenia.Windows.Controls.Primitives;
+using System.Windows.Controls.Primitives;
 using System.Windows.Controls;
 using System.Windows;
 using System.Linq;
 using System.Windows.Browser;
 using Galbenia.Collections;
 using FontStyle = Galbenia.Report.Elements.FontStyle;
+using Page = Galbenia.Report.Elements.Page;
 
 namespace Galbenia.Report.Kernel
 {

@@ -9,9 +9,8 @@ namespace Galbenia.Report.Kernel {
     using Galbenia.Serialization.Xml;
     using Galbenia.Windows;
     using Galbenia.Windows.Common;
+    using MessageBox = Galbenia.Windows.Common.MessageBox;
     using Galbenia.Windows.Controls;
-    using System.Windows.Controls;
-    using Galbenia.Windows.Controls.Chart;
     using System.Text;
     using Galbenia.Report.Common;
 

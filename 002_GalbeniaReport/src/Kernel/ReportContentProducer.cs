@@ -4,7 +4,6 @@ using Galbenia.Report.Elements;
 using Galbenia.Data;
 using Galbenia.Report.Common;
 using System.Linq;
-using System.Windows.Controls;
 using Galbenia.Report.Devices;
 using System.Windows.Ink;
 using System.Windows;

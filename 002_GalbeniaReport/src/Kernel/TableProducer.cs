@@ -31,11 +31,12 @@ namespace Galbenia.Report.Kernel
         private VirtualPage contentPage;
 
         /// <summary>
-        /// Indexed by (int)BandKind and by (int)RowType. This assumes PageBodyHeader, PageDetail
-        /// and PageBodyFooter map to 0, 1 and 2 in that order, matching the order in which the
-        /// constructor fills the array.
+        /// Indexed by (int)RowType: 0 body header, 1 detail and 2 body footer, the order in which
+        /// the constructor fills the array. The body header and footer producers are also stored
+        /// under (int)BandKind.PageBodyHeader and (int)BandKind.PageBodyFooter, by which most of
+        /// this class reaches them; the detail producer is reached by RowType.BodyDetail.
         /// </summary>
-        private ContentRowsProducer[] rowsProducers = new ContentRowsProducer[3];
+        private ContentRowsProducer[] rowsProducers = new ContentRowsProducer[(int)BandKind.AutoDetect];
 
 
         private double tableTop;
@@ -73,6 +74,8 @@ namespace Galbenia.Report.Kernel
 			rowsProducers[0] = new ContentRowsProducer(context, BandKind.PageBodyHeader);
 			rowsProducers[1] = new ContentRowsProducer(context, BandKind.PageDetail);
             rowsProducers[2] = new ContentRowsProducer(context, BandKind.PageBodyFooter);
+            rowsProducers[(int)BandKind.PageBodyHeader] = rowsProducers[0];
+            rowsProducers[(int)BandKind.PageBodyFooter] = rowsProducers[2];
 
             InitContent();
 		}
@@ -647,7 +650,7 @@ namespace Galbenia.Report.Kernel
 
         private void UpdatePageVariables()
         {
-            var rowsProducer = rowsProducers[(int)(BandKind.PageDetail)];
+            var rowsProducer = rowsProducers[(int)(RowType.BodyDetail)];
             DataRowCollection allDetailDataRows = GetDetailDataRows();
             if (context.PageDetail.Elements.Count <= 0)
             {
@@ -705,7 +708,7 @@ namespace Galbenia.Report.Kernel
         }
         private void ProduceDetail()
 		{
-			ContentRowsProducer rowsProducer = rowsProducers[(int)BandKind.PageDetail];
+			ContentRowsProducer rowsProducer = rowsProducers[(int)RowType.BodyDetail];
             //计算页体区最大高度
 
 			rowsProducer.Top = TableBottom;
@@ -1037,14 +1040,14 @@ namespace Galbenia.Report.Kernel
 
 			UpdateLastPageRows(rowsProducers[(int)BandKind.PageBodyFooter].ProducedRows);
 			UpdateLastPageRows(rowsProducers[(int)BandKind.PageBodyHeader].ProducedRows);
-			UpdateLastPageRows(rowsProducers[(int)BandKind.PageDetail].ProducedRows);
+			UpdateLastPageRows(rowsProducers[(int)RowType.BodyDetail].ProducedRows);
 
 			UpdateHeaderLastRow();
 		}
 
 		private void UpdateHeaderLastRow()
 		{
-			if (rowsProducers[(int)BandKind.PageDetail].ProducedRows.Count != 0)
+			if (rowsProducers[(int)RowType.BodyDetail].ProducedRows.Count != 0)
 				return;
 
 			bool hasEmptyCell = false;

@@ -78,7 +78,7 @@ namespace Galbenia.Report.Common.Expression.AST
                 return _Value.ToShortDateString();
             }
             else
-                return Galbenia.Report.Common.Expression.ExpressionUtils.GetDateTimeLiteralString(this);
+                return ExpressionUtils.GetDateTimeLiteralString(this);
         }
 
         /// <summary>

@@ -1,0 +1,12 @@
+namespace Galbenia.Report.Controls
+{
+    /// <summary>
+    /// 排序方式
+    /// </summary>
+    public enum OrderType
+    {
+        None,
+        Asc,
+        Desc
+    }
+}
