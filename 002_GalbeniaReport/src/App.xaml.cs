@@ -27,7 +27,7 @@ namespace Galbenia.Report
             // Exposes the Facade to page script under the name "Facade"; registration must happen
             // before script calls it.
             HtmlPage.RegisterScriptableObject("Facade", new Facade());
-            ClientSettings.AddLanguagePack(LanguageKind.TC, typeof(App), "Resources/lang_tc.ini");
+            ClientSettings.AddLanguagePack(LanguageKind.TraditionalChinese, typeof(App), "Resources/lang_tc.ini");
 
         }
 

@@ -6,6 +6,7 @@ using Galbenia.Report.Elements;
 using Galbenia.Report.Themes;
 using Galbenia.Report.Toolkit.BarCode;
 using Galbenia.Windows.Controls;
+using MenuItem = Galbenia.Windows.Controls.MenuItem;
 
 namespace Galbenia.Report.Controls
 {

@@ -1,4 +1,5 @@
 using Galbenia.Windows.Controls;
+using MenuItem = Galbenia.Windows.Controls.MenuItem;
 using Galbenia.Report.Elements;
 using System.Windows.Shapes;
 using System.Windows.Input;

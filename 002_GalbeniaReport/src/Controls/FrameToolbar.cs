@@ -8,6 +8,7 @@ using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls;
 using ComboBox = Galbenia.Windows.Controls.ComboBox;
 using ComboBoxItem = Galbenia.Windows.Controls.ComboBoxItem;
+using Control = System.Windows.Controls.Control;
 
 namespace Galbenia.Report.Controls
 {

@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using Galbenia.Report.Controls;
 using Galbenia.Report.Elements;
 using Galbenia.Report.Kernel;
-using System.Windows.Printing;
 using Galbenia.Report.Themes;
 using Galbenia.Windows.Controls;
 

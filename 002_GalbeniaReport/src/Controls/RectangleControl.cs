@@ -5,6 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Galbenia.Report.Elements;
 using Galbenia.Windows.Controls;
+using MenuItem = Galbenia.Windows.Controls.MenuItem;
 using Galbenia.Report.Themes;
 using Galbenia.Report.Kernel;
 

@@ -19,6 +19,7 @@ using Galbenia.Windows;
 using Galbenia.Serialization.Xml;
 using Galbenia.Common;
 using Galbenia.Data;
+using Page = Galbenia.Report.Elements.Page;
 
 namespace Galbenia.Report.Controls
 {

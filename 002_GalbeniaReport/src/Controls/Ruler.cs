@@ -63,7 +63,7 @@ namespace Galbenia.Report.Controls
             // Clearing first means a reapplied template rebuilds the ticks instead of stacking a
             // second set.
             grid.Children.Clear();
-            if (layoutDirection == LayoutDirection.Horizontal) CreateHorizontalRuler();
+            if (layoutDirection == LayoutDirection.Horz) CreateHorizontalRuler();
             else CreateVerticalRuler();
             mouseLine.StrokeThickness = mouseLineThickness;
             mouseLine.Stroke = ColorUtils.CreateSolidColorBrush("red");
@@ -173,7 +173,7 @@ namespace Galbenia.Report.Controls
         /// </summary>
         public void SetCoordinateLine(double coordinate)
         {
-            if (layoutDirection == LayoutDirection.Vertical)
+            if (layoutDirection == LayoutDirection.Vert)
             {
                 mouseLine.X1 = 0;
                 mouseLine.X2 = Ruler.rulerHeight;

@@ -7,6 +7,7 @@ using Galbenia.Report.Themes;
 using Galbenia.Windows.Controls;
 using Galbenia.Report.UI;
 using Galbenia.Report.Elements;
+using Control = System.Windows.Controls.Control;
 
 namespace Galbenia.Report.Controls
 {

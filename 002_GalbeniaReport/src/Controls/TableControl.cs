@@ -12,10 +12,12 @@ using System.Windows.Shapes;
 using System.Collections;
 using Galbenia.Report.Elements;
 using Galbenia.Collections;
+using Hashtable = Galbenia.Collections.Hashtable;
 using Galbenia.Report.UI;
 using Galbenia.Report.Kernel;
 using System.Windows.Threading;
 using Galbenia.Windows.Controls;
+using MenuItem = Galbenia.Windows.Controls.MenuItem;
 using Galbenia.Windows.Common;
 using Galbenia.Report.Controls.Internal;
 using Galbenia.Report.Controls.CustomEvent;
@@ -3337,7 +3339,7 @@ namespace Galbenia.Report.Controls
                 // down. All copies are identical, so their order is irrelevant.
                 for (int i = 0; i < rows - 1; i++)
                 {
-                    temp = this.CreateNewRow(rowHeight, tableElement, currentRow);
+                    temp = CreateNewRow(rowHeight, tableElement, currentRow);
                     tableElement.Rows.Insert(this.TableCurrentRowIndex + 1, temp);
                 }
                 // Cells of the current row that were not split must now also cover the rows − 1

@@ -8,6 +8,7 @@ using Galbenia.Report.Elements;
 using Galbenia.Report.Common;
 using Galbenia.Report.Themes;
 using Galbenia.Windows.Controls;
+using MenuItem = Galbenia.Windows.Controls.MenuItem;
 using System.Windows.Shapes;
 
 

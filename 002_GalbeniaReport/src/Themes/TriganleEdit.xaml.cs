@@ -12,6 +12,7 @@ using Galbenia.Windows.Controls;
 using Galbenia.Report.Elements;
 using Galbenia.Report.Controls;
 using Galbenia.Report.Kernel;
+using Page = Galbenia.Report.Elements.Page;
 
 namespace Galbenia.Report.Themes
 {

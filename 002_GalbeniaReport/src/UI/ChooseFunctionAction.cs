@@ -5,6 +5,7 @@ using System.Windows.Controls;
 
 using Galbenia.Windows.Controls;
 using Galbenia.Windows.Gaml;
+using TreeView = Galbenia.Windows.Controls.TreeView;
 
 namespace Galbenia.Report.UI
 {

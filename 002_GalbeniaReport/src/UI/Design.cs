@@ -11,6 +11,7 @@ using System.Windows.Media.Animation;
 using Galbenia.Report.Controls;
 using Galbenia.Windows.Controls;
 using Galbenia.Report.Elements;
+using Page = Galbenia.Report.Elements.Page;
 using Galbenia.Windows.Common;
 using Galbenia.Report.Controls.CustomEvent;
 using Galbenia.Report.Kernel;
@@ -318,10 +319,10 @@ namespace Galbenia.Report.UI
         {
             switch(e.Key)
             {
-                case Key.Ctrl:
+                case Key.LeftCtrl: case Key.RightCtrl:
                     isCtrlDown = true;
                     break;
-                case Key.Shift:
+                case Key.LeftShift: case Key.RightShift:
                     isShiftDown = true;
                     break;
                 case Key.Left:
@@ -347,10 +348,10 @@ namespace Galbenia.Report.UI
         {
             switch (e.Key)
             {
-                case Key.Ctrl:
+                case Key.LeftCtrl: case Key.RightCtrl:
                     isCtrlDown = false;
                     break;
-                case Key.Shift:
+                case Key.LeftShift: case Key.RightShift:
                     isShiftDown = false;
                     break;
                 case Key.Delete:
@@ -1024,10 +1025,10 @@ namespace Galbenia.Report.UI
         {
             switch (e.Key)
             {
-                case Key.Ctrl:
+                case Key.LeftCtrl: case Key.RightCtrl:
                     isCtrlDown = true;
                     break;
-                case Key.Shift:
+                case Key.LeftShift: case Key.RightShift:
                     isShiftDown = true;
                     break;
                 case Key.Up:

@@ -633,7 +633,7 @@ namespace Galbenia.Report.UI
             }
             if ((int)Position.Value == 1)
             {
-                imageDirection.Url = "Images/HDirection .png";
+                imageDirection.Url = "Images/HDirection.png";
             }
 
 
@@ -747,7 +747,7 @@ namespace Galbenia.Report.UI
             this.orientation = (int)Position.Value;
         }
 
-        private void txtWidth_LostFocus(object sender, RoutedEventArgs e)
+        private void txtWidth_LostFocus(object sender, EventArgs e)
         {
             SetPrinterPagerSize(cmbPrintName.SelectedIndex, cmbPaper.SelectedIndex);
             SetPagePositon();

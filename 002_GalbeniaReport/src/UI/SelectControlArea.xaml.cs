@@ -6,6 +6,7 @@ using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Galbenia.Report.Elements;
 using Galbenia.Windows.Controls;
+using ListItem = Galbenia.Windows.Controls.ListItem;
 
 namespace Galbenia.Report.UI
 {

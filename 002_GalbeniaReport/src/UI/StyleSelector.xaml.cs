@@ -27,7 +27,7 @@ namespace Galbenia.Report.UI
             if (Engine.Instance.Dataset.DataSet.Tables.Count > 2)
             {
                 styleType.ListItems = "3=标准报表类型样式,5=横向分页套打样式";
-                styleType.Value = ((int)ReportKinds.Standard);
+                styleType.Value = ((int)ReportKind.StandardReport);
             }
             else if (Engine.Instance.Dataset.DataSet.Tables.Count == 1)
             {

@@ -17,7 +17,7 @@ namespace Galbenia.Windows.Controls
 		public override void DoClick()
 		{
 			base.DoClick();
-			Form.Close();
+			Form.DoCancel();
 		}
 	}
 }

@@ -801,7 +801,7 @@ namespace Galbenia.Windows.Controls {
             if (isClosed || isClosing || NotifyDisableClose) return;
             CancelEventArgs e = new CancelEventArgs();
             EventHandler<CancelEventArgs> closing = Closing;
-            if (closing != null) {
+            if (closing != null && !isForceClose) {
                 closing(this, e);
             }
             if (e.Cancel) return;
@@ -862,6 +862,55 @@ namespace Galbenia.Windows.Controls {
         /// </summary>
         public void ApplyUserSkinConfig(SkinConfigData configData) {
             UISkin.ApplySkinConfig(this, new InternalSkinConfigData(configData));
+        }
+
+        #endregion
+
+        #region 002
+
+        private bool isForceClose;
+
+        /// <summary>
+        /// 窗体的数据：设置后立即填入绑定的控件。
+        /// </summary>
+        public IHashObject DataSource {
+            get { return dataController.DataSource; }
+            set {
+                dataController.DataSource = value;
+                DataBind();
+            }
+        }
+
+        /// <summary>
+        /// 取消：按下取消按钮时触发，可取消。
+        /// </summary>
+        public event EventHandler<CancelEventArgs> Cancel;
+
+        /// <summary>
+        /// 取消：触发 Cancel，未被取消时关闭窗体。
+        /// </summary>
+        public void DoCancel() {
+            CancelEventArgs e = new CancelEventArgs();
+            EventHandler<CancelEventArgs> handler = Cancel;
+            if (handler != null) {
+                handler(this, e);
+            }
+            if (!e.Cancel) {
+                Close();
+            }
+        }
+
+        /// <summary>
+        /// 关闭窗体；force 为 true 时不触发 Closing，不能被取消。
+        /// </summary>
+        public void Close(bool force) {
+            isForceClose = force;
+            try {
+                Close();
+            }
+            finally {
+                isForceClose = false;
+            }
         }
 
         #endregion

@@ -84,6 +84,7 @@ namespace Galbenia.Windows.Gaml
             RegisterTag(typeof(PopupMenu));
             RegisterTag(typeof(WrapPanel));
             RegisterTag(typeof(ProgressBar));
+            RegisterTag(typeof(TrackBar));
             RegisterTag(typeof(Block));
             RegisterTag(typeof(HLine));
             RegisterTag(typeof(VLine));
