@@ -10,6 +10,7 @@ using Galbenia.Windows.Common;
 using System.Linq;
 using Galbenia.Data;
 using Galbenia.Documents.Excel;
+using MenuItem = Galbenia.Windows.Controls.MenuItem;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Controls.Primitives;
