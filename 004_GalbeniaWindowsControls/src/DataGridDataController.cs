@@ -6,6 +6,7 @@ using System.Reflection;
 using Galbenia.Collections;
 using Galbenia.Common;
 using Galbenia.Windows.Common;
+using ArrayList = Galbenia.Collections.ArrayList;
 
 namespace Galbenia.Windows.Controls
 {
@@ -63,7 +64,7 @@ namespace Galbenia.Windows.Controls
                         object obj = dataSource[i];
                         if (obj is IHashObject)
                         {
-                            dataSource[i] = EntityManager.GetEntity(
+                            dataSource[i] = TypeManager.GetEntity(
                                 DataSourceItemType, obj, true);
                         }
                     }
@@ -75,7 +76,7 @@ namespace Galbenia.Windows.Controls
         internal Type DataSourceItemType { get; set; }
         internal IHashObject CreateRecord()
         {
-            return EntityManager.GetEntity(DataSourceItemType, null, false);
+            return TypeManager.GetEntity(DataSourceItemType, null, false);
         }
 
         public object GetRecord(int rowIndex)

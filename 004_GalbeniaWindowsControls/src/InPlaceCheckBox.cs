@@ -5,7 +5,7 @@ namespace Galbenia.Windows.Controls {
 
     using Galbenia.Silverlight.Extensions;
 
-    internal class InPlaceCheckBox : CheckBox, IEditControl {
+    internal class InPlaceCheckBox : System.Windows.Controls.CheckBox, IEditControl {
         object IEditControl.Value {
             get {
                 // A null (indeterminate) state is reported as false, so the value is always a

@@ -26,7 +26,7 @@ namespace Galbenia.Windows.Controls
         /// </summary>
         public bool ShowHeaderCheckBox { get; set; }
 
-        private CheckBox selectAllCheckBox = null;
+        private System.Windows.Controls.CheckBox selectAllCheckBox = null;
 
         /// <summary>
         /// 当控件（控件中的其中一个）所属的模块关闭后发生。
@@ -72,7 +72,7 @@ namespace Galbenia.Windows.Controls
                 selectAllCheckBox.Click -= new RoutedEventHandler(SelectAllCheckBox_Click);
             }
             var sp = new StackPanel { Orientation = Orientation.Horizontal };
-            selectAllCheckBox = new CheckBox();
+            selectAllCheckBox = new System.Windows.Controls.CheckBox();
             // With no caption the box sits alone and needs no left gap; with one it is spaced from
             // the caption text.
             if (string.IsNullOrEmpty(Caption) == false)

@@ -38,7 +38,7 @@ namespace Galbenia.Windows.Controls
             grid.ColumnDefinitions.Add(new ColumnDefinition());
             grid.Height = cell.Height;
 
-            Image image = new Image();
+            System.Windows.Controls.Image image = new System.Windows.Controls.Image();
             image.HorizontalAlignment = HorizontalAlignment.Center;
             image.VerticalAlignment = VerticalAlignment.Center;
             image.Stretch = Stretch.None;
@@ -69,7 +69,7 @@ namespace Galbenia.Windows.Controls
             {
                 throw Galbenia.Windows.Controls.DataGridError.DataGrid.ValueIsNotAnInstanceOf("element", typeof(Grid));
             }
-            InitImage((Image)grid.Children[0], rowData);
+            InitImage((System.Windows.Controls.Image)grid.Children[0], rowData);
             InitElement((TextBlock)grid.Children[1], rowData, row.Index, cell);
         }
 
@@ -90,7 +90,7 @@ namespace Galbenia.Windows.Controls
         /// Skipped in the designer and before the column is attached to a grid, leaving the image
         /// without a source.
         /// </summary>
-        private void InitImage(Image image, object rowData)
+        private void InitImage(System.Windows.Controls.Image image, object rowData)
         {
             if (!System.ComponentModel.DesignerProperties.IsInDesignTool && OwningGrid != null)
             {

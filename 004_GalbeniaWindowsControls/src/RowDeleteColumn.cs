@@ -8,6 +8,8 @@ namespace Galbenia.Windows.Controls {
 
     using Galbenia.Windows.Controls.Primitives;
     using Galbenia.Windows.Common;
+    using DataGridCell = Galbenia.Windows.Controls.Primitives.DataGridCell;
+    using DataGridRow = Galbenia.Windows.Controls.Primitives.DataGridRow;
 
     /// <summary>
     /// Grid column that puts a delete button on each row; its header can read "+" or "X" depending

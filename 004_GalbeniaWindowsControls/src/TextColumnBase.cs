@@ -78,7 +78,7 @@ namespace Galbenia.Windows.Controls {
             // A null IsExpanded means a tree row with no children: the indent is kept but no icon
             // is added.
             if (info.IsExpanded.HasValue) {
-                Image icon = CreateIconForTextBlock();
+                System.Windows.Controls.Image icon = CreateIconForTextBlock();
                 InitIcon(icon, info.IsExpanded.Value);
                 grid.Children.Add(icon);
             }
@@ -91,8 +91,8 @@ namespace Galbenia.Windows.Controls {
             return grid;
         }
 
-        private static Image CreateIconForTextBlock() {
-            return new Image {
+        private static System.Windows.Controls.Image CreateIconForTextBlock() {
+            return new System.Windows.Controls.Image {
                 Tag = CellIconTag,
                 Stretch = System.Windows.Media.Stretch.None,
                 HorizontalAlignment = HorizontalAlignment.Left,
@@ -117,7 +117,7 @@ namespace Galbenia.Windows.Controls {
             textBlock.Margin = new Thickness(iconWidth, 0, 0, 0);
         }
 
-        private static void InitIcon(Image icon, bool isExpanded) {
+        private static void InitIcon(System.Windows.Controls.Image icon, bool isExpanded) {
             var themeName = isExpanded ? "collapseIcon.png" : "expandIcon.png";
             icon.Source = UIUtils.GetImageSource(typeof(DataGrid), "Themes/DataGrid/" + themeName);
         }
@@ -441,10 +441,10 @@ namespace Galbenia.Windows.Controls {
             if (GetRowExpandInfo(rowIndex, out info)) {
                 if (info.IsExpanded.HasValue) {
                     if (grid.Children.Count == 1) {
-                        Image icon = CreateIconForTextBlock();
+                        System.Windows.Controls.Image icon = CreateIconForTextBlock();
                         grid.Children.Insert(0, icon);
                     }
-                    InitIcon((Image)grid.Children[0], info.IsExpanded.Value);
+                    InitIcon((System.Windows.Controls.Image)grid.Children[0], info.IsExpanded.Value);
                     textBlock = (TextBlock)grid.Children[1];
                 }
                 else {
@@ -496,7 +496,7 @@ namespace Galbenia.Windows.Controls {
             result.BorderThickness = new Thickness(0);
             UISkin.InitInplaceTextEditPadding(result);
             result.FontSize = 12;
-            result.SetForm(OwningGrid.Form);
+            ((IFormInject)result).SetForm(OwningGrid.Form);
             // Outside the designer the value is always loaded; inside it only when a data field is
             // bound.
             if (HasDataField || !DesignerProperties.IsInDesignTool) {

@@ -15,6 +15,8 @@ namespace Galbenia.Windows.Controls.Primitives
         Like,
         Range,
         Equals,
-        Expression
+        Expression,
+        Json,
+        ModularMatch
     }
 }

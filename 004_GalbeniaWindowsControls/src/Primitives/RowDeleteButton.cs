@@ -4,7 +4,7 @@ using System.Windows.Media.Animation;
 
 namespace Galbenia.Windows.Controls.Primitives
 {
-    public class RowDeleteButton : Button
+    public class RowDeleteButton : System.Windows.Controls.Button
     {
         public RowDeleteButton()
         {
@@ -18,7 +18,7 @@ namespace Galbenia.Windows.Controls.Primitives
 
             // The template must supply an Image named Icon. If it is missing or of another type,
             // the cast or the Source assignment throws.
-            Image img = (Image)this.GetTemplateChild("Icon");
+            System.Windows.Controls.Image img = (System.Windows.Controls.Image)this.GetTemplateChild("Icon");
             img.Source = Common.UIUtils.GetImageSource(typeof(RowDeleteButton),
                 "Themes/DataGrid/rowDelete.png");
         }

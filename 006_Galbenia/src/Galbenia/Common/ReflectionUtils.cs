@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 
 namespace Galbenia.Common
@@ -41,6 +43,14 @@ namespace Galbenia.Common
             string fullName = assembly.FullName;
             int i = fullName.IndexOf(',');
             return i < 0 ? fullName : fullName.Substring(0, i);
+        }
+
+        /// <summary>
+        ///     新建元素类型为 itemType 的空列表 List&lt;itemType&gt;。
+        /// </summary>
+        public static IList CreateGenericList(Type itemType)
+        {
+            return (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
         }
     }
 }
