@@ -6,6 +6,7 @@ using System.Reflection;
 using Galbenia.Collections;
 using Galbenia.Common;
 using Galbenia.Windows.Common;
+using ArrayList = Galbenia.Collections.ArrayList;
 
 namespace Galbenia.Windows.Controls
 {

@@ -4,7 +4,7 @@ using System.Windows.Media.Animation;
 
 namespace Galbenia.Windows.Controls.Primitives
 {
-    public class RowDeleteButton : Button
+    public class RowDeleteButton : System.Windows.Controls.Button
     {
         public RowDeleteButton()
         {
