@@ -5,7 +5,7 @@ namespace Galbenia.Windows.Common.Expression.AST
     /// <summary>
     /// 求小数部分函数表达式。
     /// </summary>
-    public class FracFunctionExpression : MonocularNumberFunctionExpression
+    public class FracFunctionExpression : MonocularNumberFunctionExpression, INumber
     {
         /// <summary>
         /// 初始化 <see cref="FracFunctionExpression"/> 类的新实例。

@@ -1,5 +1,4 @@
 using Galbenia.Collections;
-using Galbenia.Windows.Common.Expression.Compiler;
 
 namespace Galbenia.Windows.Common.Expression.AST
 {

@@ -28,7 +28,7 @@ namespace Galbenia.Windows.Common.Expression.AST
         /// <param name="token">词法标记</param>
         /// <param name="isNagitive">是否为负数</param>
         public NumberExpression(Token token, bool isNagitive)
-            : this(token.Line, token.Line, token.Data, isNagitive)
+            : this(token.Line, token.Col, token.Data, isNagitive)
         {
         }
 
