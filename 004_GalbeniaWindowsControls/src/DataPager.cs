@@ -284,7 +284,7 @@ namespace Galbenia.Windows.Controls {
             if (this._refreshButton != null) {
                 this._refreshButton.SetElementVisible(this.ShowRefreshButton && string.IsNullOrEmpty(this.Follow));
                 this._refreshButton.SetHint("刷新");
-                Image refreshIcon = (Image)base.GetTemplateChild("RefreshIcon");
+                System.Windows.Controls.Image refreshIcon = (System.Windows.Controls.Image)base.GetTemplateChild("RefreshIcon");
                 refreshIcon.Source = Common.UIUtils.GetImageSource(typeof(DataPager), @"Themes/DataGrid/refresh.png");
 
                 this._refreshButton.Click += this.OnRefreshButtonClick;

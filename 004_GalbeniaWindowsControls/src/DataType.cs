@@ -8,6 +8,7 @@ namespace Galbenia.Windows.Controls
         Unknown,
         String,
         Number,
-        DateTime
+        DateTime,
+        Date
     }
 }

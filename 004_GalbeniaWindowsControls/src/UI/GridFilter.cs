@@ -547,7 +547,7 @@ namespace Galbenia.Windows.Controls.UI
 			isEnum = this.pEnum.IsVisible;
 			if (GetFilterIsEmpty(fp))
 			{
-				Galbenia.Windows.Common.MessageBox.Show("请输入值", m =>
+				Galbenia.Windows.Common.MessageBox.Show("请输入值", () =>
 				{
 					this.FocusEdit(isRange, isEnum, isDate);
 				});
@@ -555,7 +555,7 @@ namespace Galbenia.Windows.Controls.UI
 			}
 			if (FilterIsNotRight(fp))
 			{
-				Galbenia.Windows.Common.MessageBox.Show("≥号后面的值应该小于等于≤号后面的值", m =>
+				Galbenia.Windows.Common.MessageBox.Show("≥号后面的值应该小于等于≤号后面的值", () =>
 				{
 					this.FocusEdit(isRange, isEnum, isDate);
 				});
@@ -567,7 +567,7 @@ namespace Galbenia.Windows.Controls.UI
 				if (FilterIsEqual(lastFilter, fp))
 				{
 					this.grid.SelectedRowIndex = index;
-					Galbenia.Windows.Common.MessageBox.Show("已有相同过滤条件", m =>
+					Galbenia.Windows.Common.MessageBox.Show("已有相同过滤条件", () =>
 					{
 						this.FocusEdit(isRange, isEnum, isDate);
 					});

@@ -1,14 +1,20 @@
 // Stand-in for Silverlight's System.Windows.Browser.HtmlDocument (the browser page that holds
 // the plug-in). The page's address, DocumentUri, is the setting GALBENIA_SITE_URL (environment),
-// read at each use; the site root is the folder of that address.
+// read at each use; the site root is the folder of that address. The page is an html element
+// holding a head and a body.
+using System.Collections.Generic;
+
 namespace System.Windows.Browser
 {
     public sealed class HtmlDocument : HtmlObject
     {
+        private readonly HtmlElement documentElement = new HtmlElement("html");
         private readonly HtmlElement body = new HtmlElement("body");
 
         internal HtmlDocument()
         {
+            this.documentElement.AppendChild(new HtmlElement("head"));
+            this.documentElement.AppendChild(this.body);
         }
 
         public HtmlElement Body
@@ -25,6 +31,26 @@ namespace System.Windows.Browser
         public HtmlElement GetElementById(string id)
         {
             return Find(this.body, id);
+        }
+
+        /// <summary>The page's elements with that tag name, in document order.</summary>
+        public ScriptObjectCollection GetElementsByTagName(string tagName)
+        {
+            List<ScriptObject> found = new List<ScriptObject>();
+            FindByTagName(this.documentElement, tagName, found);
+            return new ScriptObjectCollection(found);
+        }
+
+        private static void FindByTagName(HtmlElement element, string tagName, List<ScriptObject> found)
+        {
+            if (string.Equals(element.TagName, tagName, StringComparison.OrdinalIgnoreCase))
+            {
+                found.Add(element);
+            }
+            foreach (HtmlElement child in element.Children)
+            {
+                FindByTagName(child, tagName, found);
+            }
         }
 
         private static HtmlElement Find(HtmlElement parent, string id)

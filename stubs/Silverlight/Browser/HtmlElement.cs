@@ -1,5 +1,8 @@
 // Stand-in for Silverlight's System.Windows.Browser.HtmlElement (the browser host is not
-// available here): an element of the page, with its attributes and children.
+// available here): an element of the page, with its attributes, style and children. An <object>
+// element given a classid "clsid:<guid>" becomes that ActiveX control, as the browser creates it:
+// the stand-in class with that Guid (see HtmlWindow), if there is one; otherwise the element stays
+// a plain element whose properties read null (the control is not installed).
 using System.Collections.Generic;
 
 namespace System.Windows.Browser
@@ -7,6 +10,7 @@ namespace System.Windows.Browser
     public sealed class HtmlElement : HtmlObject
     {
         private readonly Dictionary<string, string> attributes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, string> style = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly List<HtmlElement> children = new List<HtmlElement>();
 
         internal HtmlElement(string tagName)
@@ -38,6 +42,28 @@ namespace System.Windows.Browser
         public void SetAttribute(string name, string value)
         {
             this.attributes[name] = value;
+            if (string.Equals(this.TagName, "object", StringComparison.OrdinalIgnoreCase) && string.Equals(name, "classid", StringComparison.OrdinalIgnoreCase))
+            {
+                this.CreateControl(value);
+            }
+        }
+
+        private void CreateControl(string classId)
+        {
+            const string prefix = "clsid:";
+            Guid guid;
+            Type type = null;
+            if (classId != null && classId.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) && Guid.TryParse(classId.Substring(prefix.Length), out guid))
+            {
+                type = HtmlWindow.FindClassId(guid);
+            }
+            this.ManagedObject = type == null ? null : Activator.CreateInstance(type);
+        }
+
+        /// <summary>Sets a property of the element's inline style.</summary>
+        public void SetStyleAttribute(string name, string value)
+        {
+            this.style[name] = value;
         }
 
         public void AppendChild(HtmlElement element)

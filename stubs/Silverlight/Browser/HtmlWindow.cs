@@ -1,6 +1,8 @@
 // Stand-in for Silverlight's System.Windows.Browser.HtmlWindow (the browser host is not
 // available here). CreateInstance("ActiveXObject", progId) creates the stand-in object whose
-// class carries that ProgId, as the page's ActiveX control would be created.
+// class carries that ProgId, as the page's ActiveX control would be created; an <object> element
+// whose classid is the Guid of such a class gets that stand-in too (see HtmlElement). The page's
+// window.showModalDialog has no user to answer it here: the dialog closes at once without a value.
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -10,6 +12,7 @@ namespace System.Windows.Browser
     public sealed class HtmlWindow : HtmlObject
     {
         private static readonly Dictionary<string, Type> progIds = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+        private static readonly Dictionary<Guid, Type> classIds = new Dictionary<Guid, Type>();
 
         internal HtmlWindow()
         {
@@ -48,6 +51,19 @@ namespace System.Windows.Browser
         }
 
         /// <summary>
+        /// window.showModalDialog(url, arguments, features) answers as a dialog the user closed
+        /// without setting a returnValue: null. Other calls go to the page's script as usual.
+        /// </summary>
+        public override object Invoke(string name, params object[] args)
+        {
+            if (string.Equals(name, "showModalDialog", StringComparison.Ordinal))
+            {
+                return null;
+            }
+            return base.Invoke(name, args);
+        }
+
+        /// <summary>
         /// The registry of ProgIds: classes marked with ProgIdAttribute in the loaded assemblies.
         /// </summary>
         private static Type FindProgId(string progId)
@@ -55,54 +71,80 @@ namespace System.Windows.Browser
             lock (progIds)
             {
                 Type type;
-                if (progIds.TryGetValue(progId, out type))
+                if (!progIds.TryGetValue(progId, out type))
                 {
-                    return type;
+                    LoadRegistry();
+                    progIds.TryGetValue(progId, out type);
+                }
+                return type;
+            }
+        }
+
+        /// <summary>
+        /// The same registry by class id: the GuidAttribute of a class with a ProgId; null when no
+        /// stand-in has that class id (the control is not installed).
+        /// </summary>
+        internal static Type FindClassId(Guid classId)
+        {
+            lock (progIds)
+            {
+                Type type;
+                if (!classIds.TryGetValue(classId, out type))
+                {
+                    LoadRegistry();
+                    classIds.TryGetValue(classId, out type);
+                }
+                return type;
+            }
+        }
+
+        private static void LoadRegistry()
+        {
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (assembly.IsDynamic || assembly.GlobalAssemblyCache)
+                {
+                    continue;
                 }
 
-                foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                Type[] types;
+                try
                 {
-                    if (assembly.IsDynamic || assembly.GlobalAssemblyCache)
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException ex)
+                {
+                    types = ex.Types;
+                }
+
+                foreach (Type candidate in types)
+                {
+                    if (candidate == null)
                     {
                         continue;
                     }
 
-                    Type[] types;
+                    object[] attributes;
                     try
                     {
-                        types = assembly.GetTypes();
+                        attributes = candidate.GetCustomAttributes(typeof(ProgIdAttribute), false);
                     }
-                    catch (ReflectionTypeLoadException ex)
+                    catch (Exception)
                     {
-                        types = ex.Types;
+                        // A type whose attributes need an assembly that is not here (WPF under
+                        // Mono) is no ActiveX stand-in.
+                        continue;
                     }
-
-                    foreach (Type candidate in types)
+                    if (attributes.Length > 0)
                     {
-                        if (candidate == null)
+                        progIds[((ProgIdAttribute)attributes[0]).Value] = candidate;
+                        object[] guids = candidate.GetCustomAttributes(typeof(GuidAttribute), false);
+                        if (guids.Length > 0)
                         {
-                            continue;
-                        }
-
-                        object[] attributes;
-                        try
-                        {
-                            attributes = candidate.GetCustomAttributes(typeof(ProgIdAttribute), false);
-                        }
-                        catch (Exception)
-                        {
-                            // A type whose attributes need an assembly that is not here (WPF under
-                            // Mono) is no ActiveX stand-in.
-                            continue;
-                        }
-                        if (attributes.Length > 0)
-                        {
-                            progIds[((ProgIdAttribute)attributes[0]).Value] = candidate;
+                            classIds[new Guid(((GuidAttribute)guids[0]).Value)] = candidate;
                         }
                     }
                 }
-
-                return progIds.TryGetValue(progId, out type) ? type : null;
             }
         }
     }

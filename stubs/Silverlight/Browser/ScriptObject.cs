@@ -1,7 +1,8 @@
 // Stand-in for Silverlight's System.Windows.Browser.ScriptObject (the browser host is not
 // available here): it wraps a managed object and dispatches script calls to it by member name
 // (without regard to case, as an ActiveX object answers). A
-// page object without a managed object (window, document, element) keeps its properties in a bag.
+// page object without a managed object (window, document, element) keeps its properties in a bag;
+// an <object> element whose ActiveX control the page created dispatches to that control.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
@@ -10,7 +11,7 @@ namespace System.Windows.Browser
 {
     public class ScriptObject
     {
-        private readonly object managedObject;
+        private object managedObject;
         private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 
         protected internal ScriptObject(object managedObject)
@@ -22,6 +23,7 @@ namespace System.Windows.Browser
         public object ManagedObject
         {
             get { return this.managedObject; }
+            internal set { this.managedObject = value; }
         }
 
         /// <summary>Calls the public method of that name whose parameter count matches the arguments.</summary>

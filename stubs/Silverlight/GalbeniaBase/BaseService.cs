@@ -2,7 +2,8 @@
 // root object that the page creates. It keeps its two sub-objects, ReportService (the printing
 // device, see ReportService.cs) and PosService (the point-of-sale devices, of which the receipt
 // printer BillPrintService is kept), and the hot keys registered with it. There is no screen to
-// capture here; the machine's id is its name.
+// capture here; the machine's id is its name. Pages also create it by its class id, as the
+// <object> element 004's report devices ask for (the control that holds ReportService).
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -10,6 +11,7 @@ using System.Runtime.InteropServices;
 namespace GalbeniaBase
 {
     [ProgId("GalbeniaBase.BaseService")]
+    [Guid("38592508-BCD5-4EF3-918B-8C0C7416048C")]
     public class BaseService
     {
         private readonly ReportService reportService = new ReportService();

@@ -70,6 +70,32 @@ namespace Galbenia.Common
         }
 
         /// <summary>
+        ///     浏览器是否为 IE：用户代理中带有 MSIE（IE 10 及以前）或 Trident（IE 11）。
+        /// </summary>
+        public static bool IsIE
+        {
+            get
+            {
+                string userAgent = HtmlPage.BrowserInformation.UserAgent;
+                return userAgent != null && (userAgent.IndexOf("MSIE", StringComparison.OrdinalIgnoreCase) >= 0
+                    || userAgent.IndexOf("Trident", StringComparison.OrdinalIgnoreCase) >= 0);
+            }
+        }
+
+        /// <summary>
+        ///     是否为 64 位 Windows：用户代理中带有 Win64（64 位浏览器）或 WOW64（64 位系统上的 32 位浏览器）。
+        /// </summary>
+        public static bool Is64System
+        {
+            get
+            {
+                string userAgent = HtmlPage.BrowserInformation.UserAgent;
+                return userAgent != null && (userAgent.IndexOf("Win64", StringComparison.OrdinalIgnoreCase) >= 0
+                    || userAgent.IndexOf("WOW64", StringComparison.OrdinalIgnoreCase) >= 0);
+            }
+        }
+
+        /// <summary>
         ///     启动参数 debug 为 true 时为调试状态。
         /// </summary>
         public static bool IsDebugging
@@ -92,6 +118,29 @@ namespace Galbenia.Common
         public static void SetWindowStatus(string text)
         {
             HtmlPage.Window.SetProperty("status", text);
+        }
+
+        /// <summary>
+        ///     在页面中加入 ActiveX 控件（classid 为 clsid 的 object 元素）并返回它的脚本对象。
+        ///     控件没有安装时，返回的仍是这个元素，它的属性都为 null（调用者据此判断是否安装），调用其方法则出错。
+        /// </summary>
+        public static ScriptObject CreateOcx(string clsid)
+        {
+            HtmlElement element = HtmlPage.Document.CreateElement("object");
+            element.SetStyleAttribute("width", "0px");
+            element.SetStyleAttribute("height", "0px");
+            element.SetAttribute("classid", "clsid:" + clsid);
+            HtmlPage.Document.Body.AppendChild(element);
+            return element;
+        }
+
+        /// <summary>
+        ///     以模式对话框打开 url（宽 width、高 height 像素），等对话框关闭后返回它的 returnValue。
+        /// </summary>
+        public static object ShowModalDialog(string url, int width, int height)
+        {
+            string features = string.Format("dialogWidth:{0}px;dialogHeight:{1}px;center:yes;help:no;status:no", width, height);
+            return HtmlPage.Window.Invoke("showModalDialog", url, null, features);
         }
 
         /// <summary>

@@ -73,5 +73,21 @@ namespace Galbenia.Common
             }
             return str;
         }
+
+        /// <summary>
+        ///     简单加密：text 的 UTF-8 字节依次与 key 的 UTF-8 字节（循环使用）异或，结果写成大写十六进制，
+        ///     可直接放在 URL 中。
+        /// </summary>
+        public static string SimpleEncrypt(string text, string key)
+        {
+            byte[] data = Encoding.UTF8.GetBytes(text);
+            byte[] keyData = Encoding.UTF8.GetBytes(key);
+            var sb = new StringBuilder(data.Length * 2);
+            for (int i = 0; i < data.Length; i++)
+            {
+                sb.Append((data[i] ^ keyData[i % keyData.Length]).ToString("X2"));
+            }
+            return sb.ToString();
+        }
     }
 }
