@@ -153,6 +153,14 @@ namespace Galbenia.Windows.Controls
         }
 
         /// <summary>
+        /// 选中的项目，同 SelectedComboBoxItem
+        /// </summary>
+        public ComboBoxItem SelectedItem
+        {
+            get { return SelectedComboBoxItem; }
+        }
+
+        /// <summary>
         /// 选中项显示的内容：ComboBoxItem 的 Content，否则为项目文本；没有选中时为 null
         /// </summary>
         public object SelectedBoxItem

@@ -32,6 +32,7 @@ namespace Galbenia.Windows.Controls
             pageControl = new MDIPageControl();
             pageControl.TabHeaderPosition = tabHeaderPosition;
             pageControl.TabClose += PageControl_TabClose;
+            pageControl.Selected += PageControl_Selected;
             PageManager.MDIPanelInstance = this;
         }
 
@@ -48,8 +49,50 @@ namespace Galbenia.Windows.Controls
         protected override void Dispose()
         {
             pageControl.TabClose -= PageControl_TabClose;
+            pageControl.Selected -= PageControl_Selected;
             base.Dispose();
         }
+
+        /// <summary>
+        /// 选中一个页面时发生；SelectingForm 是选中的页面
+        /// </summary>
+        public event EventHandler<PageSelectingEventArgs> PageSelecting;
+
+        /// <summary>
+        /// 设置时打开该路径的页面（已打开时激活它）
+        /// </summary>
+        public string ShowPage
+        {
+            get { return ActiveForm != null ? ActiveForm.Url : null; }
+            set { ((IMDIPanel)this).InternalShowPage(value, null, null, MDITarget.Default); }
+        }
+
+        /// <summary>
+        /// 之后打开的页面的选项卡头是否显示关闭按钮
+        /// </summary>
+        public bool ShowPageAllowClose { get; set; } = true;
+
+        /// <summary>
+        /// 已打开页面的选项卡头是否显示关闭按钮
+        /// </summary>
+        public bool ShowCloseButton
+        {
+            get { return showCloseButton; }
+            set
+            {
+                showCloseButton = value;
+                foreach (TabPage tab in tabs.Values)
+                {
+                    tab.ShowCloseButton = value;
+                    if (tab.TabItem != null)
+                    {
+                        tab.TabItem.ShowCloseButton = value;
+                    }
+                }
+            }
+        }
+
+        private bool showCloseButton = true;
 
         /// <summary>
         /// 选项卡头的停靠位置；ImageTop 时选项卡头显示图片在上的标题
@@ -139,7 +182,7 @@ namespace Galbenia.Windows.Controls
         {
             TabPage tab = new TabPage();
             tab.Caption = form.Title;
-            tab.ShowCloseButton = true;
+            tab.ShowCloseButton = ShowPageAllowClose;
             // MDIPageControl 据此判断选项卡头是否按 ImageTop 显示
             tab.Tag = this;
             forms.Add(form);
@@ -239,6 +282,20 @@ namespace Galbenia.Windows.Controls
                     pair.Key.Close();
                     break;
                 }
+            }
+        }
+
+        /// <summary>
+        /// 选中的选项卡改变：选中的页面成为当前的 MDI 页面，再触发 PageSelecting
+        /// </summary>
+        private void PageControl_Selected(object sender, EventArgs e)
+        {
+            Form form = ActiveForm;
+            PageManager.SetCurrentMDIForm(form);
+            EventHandler<PageSelectingEventArgs> handler = PageSelecting;
+            if (handler != null && form != null)
+            {
+                handler(this, new PageSelectingEventArgs(form));
             }
         }
 

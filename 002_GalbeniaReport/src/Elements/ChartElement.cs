@@ -133,12 +133,12 @@ namespace Galbenia.Report.Elements
             set { isvaluevisible = value; }
         }
 
-        private ValueLabelKind valueLabelKind = ValueLabelKind.Percent;
+        private ValueLabelKind valueLabelKind = ValueLabelKind.Percentage;
         /// <summary>
         /// Gets the index of the value label.
         /// </summary>
         /// <value>The index of the value label.</value>
-        [DefaultValue(ValueLabelKind.Percent)]
+        [DefaultValue(ValueLabelKind.Percentage)]
         public ValueLabelKind ValueLabelKind
         {
             get { return valueLabelKind; }

@@ -13,6 +13,10 @@ namespace Galbenia.Report.Kernel {
     using Galbenia.Windows.Controls;
     using System.Text;
     using Galbenia.Report.Common;
+    using ReportService = Galbenia.BaseOcx.Common.ReportService;
+    using ReportStyles = Galbenia.Report.Common.ReportStyles;
+    using ReportStyle = Galbenia.Report.Common.ReportStyle;
+    using ReportStyleItem = Galbenia.Report.Common.ReportStyleItem;
 
 	/// <summary>
 	/// 打印接口模块（此接口是被顶层控件调用的接口规范，必须保证接口的兼容性）

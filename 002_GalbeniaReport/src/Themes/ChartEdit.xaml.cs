@@ -89,7 +89,7 @@ namespace Galbenia.Report.Themes
         {
             if(element.Mode == ChartMode.Bar || element.Mode == ChartMode.Curve)
             {
-                if(!((ValueLabelKind)this.ShowRadioButton.Value == ValueLabelKind.None ))
+                if(!((ValueLabelKind)this.ShowRadioButton.Value == ValueLabelKind.YValue ))
                 {
                     throw new AbortException("【" + chartChineseName[element.Mode] + "】标记样式不对,只能选择显示值选项");
                 }

@@ -8,6 +8,7 @@ namespace Galbenia.Report.UI
     using Galbenia.Report.Toolkit.BarCode;
     using Galbenia.Windows.Common;
     using Galbenia.Windows.Controls;
+    using ReportService = Galbenia.BaseOcx.Common.ReportService;
     using Galbenia.Report.Controls; using System.Windows.Media;
 
     public partial class CellEdit : Galbenia.Windows.Controls.Form

@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using Galbenia.Windows.Controls;
 using Galbenia.Report.Kernel;
 using Galbenia.Report.Elements;
+using Page = Galbenia.Report.Elements.Page;
 using System.Collections.Generic;
 using Galbenia.Report.Devices;
 using System.Windows.Input;
