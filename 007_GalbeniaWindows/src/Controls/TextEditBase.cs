@@ -10,7 +10,7 @@ using Galbenia.Common;
 namespace Galbenia.Windows.Controls
 {
 	[TemplatePart(Name = "InnerControl", Type = typeof(System.Windows.Controls.TextBox))]
-	public class TextEditBase : EditBase, ITextEditControl
+	public class TextEditBase : EditBase, ITextEditControl, IEditControlSetReadOnly
 	{
 		public static readonly DependencyProperty IsReadOnlyProperty =
 			DependencyProperty.Register("IsIsReadOnly", typeof(bool), typeof(TextEditBase), null);
@@ -228,6 +228,11 @@ namespace Galbenia.Windows.Controls
 				}
 			}
 		}
+
+		/// <summary>
+		/// 只读时仍然引发回车事件（表格的单元格编辑时设置；本控件只读时回车总会引发）
+		/// </summary>
+		public bool AllowRaiseEnterPressIfReadOnly { get; set; }
 
 		private string filterChars;
 
