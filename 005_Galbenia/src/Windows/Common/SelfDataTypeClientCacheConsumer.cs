@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections;
-using Galbenia.Windows.Core;
 using Galbenia.Windows.Controls;
 using Galbenia.Collections;
 using Galbenia.Windows.Controls.Editors;

@@ -9,7 +9,6 @@ using Galbenia.Collections;
 using System.Windows.Input;
 using Galbenia.Windows.Common;
 using System.Windows.Media.Animation;
-using System.Windows.Controls.Panels;
 
 namespace Galbenia.Windows.Controls
 {

@@ -4,16 +4,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Galbenia.Data.JSExpression;
 using Galbenia.Collections;
 using Galbenia.Common;
 using Galbenia.Data;
 using Galbenia.Windows.Controls.Primitives;
 using Galbenia.Windows.Common;
-using Galbenia.Data.Client;
 using Galbenia.Silverlight;
-using Galbenia.Windows.Controls.Tooltips;
-using Galbenia.Windows.Controls.Extensions;
 using System.Collections;
 
 namespace Galbenia.Windows.Controls

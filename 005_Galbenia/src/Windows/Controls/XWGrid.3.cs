@@ -4,11 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Galbenia.Collections;
-using Galbenia.Silverlight.Controls;
-using Galbenia.Silverlight.Controls.Primitives;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls.Primitives;
-using Galbenia.Windows.Controls.Extensions;
 namespace Galbenia.Windows.Controls
 {
 	public partial class XWGrid : DataGrid

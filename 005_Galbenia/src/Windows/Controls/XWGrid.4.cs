@@ -5,16 +5,10 @@ using System.Linq;
 
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls;
-using Galbenia.Windows.Controls.Menus;
-using Galbenia.Windows.Controls.Notifications;
-using Galbenia.Windows.Controls.Parameters;
 using Galbenia.Windows.Controls.Primitives;
-using Galbenia.Windows.Controls.Services;
-using Galbenia.Windows.Controls.Renderers;
 
 using Galbenia.Common;
 using Galbenia.Collections;
-using Galbenia.Services;
 using Galbenia.IxveRix.Script.Proxy;
 
 namespace Galbenia.Windows.Controls {

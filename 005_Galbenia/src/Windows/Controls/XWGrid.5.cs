@@ -7,12 +7,8 @@ using System.Collections.Generic;
 
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls.Primitives;
-using Galbenia.Windows.Controls.Extensions;
 using Galbenia.Collections;
-using Galbenia.ExpressionParser;
 using Galbenia.Net;
-using XiWa.WCFBusiness;
-using Galbenia.Core;
 
 namespace Galbenia.Windows.Controls
 {

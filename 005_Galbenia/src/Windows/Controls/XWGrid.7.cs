@@ -7,24 +7,17 @@ using System.Windows.Ink;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Galbenia.Collections;
-using Galbenia.Reflection;
 using Galbenia.Common;
 using Galbenia.IxveRix;
 using Galbenia.IxveRix.Script;
 using Galbenia.IxveRix.Script.Proxy;
 using System.Windows.Media.Effects;
-using Galbenia.Windows.Media;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls.Primitives;
-using Galbenia.Windows.Services;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
 
-using Galbenia.Windows.Controls.Primitives.Grid;
-using Galbenia.Core.XiWa.UI;
 using Galbenia.Windows.Controls.IxveRix.UI;
-using Galbenia.Windows.XiWa.UI;
-using Galbenia.IxveRix.Script.Client;
 
 namespace Galbenia.Windows.Controls
 {

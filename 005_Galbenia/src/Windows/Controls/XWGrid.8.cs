@@ -9,19 +9,13 @@ namespace Galbenia.Windows.Controls
     using System.Linq;
     using System.Xml.Linq;
     using System.Windows;
-    using Galbenia.Data.DynamicAssemblies;
     using System.Data;
     using Galbenia.Data;
     using System.Windows.Controls;
-    using System.Windows.Interactivity;
     using Galbenia.Windows.Data;
-    using Galbenia.XmlSerialization;
     using Galbenia.Windows.Controls.IxveRix.UI;
     using Galbenia.IxveRix.Script;
     using Galbenia.IxveRix.Script.Proxy;
-    using CollectionAction2 = CollectionAction;
-    using CollectionActionJson2 = CollectionActionJson;
-    using CollectionDataSource2 = CollectionDataSource;
     using Galbenia.Windows.Common;
 
     public partial class XWGrid

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 
 using Galbenia.Windows.Controls.IxveRix.UI;
-using Galbenia.Windows.Common.Context;
 using MsBox = Galbenia.Windows.Common.MessageBox;
 using Galbenia.Windows.Common;
 using Galbenia.Collections;

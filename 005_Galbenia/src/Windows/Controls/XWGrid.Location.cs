@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Galbenia.Windows.Common.Context;
 using Galbenia.Windows.Common;
 using MsBox = Galbenia.Windows.Common.MessageBox;
 using Galbenia.Windows.Controls.IxveRix.UI;

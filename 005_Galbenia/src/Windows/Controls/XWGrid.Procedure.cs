@@ -1,6 +1,5 @@
 using System;
 using Galbenia.Windows.Controls.IxveRix.UI;
-using Galbenia.Windows.Common.Context;
 using System.Collections.Generic;
 
 using System.ComponentModel; 

@@ -1,13 +1,11 @@
 using System;
 using Galbenia.Windows.Controls.Primitives;
-using Galbenia.Windows.Common.Context;
 using Galbenia.Collections;
 using Galbenia.Data;
 using System.Collections.Generic;
 using System.Windows;
 using Galbenia.Windows.Controls.IxveRix.UI;
 using System.Windows.Controls.Primitives;
-using CommandIds = Galbenia.Windows.Controls.IxveRix.UI.CommandIds;
 using System.Windows.Threading;
 
 using System.ComponentModel;

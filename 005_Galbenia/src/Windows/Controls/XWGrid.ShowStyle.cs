@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Galbenia.Windows.Common.Context;
 
 using Galbenia.Common;
 namespace Galbenia.Windows.Controls

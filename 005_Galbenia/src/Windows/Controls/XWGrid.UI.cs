@@ -4,10 +4,8 @@ using System.Windows.Controls;
 using Galbenia.Collections;
 using C = System.Collections;
 using Galbenia.IxveRix.Script.Proxy;
-using Galbenia.IxveRix.CD.Common;
 using Galbenia.Windows.Common;
 using System.Collections.Generic;
-using Galbenia.Core;
 
 namespace Galbenia.Windows.Controls
 {

@@ -7,17 +7,10 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Galbenia.Collections;
 using Galbenia.Common;
-using Galbenia.Log;
-using Galbenia.Silverlight.Windows;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls.Primitives;
-using Galbenia.Windows.Controls.Xiwa;
 using Galbenia.Windows.Controls.IxveRix.UI;
-using Galbenia.Windows.Controls.IxveRix.World;
-using Galbenia.Windows.Extensions;
-using Galbenia.IxveRix.Calculation.Command;
 using Galbenia.IxveRix.Script.Proxy;
-using Galbenia.IxveRix.Calculation.Command.Value;
 using ArrayList = Galbenia.Collections.ArrayList;
 
 namespace Galbenia.Windows.Controls

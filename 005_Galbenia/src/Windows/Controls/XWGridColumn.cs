@@ -1,11 +1,7 @@
 using System.Windows;
 using Galbenia.Collections;
-using Galbenia.Internal;
 using Galbenia.IxveRix.Script.Proxy;
-using Galbenia.Controls;
-using Galbenia.Controls.Grid;
 using Galbenia.Windows.Controls.Button;
-using Galbenia.Silverlight.Data;
 using Galbenia.Windows.Controls.IxveRix.UI;
 
 

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Browser;
-using System.Runtime.InteropServices.Automation;
 using Galbenia.Net;
 using Galbenia.Collections;
 

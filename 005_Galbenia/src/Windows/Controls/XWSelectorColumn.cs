@@ -1,7 +1,6 @@
 using Galbenia.Collections;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls.IxveRix.Common;
-using Galbenia.Resources;
 
 namespace Galbenia.Windows.Controls
 {

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Galbenia.Windows.Controls.IxveRix;
-using Galbenia.Data.Validation;
 
 namespace Galbenia.Windows.Controls.IxveRix
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using Galbenia.Collections;
-using Galbenia.Windows.Extensions;
 
 namespace Galbenia.Windows.Controls.IxveRix
 {

@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Galbenia.Controls.Grid;
-using Galbenia.Controls;
 using Galbenia.Collections;
-using Galbenia.Silverlight.Data;
 using Galbenia.IxveRix.Script.Proxy;
 
 namespace Galbenia.Windows.Controls.Primitives

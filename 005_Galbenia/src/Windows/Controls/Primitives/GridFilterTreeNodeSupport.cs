@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Galbenia.Collections;
-using Galbenia.Controls.Grid;
 
 namespace Galbenia.Windows.Controls.Primitives
 {

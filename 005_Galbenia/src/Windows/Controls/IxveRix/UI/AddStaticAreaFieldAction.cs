@@ -3,7 +3,6 @@ using Galbenia.Collections;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls;
 using Galbenia.Windows.Controls.IxveRix;
-using Galbenia.Windows.Controls.IxveRix.XWStatic;
 using Galbenia.Windows.Gaml;
 
 namespace Galbenia.Windows.Controls.IxveRix.UI

@@ -7,13 +7,8 @@ using Galbenia.Windows.Common;
 using System.Collections;
 using Galbenia.Collections;
 using Galbenia.Windows.Data;
-using Galbenia.Windows.Media;
 using System.Windows.Controls;
-using Galbenia.Windows.Controls.Charts;
-using Galbenia.Windows.IO;
 using System.Windows;
-using Galbenia.Record;
-using Galbenia.Xml;
 using Galbenia.Data;
 
 namespace Galbenia.Windows.Controls.IxveRix.UI

@@ -9,12 +9,9 @@ using Galbenia.Windows.Common;
 using Galbenia.Windows.Gaml;
 using Galbenia.Windows.Controls;
 using System.Windows.Controls;
-using Galbenia.Windows.Controls.IxveRix.Client.Utils;
 using Galbenia.Web.UI.Proxy;
 using Galbenia.Common.Localization;
 using Galbenia.IxveRix.Script.Proxy;
-using Galbenia.Windows.Resource;
-using Galbenia.Expression;
 
 namespace Galbenia.Windows.Controls.IxveRix.UI
 {

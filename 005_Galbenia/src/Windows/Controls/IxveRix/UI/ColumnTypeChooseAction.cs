@@ -1,9 +1,5 @@
-using Galbenia.Html;
-using Galbenia.Text.Zasu;
-using Galbenia.Utility;
 using Galbenia.Windows.Controls;
 using Galbenia.IxveRix.UI.Proxy;
-using Galbenia.Xml;
 using System;
 
 namespace Galbenia.Windows.Controls.IxveRix.UI

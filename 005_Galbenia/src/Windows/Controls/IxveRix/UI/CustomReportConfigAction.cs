@@ -1,12 +1,10 @@
 using Galbenia;
 using Galbenia.Common;
 using Galbenia.Collections;
-using Galbenia.Web.Common;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Resources;
 using Galbenia.Windows.UI;
 using Galbenia.Data;
-using Galbenia.Windows.Services;
 using Galbenia.Windows.Controls.IxveRix.Common;
 using Galbenia.Windows.Controls.IxveRix.Common.CustomReport;
 using System;

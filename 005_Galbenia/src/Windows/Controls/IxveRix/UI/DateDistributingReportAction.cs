@@ -1,6 +1,5 @@
 using Galbenia.Collections;
 using Galbenia.Windows.Common;
-using Galbenia.Windows.XiWa.UI;
 using System.Collections.Generic;
 using System.Collections;
 

@@ -3,19 +3,14 @@ using System.Windows.Controls;
 using System.Collections.Generic;
 using Galbenia.Collections;
 using Galbenia.Net;
-using Galbenia.Reporting;
 using Galbenia.Web.UI.Proxy;
 using Galbenia.Windows.Common;
-using Galbenia.Windows.Controls.Extensions;
 using Galbenia.Windows.Gaml;
 using Galbenia.Data;
 using System.ComponentModel;
 using System.Windows;
 using Galbenia.IxveRix.UI.Proxy;
-using Galbenia.Windows.JavaScript;
-using Galbenia.Windows.Serialization;
 using System.Linq;
-using Galbenia.IxveRix.CommonCodeServices;
 
 namespace Galbenia.Windows.Controls.IxveRix.UI
 {

@@ -1,10 +1,6 @@
 using System;
-using Galbenia.Windows.Controls.IxveRix.Gui;
 using Galbenia.Windows.Controls;
 using Galbenia.Windows.Controls.IxveRix;
-using Galbenia.Windows.Controls.Data.Datas;
-using Galbenia.Windows.Common.Action;
-using Galbenia.Windows.Controls.Data;
 
 namespace Galbenia.Windows.Controls.IxveRix.UI
 {

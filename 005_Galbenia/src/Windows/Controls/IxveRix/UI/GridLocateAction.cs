@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using Galbenia.Collections;
 using Galbenia.Common;
 using Galbenia.Net;
-using Galbenia.Web.Security;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls;
 using Galbenia.Windows.Gaml;

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 
 using Galbenia.Web.UI.Proxy;
-using Galbenia.Demo.Core;
 using Galbenia.Windows.Gaml;
 using Galbenia.Windows.Controls;
 using Galbenia.Collections;

@@ -7,8 +7,6 @@ using Galbenia.Windows.Common.CustomReport;
 using Galbenia.Windows.Controls.IxveRix.Common.CustomReport;
 using Galbenia.Windows.Controls.Primitives;
 using Galbenia.Windows.Gaml;
-using Galbenia.Web.Services.Contracts;
-using Galbenia.IxveRix.UI.Common;
 using Galbenia.IxveRix.UI.Proxy;
 
 namespace Galbenia.Windows.Controls.IxveRix.UI

@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using Galbenia.Windows.Controls.IxveRix;
 using Galbenia.Windows.Controls;
 using Galbenia.Windows.Common;
-using Galbenia.Windows.Controls.IxveRix.Gui;
-using Galbenia.Windows.Common.Action;
 
 namespace Galbenia.Windows.Controls.IxveRix.UI
 {

@@ -4,7 +4,6 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
     using Galbenia.Windows.Gaml;
     using Galbenia.Windows.Controls.IxveRix;
     using Galbenia.Windows.Controls.IxveRix.UI;
-    using Galbenia.ComponentModel;
     using Galbenia.Common;
     using Galbenia.Windows.Common;
     using Galbenia.Collections;

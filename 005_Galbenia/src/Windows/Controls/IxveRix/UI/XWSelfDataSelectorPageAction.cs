@@ -1,6 +1,5 @@
 using System;
 using Galbenia.Collections;
-using Galbenia.Linq;
 using Galbenia.Web.UI.Proxy;
 using Galbenia.Web.UI;
 using Galbenia.Windows.Common;
