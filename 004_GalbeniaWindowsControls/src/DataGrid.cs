@@ -966,5 +966,25 @@ namespace Galbenia.Windows.Controls
         }
 
         #endregion
+
+        #region 005 grid
+
+        /// <summary>
+        /// 列的格式改变之后，只刷新该列的合计栏，不重新载入单元格。
+        /// </summary>
+        internal void RefreshColumnState(Column column)
+        {
+            this.RefreshColumnFooter(column);
+        }
+
+        /// <summary>
+        /// 打开过滤窗体，按用户设定的条件过滤。
+        /// </summary>
+        public void Filter()
+        {
+            new UI.GridFilter(this).ShowModal();
+        }
+
+        #endregion
     }
 }

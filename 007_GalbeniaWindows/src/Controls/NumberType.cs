@@ -6,6 +6,21 @@ namespace Galbenia.Windows.Controls {
         Float,
         Int,
         PositiveFloat,
-        PositiveInt
+        PositiveInt,
+
+        #region 005 grid
+        /// <summary>
+        /// 带千分位的小数
+        /// </summary>
+        FloatForGrouping,
+        /// <summary>
+        /// 不带千分位的小数
+        /// </summary>
+        FloatNoGrouping,
+        /// <summary>
+        /// 不带千分位的整数
+        /// </summary>
+        IntegerNoGrouping
+        #endregion
     }
 }

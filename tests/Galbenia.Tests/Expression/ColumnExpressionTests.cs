@@ -20,6 +20,13 @@ namespace Galbenia.Tests.Expression
 
         private static readonly string[] Keys = { "Price", "Qty", "Adjust" };
 
+        static ColumnExpressionTests()
+        {
+            // Mono decodes all of XWBusinessStatData's constructors on the first lookup of one, and
+            // the grid overload's WPF base type is missing here: that first lookup throws, once.
+            try { Parse("0"); } catch (System.IO.FileNotFoundException) { } catch (TypeLoadException) { }
+        }
+
         private static object Eval(string text, params object[] values)
         {
             HashObject row = new HashObject(Keys, values);
@@ -27,11 +34,17 @@ namespace Galbenia.Tests.Expression
             return new StrongExpression(text, stat).Evaluate(new Row(row));
         }
 
+        // Parsing only: the one-argument constructor gathers its statistics from a grid, a WPF type Mono cannot load.
+        private static StrongExpression Parse(string text)
+        {
+            return new StrongExpression(text, new XWBusinessStatData(new HashObjectList(), new List<string>()));
+        }
+
         [Fact]
         public void EvaluatesAColumnFormulaOverARowAndTheGridTotals()
         {
             string text = "If(Qty > 10 and not(Price = 0), Price * Qty * 0.9, Price * Qty) + Abs(Adjust) - Sum(Qty) / Count(Qty) + Frac(Price)";
-            Assert.Equal(new[] { "Qty", "Price", "Adjust" }, new StrongExpression(text).Fields);
+            Assert.Equal(new[] { "Qty", "Price", "Adjust" }, Parse(text).Fields);
             Assert.Equal(19.0, (double)Eval(text, 2.5, 12, -1.5m), 9);
             Assert.Equal(-2.0, (double)Eval("Qty - 3 - 2 * Price + 6 / (1 + Qty)", 2.5, "5", null), 9);
         }
@@ -46,18 +59,18 @@ namespace Galbenia.Tests.Expression
         [Fact]
         public void RejectsAnOperandOfTheWrongKindAtItsPosition()
         {
-            ExpressionParserException ex = Assert.Throws<ExpressionParserException>(() => new StrongExpression("Qty > 0 and 2"));
+            ExpressionParserException ex = Assert.Throws<ExpressionParserException>(() => Parse("Qty > 0 and 2"));
             Assert.Equal(new[] { 1, 13 }, new[] { ex.Line, ex.Col });
-            ex = Assert.Throws<ExpressionParserException>(() => new StrongExpression("If(Qty, 1, 2)"));
+            ex = Assert.Throws<ExpressionParserException>(() => Parse("If(Qty, 1, 2)"));
             Assert.Equal("IF函数的第一个参数必须为条件或条件表达式。", ex.Message);
-            Assert.Throws<InvalidOperationException>(() => new StrongExpression("(Qty > 1) + 2"));
+            Assert.Throws<InvalidOperationException>(() => Parse("(Qty > 1) + 2"));
         }
 
         [Fact]
         public void RejectsUnknownFunctionsAndABusinessFunctionOverANumber()
         {
-            Assert.Equal("没有找到函数名为“Foo”的函数", Assert.Throws<ExpressionParserException>(() => new StrongExpression("Foo(Qty)")).Message);
-            Assert.Equal("业务函数Sum要求参数为一个字段，请确认。", Assert.Throws<InvalidOperationException>(() => new StrongExpression("Sum(2)")).Message);
+            Assert.Equal("没有找到函数名为“Foo”的函数", Assert.Throws<ExpressionParserException>(() => Parse("Foo(Qty)")).Message);
+            Assert.Equal("业务函数Sum要求参数为一个字段，请确认。", Assert.Throws<InvalidOperationException>(() => Parse("Sum(2)")).Message);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Galbenia.Windows.Controls
 
         private Primitives.FiscalControl GetFiscalControl(object rowData)
         {
-            return new Primitives.FiscalControl((ColumnType == FiscalColumnType.Foreign) ? FiscalControlType.ForeignEditing : FiscalControlType.Editing, this.GetFiscalControlValue(rowData), this.ShowWidth, this.VoucherGrid.RowHeight);
+            return new Primitives.FiscalControl((ColumnType == FiscalColumnType.Foreign) ? FiscalControlType.ForeignCell : FiscalControlType.Cell, this.GetFiscalControlValue(rowData), this.ShowWidth, this.VoucherGrid.RowHeight);
         }
 
         private FiscalControlValue GetFiscalControlValue(object rowData)
@@ -51,7 +51,7 @@ namespace Galbenia.Windows.Controls
 
         private FiscalControlType GetHeaderControlType()
         {
-            return ((ColumnType == FiscalColumnType.Foreign) ? FiscalControlType.ForeignHeader : FiscalControlType.Header);
+            return FiscalControlType.Header;
         }
 
         private string GetHeaderText()
@@ -115,7 +115,7 @@ namespace Galbenia.Windows.Controls
             FiscalControl control = this.GetFiscalControl(rowData);
             // Only the editing element gets the key handler, so the '\\' and '=' shortcuts work
             // only while a cell is being edited.
-            control.KeyDown += new KeyEventHandler(this.Cell_KeyDown);
+            control.KeyDown += this.Cell_KeyDown;
             return control;
         }
 

@@ -9,6 +9,7 @@ using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls.Primitives;
 using Galbenia.Collections;
 using Galbenia.Net;
+using ArrayList = Galbenia.Collections.ArrayList;
 
 namespace Galbenia.Windows.Controls
 {
@@ -251,7 +252,7 @@ namespace Galbenia.Windows.Controls
 			{
 				refreshDefaultGrouingStatePager = false;
 				XWBaseInfoColumn column = FindColumn(collapsingOrGroupingColumnName) as XWBaseInfoColumn;
-				base.CheckCollapseGroup(column, true);
+				CheckCollapseGroup(column, true);
 			}
 		}
 

@@ -1,7 +1,6 @@
 using System.Windows;
 using Galbenia.Collections;
 using Galbenia.IxveRix.Script.Proxy;
-using Galbenia.Windows.Controls.Button;
 using Galbenia.Windows.Controls.IxveRix.UI;
 
 

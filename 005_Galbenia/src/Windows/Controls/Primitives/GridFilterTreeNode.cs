@@ -7,6 +7,7 @@ using System.Collections;
 using Galbenia.Collections;
 using System.Windows.Controls;
 using System.Windows;
+using ArrayList = Galbenia.Collections.ArrayList;
 
 namespace Galbenia.Windows.Controls.Primitives
 {

@@ -11,6 +11,7 @@ using Galbenia.Windows.Controls;
 using Galbenia.Windows.Common;
 using Galbenia.Net;
 using System.Collections;
+using ArrayList = Galbenia.Collections.ArrayList;
 
 namespace Galbenia.Windows.Controls.Primitives
 {
