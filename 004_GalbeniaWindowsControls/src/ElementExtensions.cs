@@ -17,5 +17,14 @@ namespace Galbenia.Windows.Controls
         {
             UIUtils.SetHint(element, hint);
         }
+
+        #region 005 controls
+
+        public static bool ContainsChild(this System.Windows.Controls.Panel panel, UIElement child)
+        {
+            return panel.Children.Contains(child);
+        }
+
+        #endregion
     }
 }

@@ -61,6 +61,7 @@ namespace Galbenia.Windows.Controls
 		protected virtual void DoTextChanged()
 		{
 			isTextChanged = true;
+			RaiseTextChanged();
 		}
 
 		protected override void DoGotFocus(RoutedEventArgs e)
@@ -546,5 +547,23 @@ namespace Galbenia.Windows.Controls
 		protected virtual void DoTypeNameChanged()
 		{
 		}
+
+		#region 005 controls
+
+		/// <summary>
+		/// 文本改变时发生
+		/// </summary>
+		public event EventHandler TextChanged;
+
+		private void RaiseTextChanged()
+		{
+			EventHandler handler = TextChanged;
+			if (handler != null)
+			{
+				handler(this, EventArgs.Empty);
+			}
+		}
+
+		#endregion
 	}
 }

@@ -9,6 +9,7 @@ namespace Galbenia.Windows.Common
 	using System.Windows.Media.Animation;
 	using System.Windows.Shapes;
 	using Galbenia.Common;
+	using Path = System.IO.Path;
 
 	/// <summary>
 	/// Silverlight 下的另存为对话框

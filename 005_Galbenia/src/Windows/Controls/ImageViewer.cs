@@ -22,8 +22,8 @@ namespace Galbenia.Windows.Controls
 
         #region 声明变量
 
-        private Image image;
-        private Button button;
+        private System.Windows.Controls.Image image;
+        private System.Windows.Controls.Button button;
         private Grid grid;
         private Canvas canvas;
 
@@ -35,7 +35,7 @@ namespace Galbenia.Windows.Controls
         private IList dataSource = null;
         private IHashObject currentImage = null;
         private UrlKind urlKind = UrlKind.Thumbnail;
-        private List<Image> images = null;
+        private List<System.Windows.Controls.Image> images = null;
         private Grid gridAllImage = new Grid();
         private Style numericButtonStyle = null;
         private int rowButtons = 1;
@@ -76,7 +76,7 @@ namespace Galbenia.Windows.Controls
                 }
                 // A fresh list is created before DoInit fills it, because DoInit appends one Image
                 // per item and never clears the list itself.
-                images = new List<Image>();
+                images = new List<System.Windows.Controls.Image>();
                 dataSource = value;
                 // Before the control is initialized, Initialize calls DoInit later, so the images
                 // are built only once for each source.
@@ -202,7 +202,7 @@ namespace Galbenia.Windows.Controls
             {
                 IHashObject data = dataSource[i] as IHashObject;
 
-                Image img = new Image();
+                System.Windows.Controls.Image img = new System.Windows.Controls.Image();
                 // Each item gets its own thumbnail Image. Tag stores the item's index in the data
                 // source, which is how clicks and hovers map back to the data.
                 img.Source = UIUtils.GetFormImageSource(this, data[this.dataValueField].ToString(), this.urlKind);
@@ -237,9 +237,9 @@ namespace Galbenia.Windows.Controls
             if (dataSource.Count > 0)
             {
                 currentImage = (HashObject) dataSource[0];
-                image = GetTemplateChild("images") as Image;
+                image = GetTemplateChild("images") as System.Windows.Controls.Image;
                 if(image==null)
-                    image = new Image();
+                    image = new System.Windows.Controls.Image();
                 //显示详细
                 ToolTipService.SetToolTip(image, ToolTipService.GetToolTip(images[0]).ToString());
                 image.MouseLeftButtonUp += new MouseButtonEventHandler(ImageLeftMouseUp);
@@ -293,7 +293,7 @@ namespace Galbenia.Windows.Controls
                 }
                 IHashObject data = dataSource[i] as IHashObject;
                 //小button控件
-                Button btn = new Button();
+                System.Windows.Controls.Button btn = new System.Windows.Controls.Button();
                 SetAutoButton(i, topMargin, x, data[dataTextField], btn);
                 btn.Click += new RoutedEventHandler(ShowImage);
                 ToolTipService.SetToolTip(btn, data[dataTextField]);
@@ -313,7 +313,7 @@ namespace Galbenia.Windows.Controls
                 wrapPanel.Children.Add(rows);
                 topMargin = 0;
             }
-            button = new Button();
+            button = new System.Windows.Controls.Button();
             SetAutoButton(i, topMargin, x, "显示全部", button);
             button.Click += new RoutedEventHandler(ShowAllImage);
             rows.Children.Add(button);
@@ -326,7 +326,7 @@ namespace Galbenia.Windows.Controls
         /// <param name="marginX">button间距</param>
         /// <param name="marginY">button间距</param>
         /// <param name="text">button.content</param>
-        private void SetAutoButton(int i, int marginX, int marginY, object text, Button _buttons)
+        private void SetAutoButton(int i, int marginX, int marginY, object text, System.Windows.Controls.Button _buttons)
         {
             _buttons.Content = text;
             // Labels longer than 5 characters are cut to 5. A null label is replaced by the
@@ -415,7 +415,7 @@ namespace Galbenia.Windows.Controls
             }
             else
             {
-                image = images[int.Parse(((Button)sender).Name)];
+                image = images[int.Parse(((System.Windows.Controls.Button)sender).Name)];
             }
             string text = ToolTipService.GetToolTip(image).ToString();
             // The hint is added only once, so switching back and forth does not repeat it.
@@ -432,7 +432,7 @@ namespace Galbenia.Windows.Controls
 
         internal void ImageLeftMouseUp(object sender, MouseButtonEventArgs e)
         {
-            image = (Image)sender;
+            image = (System.Windows.Controls.Image)sender;
             currentImage = (HashObject)DataSource[(int)image.Tag];
             // In grid mode a single click picks that image and returns to the single view.
             // Otherwise the click goes to the double-click helper, which opens the popup.
@@ -458,19 +458,19 @@ namespace Galbenia.Windows.Controls
 
         internal void ImageMouseEnter(object sender, MouseEventArgs e)
         {
-            Image img = (Image)sender;
+            System.Windows.Controls.Image img = (System.Windows.Controls.Image)sender;
             ImageMouseEvent((int)img.Tag, true);
         }
 
         internal void ImageMouseLeave(object sender, MouseEventArgs e)
         {
-            Image img = (Image)sender;
+            System.Windows.Controls.Image img = (System.Windows.Controls.Image)sender;
             ImageMouseEvent((int)img.Tag, false);
         }
 
         private void OnDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            Image img = new Image();
+            System.Windows.Controls.Image img = new System.Windows.Controls.Image();
             img.Source = UIUtils.GetFormImageSource(this, this.SelectedImageUrl.ToString(), this.urlKind);
             // Stretch.None shows the image at its own size, and the ScrollViewer handles any
             // overflow.
@@ -558,7 +558,7 @@ namespace Galbenia.Windows.Controls
                 // rowButtons, matching how ImagesButtonDataBind laid them out.
                 btn = btn.Children[(int)Math.Floor((double)(index / rowButtons))] as WrapPanel;
 
-                Button myBtn = btn.Children[index % rowButtons] as Button;
+                System.Windows.Controls.Button myBtn = btn.Children[index % rowButtons] as System.Windows.Controls.Button;
                 if (isEnter)
                 {
                     VisualStateManager.GoToState(myBtn, "MouseOver", true);
@@ -573,14 +573,14 @@ namespace Galbenia.Windows.Controls
         #region ImageForm
         private class ImageForm : Form
         {
-            public ImageForm(Image image)
+            public ImageForm(System.Windows.Controls.Image image)
                 : this(image, null)
             {
 
             }
-            private Image image = null;
+            private System.Windows.Controls.Image image = null;
 
-            public ImageForm(Image image, object descript)
+            public ImageForm(System.Windows.Controls.Image image, object descript)
             {
                 this.image = image;
                 ScrollViewer scroll = new ScrollViewer();

@@ -284,7 +284,7 @@ namespace Galbenia.Windows.Controls
             // selection is cancelled.
             if (this.caret.InnerControl != null && this.caret.InnerControl.ControlMouseState != MouseState.None)
             {
-                this.border.Cursor = this.caret.InnerControl.Content.Cursor;
+                this.border.Cursor = ((FrameworkElement)this.caret.InnerControl.Content).Cursor;
                 this.caret.InnerControl.DoMouseMove(e);
                 this.MouseState = MouseState.None;
             }

@@ -175,6 +175,32 @@ namespace Galbenia.Web.Script.Proxy
         }
         #endregion
 
+        #region 005 controls
+
+        /// <summary>
+        /// Like SaveGridConfig(gridId, data): no callbacks, so the caller gets no notice of success
+        /// or failure.
+        /// </summary>
+        public void SaveSelectorConfig(HashObject data)
+        {
+            string subtaskTypes = "SaveSelectorConfig";
+            string sssubtaskTypes = "data";
+            Invoke(subtaskTypes, new HashObject(sssubtaskTypes.Split(','), new object[] { data }));
+        }
+
+        /// <summary>
+        /// Like SaveGridConfig(gridId, data): no callbacks, so the caller gets no notice of success
+        /// or failure.
+        /// </summary>
+        public void RemoveSelectorConfig(string elementId)
+        {
+            string subtaskTypes = "RemoveSelectorConfig";
+            string sssubtaskTypes = "elementId";
+            Invoke(subtaskTypes, new HashObject(sssubtaskTypes.Split(','), new object[] { elementId }));
+        }
+
+        #endregion
+
     }
 
 
