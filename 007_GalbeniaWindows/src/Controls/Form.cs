@@ -400,6 +400,7 @@ namespace Galbenia.Windows.Controls {
             if (action == null) {
                 PageManager.ConvertLanguageForXaml(this);
             }
+            RaiseLoading();
             DataBind();
             Initialize();
             ClientElapsedUI += Environment.TickCount - startTickCount;
@@ -1008,6 +1009,79 @@ namespace Galbenia.Windows.Controls {
             finally {
                 isForceClose = false;
             }
+        }
+
+        #endregion
+
+        #region 005 ui
+
+        /// <summary>
+        /// 窗体正在载入：控件已收集，数据尚未填入、动作尚未初始化。
+        /// </summary>
+        public event EventHandler Loading;
+
+        private void RaiseLoading() {
+            EventHandler handler = Loading;
+            if (handler != null) {
+                handler(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// 把控件值写入数据控制器并返回数据；validate 为 false 时不验证。
+        /// </summary>
+        public IHashObject SaveData(bool validate) {
+            return SaveData(validate, true);
+        }
+
+        /// <summary>
+        /// 把控件值写入数据控制器并返回数据；validate 为 false 时不验证，commitEdit 为 false 时不提交编辑中的值。
+        /// </summary>
+        public IHashObject SaveData(bool validate, bool commitEdit) {
+            SaveData(null, dataController, validate, commitEdit);
+            return dataController.DataSource;
+        }
+
+        /// <summary>
+        /// 按名称查找控件，找不到或类型不符时返回 null。
+        /// </summary>
+        public T FindControl<T>(string name) where T : class {
+            return FindControl(name) as T;
+        }
+
+        /// <summary>
+        /// 名为 name 的容器的布局树：根节点是该容器，子节点是其中的控件（子容器再含其控件），
+        /// 各节点带控件、名称、标签和可见性。
+        /// </summary>
+        public ControlNode GetControlTree(string name) {
+            return CreateControlNode(GetControl<IControl>(name));
+        }
+
+        private static ControlNode CreateControlNode(IControl control) {
+            ControlNode node = new ControlNode();
+            node.Control = control;
+            node.Name = control.Name;
+            node.Label = control is ILabeledControl ? ((ILabeledControl)control).Label : null;
+            node.IsVisible = control.IsVisible;
+            node.ControlType = control.GetType().Name;
+            node.ControlKind = control is ItemsControl ? ControlKind.Container : ControlKind.Control;
+            if (node.ControlKind == ControlKind.Container) {
+                foreach (object item in ((ItemsControl)control).Items) {
+                    if (item is IControl) {
+                        node.ChildNodes.Add(CreateControlNode((IControl)item));
+                    }
+                }
+            }
+            return node;
+        }
+
+        /// <summary>
+        /// 按布局树重排名为 name 的容器中的控件（连同节点的 Properties），再把布局树存为该容器的个人配置。
+        /// </summary>
+        public void ApplyThenSaveConfig(string name, ControlNode rootNode) {
+            ApplyConfig(GetControl<ItemsControl>(name), rootNode.ChildNodes, true);
+            Galbenia.Serialization.Json.JavaScriptSerializer serializer = Galbenia.Serialization.Json.JavaScriptSerializer.CreateInstance();
+            SaveControlConfig(name, serializer.Deserialize<IHashObject>(serializer.Serialize(rootNode)));
         }
 
         #endregion

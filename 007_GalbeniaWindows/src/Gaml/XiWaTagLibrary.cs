@@ -43,6 +43,12 @@ namespace Galbenia.Windows.Gaml
             RegisterTag("DayEdit");
             RegisterTag("MonthEdit");
             RegisterTag("GridFilterTreeView");
+            // Controls that the XW dialogs (UI/*.gaml of part 005) use.
+            RegisterTag("XWPrintButton");
+            RegisterTag("XWDynamicEdit");
+            RegisterTag("MessageMemo");
+            RegisterTag("FontStyle");
+            RegisterTag("ColorSelector");
         }
     }
 }

@@ -13,6 +13,12 @@ namespace System.Windows.Controls
 
         public string DefaultExt { get; set; }
 
+        /// <summary>The chosen file's name without its folder; empty when no file was chosen.</summary>
+        public string SafeFileName
+        {
+            get { return string.IsNullOrEmpty(fileName) ? string.Empty : Path.GetFileName(fileName); }
+        }
+
         public bool? ShowDialog()
         {
             fileName = Environment.GetEnvironmentVariable("GALBENIA_SAVE_FILE");

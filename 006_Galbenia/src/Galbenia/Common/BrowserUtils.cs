@@ -190,5 +190,17 @@ namespace Galbenia.Common
         {
             return url + (url.IndexOf('?') < 0 ? "?" : "&") + name + "=" + Uri.EscapeDataString(value ?? string.Empty);
         }
+
+        #region 005 ui
+
+        /// <summary>
+        ///     在新的浏览器窗口中打开 url（如附件的下载地址）。
+        /// </summary>
+        public static void Navigate(string url)
+        {
+            HtmlPage.Window.Navigate(new Uri(url, UriKind.RelativeOrAbsolute), "_blank");
+        }
+
+        #endregion
     }
 }

@@ -89,5 +89,43 @@ namespace Galbenia.Common
             }
             return sb.ToString();
         }
+
+        #region 005 ui
+
+        // GB2312 一级汉字按拼音排序，各声母的第一个字的区位码（A 起，无 I、U、V）。
+        private static readonly int[] pinyinAreaCodes = { 0xB0A1, 0xB0C5, 0xB2C1, 0xB4EE, 0xB6EA, 0xB7A2, 0xB8C1, 0xB9FE, 0xBBF7, 0xBFA6, 0xC0AC, 0xC2E8, 0xC4C3, 0xC5B6, 0xC5BE, 0xC6DA, 0xC8BB, 0xC8F6, 0xCBFA, 0xCDDA, 0xCEF4, 0xD1B9, 0xD4D1, 0xD7FA };
+        private const string pinyinInitials = "ABCDEFGHJKLMNOPQRSTWXYZ";
+
+        /// <summary>
+        ///     拼音码：每个汉字取拼音首字母（GB2312 一级汉字），字母和数字照写（字母大写），其他字符略去。
+        /// </summary>
+        public static string GetPinyinCode(string text)
+        {
+            if (string.IsNullOrEmpty(text)) return string.Empty;
+            Encoding gb2312 = Encoding.GetEncoding(936);
+            StringBuilder sb = new StringBuilder();
+            foreach (char c in text)
+            {
+                if (c < 128)
+                {
+                    if (char.IsLetterOrDigit(c)) sb.Append(char.ToUpperInvariant(c));
+                    continue;
+                }
+                byte[] bytes = gb2312.GetBytes(c.ToString());
+                if (bytes.Length != 2) continue;
+                int code = bytes[0] * 256 + bytes[1];
+                for (int i = pinyinInitials.Length - 1; i >= 0; i--)
+                {
+                    if (code >= pinyinAreaCodes[i] && code < pinyinAreaCodes[i + 1])
+                    {
+                        sb.Append(pinyinInitials[i]);
+                        break;
+                    }
+                }
+            }
+            return sb.ToString();
+        }
+
+        #endregion
     }
 }

@@ -10,7 +10,6 @@ using Galbenia.Windows.Gaml;
 using Galbenia.Windows.Controls;
 using System.Windows.Controls;
 using Galbenia.Web.UI.Proxy;
-using Galbenia.Common.Localization;
 using Galbenia.IxveRix.Script.Proxy;
 
 namespace Galbenia.Windows.Controls.IxveRix.UI

@@ -32,7 +32,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
             var button6 = GetControl<global::Galbenia.Windows.Controls.Button>("__button7");
             ColumnExpressionAction action = (ColumnExpressionAction)Action;
             // KeyPress on the field name lets the action filter characters as they are typed.
-            fieldName.KeyPress += new System.EventHandler<Primitives.KeyPressEventArgs>(action.DoKeyPress);
+            fieldName.KeyPress += new System.EventHandler<KeyPressEventArgs>(action.DoKeyPress);
             button.Click += new System.EventHandler(action.doInsertClick);
             button1.Click += new System.EventHandler(action.doInsertClick);
             button2.Click += new System.EventHandler(action.doInsertClick);

@@ -16,6 +16,10 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         /// <summary>
         /// 从当前行向上
         /// </summary>
-        CurrentUp
+        CurrentUp,
+        /// <summary>
+        /// 从第一行起（不取自界面的选项）
+        /// </summary>
+        None
     }
 }

@@ -14,6 +14,7 @@ using Galbenia.Windows.Controls;
 using Galbenia.Windows.Common;
 using Galbenia.Collections;
 using Galbenia.Windows.Gaml;
+using MessageBox = Galbenia.Windows.Common.MessageBox;
 
 namespace Galbenia.Windows.Controls.IxveRix.UI{
     public class MainMenuConfigAction:PageAction<MainMenuConfigForm,MainMenuConfigServiceProxy>{

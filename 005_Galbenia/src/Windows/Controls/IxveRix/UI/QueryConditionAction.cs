@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Galbenia.Collections;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Common.CustomReport;
+using Galbenia.Windows.Controls.IxveRix.Common;
 using Galbenia.Windows.Controls.IxveRix.Common.CustomReport;
 using Galbenia.Windows.Controls.Primitives;
 using Galbenia.Windows.Gaml;
@@ -81,7 +82,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
         public void DoActionLoading()
         {
-            ExecuteKind = PageActionExecuteKind.MDI;
+            ExecuteKind = PageActionExecuteKind.ExecuteMDI;
         }
 
         /// <summary>
@@ -115,7 +116,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
                     // or "" overwrites any value the form entered for such a parameter.
                     if (!customAction.PageParams.ContainsKey(paramName))
                     {
-                        if (format.DataType == DataType.INT)
+                        if (format.DataType == DataType.Number)
                         {
                             dataSource[paramName] = 0;
                         }

@@ -6,7 +6,6 @@ using Galbenia.Windows.Controls.IxveRix;
 using Galbenia.Web.UI;
 using Galbenia.IxveRix.UI.Proxy;
 using Galbenia.Windows.Controls;
-using Galbenia.Common.WPF;
 using Galbenia.Net;
 using Galbenia.Windows.Gaml;
 using Galbenia.Windows.Controls.Primitives;

@@ -37,7 +37,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
             this.popMenu = this.GetControl<PopupMenu>("popMenu");
             // The context menu item is kept only in a local and is wired to the same remove
             // handler as btnDel.
-            Galbenia.Windows.Controls.IxveRix.MenuItem __menuItem1 = this.GetControl<Galbenia.Windows.Controls.IxveRix.MenuItem>("__menuItem1");
+            Galbenia.Windows.Controls.MenuItem __menuItem1 = this.GetControl<Galbenia.Windows.Controls.MenuItem>("__menuItem1");
             this.lblSystem = this.GetControl<Label>("lblSystem");
             this.drpDataTypes = this.GetControl<DropDownEdit>("drpDataTypes");
             this.drpNumberTypes = this.GetControl<DropDownEdit>("drpNumberTypes");

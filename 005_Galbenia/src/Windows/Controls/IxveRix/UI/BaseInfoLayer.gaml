@@ -1,0 +1,8 @@
+<?xml version="1.0" encoding="utf-8"?>
+<Form xmlns="Galbenia.Windows.Controls" ActionType="BaseInfoLayerAction">
+  <VPanel>
+    <HiddenField Name="MaxLayer" />
+    <RadioButtonList Name="level" />
+    <CheckBox Name="useTree" />
+  </VPanel>
+</Form>

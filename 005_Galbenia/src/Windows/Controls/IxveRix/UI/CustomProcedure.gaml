@@ -1,0 +1,10 @@
+<?xml version="1.0" encoding="utf-8"?>
+<Form xmlns="Galbenia.Windows.Controls" ActionType="CustomProcedureAction">
+  <VPanel>
+    <TextEdit Name="text_ProcName" />
+    <MemoEdit Name="memo_ProcPara" />
+    <MemoEdit Name="memo_ProcContent" />
+    <Button Name="reset" Text="恢复" OnClick="Reset_Click" />
+    <Button Name="sure" Text="确定" OnClick="Sure_Click" />
+  </VPanel>
+</Form>

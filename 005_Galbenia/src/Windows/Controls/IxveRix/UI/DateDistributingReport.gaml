@@ -1,0 +1,13 @@
+<?xml version="1.0" encoding="utf-8"?>
+<Form xmlns="Galbenia.Windows.Controls" ActionType="DateDistributingReportAction">
+  <VPanel>
+    <HiddenField Name="ExistsOtherDate" />
+    <XWGrid Name="grid" OnSummaryLoaded="DoSummaryLoaded" />
+    <DataPager Name="pgCustomer" OnPageIndexChanged="DoCustomerPageIndexChanged" />
+    <XWPrintButton Name="btnCurrentPagePrint" Text="打印" OnAfterClick="DoPrintCurPageAfterClick" />
+    <ReportAction Name="reportActionCurrent" />
+    <XWPrintButton Name="btnFullDataPrint" Text="打印" OnClick="DoPrintAll" OnAfterClick="DoPrintAllAfterClick" />
+    <ReportAction Name="reportAction" />
+    <Button Text="图表" OnClick="DoChart" />
+  </VPanel>
+</Form>

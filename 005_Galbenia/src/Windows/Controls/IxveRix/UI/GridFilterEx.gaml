@@ -1,0 +1,8 @@
+<?xml version="1.0" encoding="utf-8"?>
+<Form xmlns="Galbenia.Windows.Controls" ActionType="GridFilterExAction">
+  <VPanel>
+    <HPanel Name="rootPanel">
+      <GridFilterTreeView Name="gfTree" />
+    </HPanel>
+  </VPanel>
+</Form>

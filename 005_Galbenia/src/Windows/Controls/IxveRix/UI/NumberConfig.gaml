@@ -1,0 +1,7 @@
+<?xml version="1.0" encoding="utf-8"?>
+<Form xmlns="Galbenia.Windows.Controls" ActionType="NumberConfigAction">
+  <VPanel>
+    <RadioButtonList Name="numberTypes" OnChange="DoNumberTypeChange" />
+    <NumberEdit Name="digit" OnChange="DoDigitsChange" />
+  </VPanel>
+</Form>

@@ -1,0 +1,5 @@
+<?xml version="1.0" encoding="utf-8"?>
+<Form xmlns="Galbenia.Windows.Controls" ActionType="SelfDataTypeAction">
+  <VPanel>
+  </VPanel>
+</Form>
