@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Shapes;
 using Galbenia.Collections;
 using Galbenia.Report.Controls.Internal;
+using FontManager = Galbenia.Report.Controls.Internal.FontManager;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls;
 using ComboBox = Galbenia.Windows.Controls.ComboBox;

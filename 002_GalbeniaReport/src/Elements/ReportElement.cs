@@ -7,6 +7,7 @@ using Galbenia.Report.Common;
 using Galbenia.Windows.Controls;
 using Galbenia.Serialization.Xml;
 using Galbenia.Report.Controls.Internal;
+using FontManager = Galbenia.Report.Controls.Internal.FontManager;
 
 namespace Galbenia.Report.Elements
 {

@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Galbenia.Windows.Controls;
 using Galbenia.Report.Controls.Internal;
+using FontManager = Galbenia.Report.Controls.Internal.FontManager;
 using Galbenia.Report.Elements;
 using Galbenia.Report.Kernel;
 using Galbenia.Windows.Common;

@@ -20,7 +20,22 @@ namespace Galbenia.Windows.Controls {
         /// <summary>
         /// 不带千分位的整数
         /// </summary>
-        IntegerNoGrouping
+        IntegerNoGrouping,
+        #endregion
+
+        #region 005 ui
+        /// <summary>
+        /// 双精度小数（表格的公式列）
+        /// </summary>
+        Double,
+        /// <summary>
+        /// 整数（表格的用户数字列）
+        /// </summary>
+        Int32,
+        /// <summary>
+        /// 小数（表格的用户数字列）
+        /// </summary>
+        Decimal
         #endregion
     }
 }

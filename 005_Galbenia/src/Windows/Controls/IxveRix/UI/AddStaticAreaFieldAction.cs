@@ -85,7 +85,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         #region Methods
 
         protected override AddStaticAreaFieldForm CreateForm() {
-            return GamlReader.LoadForm<AddStaticAreaFieldForm>("UI/AddStaticAreaField.gaml");
+            return GamlReader.LoadForm<AddStaticAreaFieldForm>("IxveRix/UI/AddStaticAreaField.gaml");
         }
 
         #endregion

@@ -277,7 +277,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         protected override AttachmentForm CreateForm(
         )
         {
-            return GamlReader.LoadForm<AttachmentForm>("UI/Attachment.gaml"
+            return GamlReader.LoadForm<AttachmentForm>("IxveRix/UI/Attachment.gaml"
             );
         }
     }

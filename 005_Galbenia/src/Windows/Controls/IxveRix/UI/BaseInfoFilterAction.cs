@@ -101,7 +101,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         protected override BaseInfoFilterForm CreateForm()
         {
             // The form layout is read from this gaml path, so the path must match the resource.
-            return GamlReader.LoadForm<BaseInfoFilterForm>("UI/BaseInfoFilter.gaml");
+            return GamlReader.LoadForm<BaseInfoFilterForm>("IxveRix/UI/BaseInfoFilter.gaml");
         }
 
         /// <summary>

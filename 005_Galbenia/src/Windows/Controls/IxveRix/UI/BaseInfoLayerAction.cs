@@ -68,7 +68,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
 		protected override BaseInfoLayerForm CreateForm()
 		{
-			return GamlReader.LoadForm<BaseInfoLayerForm>("UI/BaseInfoLayer.gaml");
+			return GamlReader.LoadForm<BaseInfoLayerForm>("IxveRix/UI/BaseInfoLayer.gaml");
 		}
 	}
 }

@@ -2,7 +2,7 @@
 
 namespace Galbenia.Windows.Controls.IxveRix.UI
 {
-    public class BaseInfoLayerForm : global::Galbenia.Windows.Controls.Form
+    public partial class BaseInfoLayerForm : global::Galbenia.Windows.Controls.Form
     {
         /// <summary>
         /// Gets the control named "MaxLayer" declared in the view of this form.

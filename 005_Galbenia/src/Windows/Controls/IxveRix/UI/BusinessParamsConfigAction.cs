@@ -258,7 +258,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
 		protected override BusinessParamsConfigForm CreateForm()
 		{
-			return GamlReader.LoadForm<BusinessParamsConfigForm>("UI/BusinessParamsConfig.gaml");
+			return GamlReader.LoadForm<BusinessParamsConfigForm>("IxveRix/UI/BusinessParamsConfig.gaml");
 		}
 	}
 }

@@ -35,7 +35,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
         protected override ColorPaletteForm CreateForm()
         {
-            return GamlReader.LoadForm<ColorPaletteForm>("UI/ColorPalette.gaml");
+            return GamlReader.LoadForm<ColorPaletteForm>("IxveRix/UI/ColorPalette.gaml");
         }
 
         public override void Initialize()

@@ -49,7 +49,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         /// <returns></returns>
         protected override ColumnCaptionForm CreateForm()
         {
-            return GamlReader.LoadForm<ColumnCaptionForm>("UI/ColumnCaption.gaml");
+            return GamlReader.LoadForm<ColumnCaptionForm>("IxveRix/UI/ColumnCaption.gaml");
         }
 
         #endregion

@@ -93,7 +93,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
         protected override ColumnExpressionForm CreateForm()
         {
-            return GamlReader.LoadForm<ColumnExpressionForm>("UI/ColumnExpression.gaml");
+            return GamlReader.LoadForm<ColumnExpressionForm>("IxveRix/UI/ColumnExpression.gaml");
         }
 
         /// <summary>

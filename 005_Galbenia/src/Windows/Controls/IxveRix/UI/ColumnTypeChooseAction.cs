@@ -25,7 +25,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
         protected override ColumnTypeChooseForm CreateForm()
         {
-            return Gaml.GamlReader.LoadForm<ColumnTypeChooseForm>("UI/ColumnTypeChoose.gaml");
+            return Gaml.GamlReader.LoadForm<ColumnTypeChooseForm>("IxveRix/UI/ColumnTypeChoose.gaml");
         }
 
         public override void Initialize()

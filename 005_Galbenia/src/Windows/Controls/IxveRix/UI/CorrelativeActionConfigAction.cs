@@ -107,7 +107,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 		#region Override Methods
 		protected override CorrelativeActionConfigForm CreateForm()
 		{
-			return GamlReader.LoadForm<CorrelativeActionConfigForm>("UI/CorrelativeActionConfig.gaml");
+			return GamlReader.LoadForm<CorrelativeActionConfigForm>("IxveRix/UI/CorrelativeActionConfig.gaml");
 		}
 		#endregion
 	}

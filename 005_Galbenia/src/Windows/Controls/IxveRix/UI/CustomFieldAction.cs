@@ -73,7 +73,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
         protected override CustomFieldForm CreateForm()
         {
-            return Gaml.GamlReader.LoadForm<CustomFieldForm>("UI/CustomField.gaml");
+            return Gaml.GamlReader.LoadForm<CustomFieldForm>("IxveRix/UI/CustomField.gaml");
         }
 
     }

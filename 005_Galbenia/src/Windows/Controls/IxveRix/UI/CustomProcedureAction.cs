@@ -25,7 +25,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
         protected override CustomProcedureForm CreateForm()
         {
-            return GamlReader.LoadForm<CustomProcedureForm>("UI/CustomProcedure.gaml");
+            return GamlReader.LoadForm<CustomProcedureForm>("IxveRix/UI/CustomProcedure.gaml");
         }
 
         public override void Initialize()

@@ -34,7 +34,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
         protected override CustomReportForm CreateForm()
         {
-            return GamlReader.LoadForm<CustomReportForm>("UI/CustomReport.gaml");
+            return GamlReader.LoadForm<CustomReportForm>("IxveRix/UI/CustomReport.gaml");
         }
 
         /// <summary>

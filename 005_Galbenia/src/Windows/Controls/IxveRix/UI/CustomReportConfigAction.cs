@@ -62,7 +62,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
         protected override CustomReportConfigForm CreateForm()
         {
-            CustomReportConfigForm form = GamlReader.LoadForm<CustomReportConfigForm>("UI/CustomReportConfig.gaml");
+            CustomReportConfigForm form = GamlReader.LoadForm<CustomReportConfigForm>("IxveRix/UI/CustomReportConfig.gaml");
 
             return form;
         }

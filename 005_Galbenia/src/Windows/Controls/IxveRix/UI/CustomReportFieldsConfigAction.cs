@@ -241,7 +241,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
 		protected override CustomReportFieldsConfigForm CreateForm()
 		{
-			return GamlReader.LoadForm<CustomReportFieldsConfigForm>("UI/CustomReportFieldsConfig.gaml");
+			return GamlReader.LoadForm<CustomReportFieldsConfigForm>("IxveRix/UI/CustomReportFieldsConfig.gaml");
 		}
 	}
 }

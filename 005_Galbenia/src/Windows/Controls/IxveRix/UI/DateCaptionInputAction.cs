@@ -38,7 +38,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 		#region Override Methods
 		protected override DateCaptionInputForm CreateForm()
 		{
-			return GamlReader.LoadForm<DateCaptionInputForm>("UI/DateCaptionInput.gaml");
+			return GamlReader.LoadForm<DateCaptionInputForm>("IxveRix/UI/DateCaptionInput.gaml");
 		}
 		#endregion
 	}

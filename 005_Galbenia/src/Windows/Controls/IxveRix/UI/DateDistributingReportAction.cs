@@ -434,7 +434,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
         protected override DateDistributingReportForm CreateForm()
         {
-            return Galbenia.Windows.Gaml.GamlReader.LoadForm<DateDistributingReportForm>("UI/DateDistributingReport.gaml");
+            return Galbenia.Windows.Gaml.GamlReader.LoadForm<DateDistributingReportForm>("IxveRix/UI/DateDistributingReport.gaml");
         }
 
         #endregion

@@ -45,7 +45,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
         protected override DateGroupForm CreateForm()
         {
-            return GamlReader.LoadForm<DateGroupForm>("UI/DateGroup.gaml");
+            return GamlReader.LoadForm<DateGroupForm>("IxveRix/UI/DateGroup.gaml");
         }
 
         private DateTime minDate;

@@ -231,7 +231,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         /// <returns>窗体实例</returns>
         protected override DistributingChartForm CreateForm()
         {
-            return Gaml.GamlReader.LoadForm<DistributingChartForm>("UI/DistributingChart.gaml");
+            return Gaml.GamlReader.LoadForm<DistributingChartForm>("IxveRix/UI/DistributingChart.gaml");
         }
 
         #endregion

@@ -93,7 +93,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
 		protected override DistributingReportForm CreateForm()
 		{
-			return GamlReader.LoadForm<DistributingReportForm>("UI/DistributingReport.gaml");
+			return GamlReader.LoadForm<DistributingReportForm>("IxveRix/UI/DistributingReport.gaml");
 		}
 
 		private void GridPopopMenuLoaded(object sender, XWGridPopopMenuEventArgs e)

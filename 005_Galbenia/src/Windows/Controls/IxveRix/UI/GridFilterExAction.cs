@@ -86,7 +86,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         public GridFilterExAction() { }
         protected override GridFilterExForm CreateForm()
         {
-            return GamlReader.LoadForm<GridFilterExForm>("UI/GridFilterEx.gaml");
+            return GamlReader.LoadForm<GridFilterExForm>("IxveRix/UI/GridFilterEx.gaml");
         }
     }
 }

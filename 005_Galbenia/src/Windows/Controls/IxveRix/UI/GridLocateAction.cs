@@ -516,7 +516,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
 		protected override GridLocateForm CreateForm()
 		{
-			return GamlReader.LoadForm<GridLocateForm>("UI/GridLocate.gaml");
+			return GamlReader.LoadForm<GridLocateForm>("IxveRix/UI/GridLocate.gaml");
 		}
 	}
 

@@ -76,7 +76,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
         protected override InterfaceConfigWayEditForm CreateForm()
         {
-            return GamlReader.LoadForm<InterfaceConfigWayEditForm>("UI/InterfaceConfigWayEdit.gaml");
+            return GamlReader.LoadForm<InterfaceConfigWayEditForm>("IxveRix/UI/InterfaceConfigWayEdit.gaml");
         }
 
         #endregion

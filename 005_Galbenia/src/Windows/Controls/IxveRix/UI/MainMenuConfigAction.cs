@@ -33,7 +33,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI{
 
         protected override MainMenuConfigForm CreateForm()
         {
-            return GamlReader.LoadForm<MainMenuConfigForm>("UI/MainMenuConfig.gaml");
+            return GamlReader.LoadForm<MainMenuConfigForm>("IxveRix/UI/MainMenuConfig.gaml");
         }
 
         public override void Initialize()

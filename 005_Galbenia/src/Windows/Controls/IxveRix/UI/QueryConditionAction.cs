@@ -90,7 +90,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         /// </summary>
         protected override QueryConditionForm CreateForm()
         {
-            return GamlReader.LoadForm<QueryConditionForm>("UI/QueryCondition.gaml");
+            return GamlReader.LoadForm<QueryConditionForm>("IxveRix/UI/QueryCondition.gaml");
         }
 
         #endregion

@@ -62,7 +62,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
         protected override QueryConditionConfigForm CreateForm()
         {
-            return GamlReader.LoadForm<QueryConditionConfigForm>("UI/QueryConditionConfig.gaml");
+            return GamlReader.LoadForm<QueryConditionConfigForm>("IxveRix/UI/QueryConditionConfig.gaml");
         }
 
         internal void Sure_Click(object sender, EventArgs e)

@@ -24,7 +24,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
 		protected override ReportLimitForm CreateForm()
 		{
-			return GamlReader.LoadForm<ReportLimitForm>("UI/ReportLimit.gaml");
+			return GamlReader.LoadForm<ReportLimitForm>("IxveRix/UI/ReportLimit.gaml");
 		}
 
 		/// <summary>

@@ -26,7 +26,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 		{
 			// The form is built from the GAML markup at this relative path. The base PageAction
 			// calls this when it needs its form.
-			ReportLimitPasswordForm form = Galbenia.Windows.Gaml.GamlReader.LoadForm<ReportLimitPasswordForm>("UI/ReportLimitPassword.gaml");
+			ReportLimitPasswordForm form = Galbenia.Windows.Gaml.GamlReader.LoadForm<ReportLimitPasswordForm>("IxveRix/UI/ReportLimitPassword.gaml");
 			return form;
 		}
 	}

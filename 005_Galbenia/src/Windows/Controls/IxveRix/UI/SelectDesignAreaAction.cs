@@ -52,7 +52,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 		protected override SelectDesignAreaForm CreateForm()
 		{
 			// The path must match the one in the Form attribute.
-			return GamlReader.LoadForm<SelectDesignAreaForm>("UI/SelectDesignArea.gaml");
+			return GamlReader.LoadForm<SelectDesignAreaForm>("IxveRix/UI/SelectDesignArea.gaml");
 		}
 	}
 }

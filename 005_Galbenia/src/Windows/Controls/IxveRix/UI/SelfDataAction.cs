@@ -478,7 +478,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         /// </summary>
         protected override SelfDataForm CreateForm()
         {
-            return GamlReader.LoadForm<SelfDataForm>("UI/SelfData.gaml");
+            return GamlReader.LoadForm<SelfDataForm>("IxveRix/UI/SelfData.gaml");
         }
     }
 }

@@ -114,7 +114,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
         protected override SelfDataEditForm CreateForm()
         {
-            return GamlReader.LoadForm<SelfDataEditForm>("UI/SelfDataEdit.gaml");
+            return GamlReader.LoadForm<SelfDataEditForm>("IxveRix/UI/SelfDataEdit.gaml");
         }
 
         public override void Initialize()

@@ -422,7 +422,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         /// </summary>
         protected override SelfDataLayoutForm CreateForm()
         {
-            return GamlReader.LoadForm<SelfDataLayoutForm>("UI/SelfDataLayout.gaml");
+            return GamlReader.LoadForm<SelfDataLayoutForm>("IxveRix/UI/SelfDataLayout.gaml");
         }
 
     }

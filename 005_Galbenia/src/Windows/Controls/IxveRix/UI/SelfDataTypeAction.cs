@@ -50,7 +50,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         /// <returns></returns>
         protected override SelfDataTypeForm CreateForm()
         {
-            return GamlReader.LoadForm<SelfDataTypeForm>("UI/SelfDataType.gaml");
+            return GamlReader.LoadForm<SelfDataTypeForm>("IxveRix/UI/SelfDataType.gaml");
         }
 
         #endregion

@@ -386,7 +386,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         /// <returns>窗体实例</returns>
         protected override SendReceiveMessageForm CreateForm()
         {
-            return Gaml.GamlReader.LoadForm<SendReceiveMessageForm>("UI/SendReceiveMessage.gaml");
+            return Gaml.GamlReader.LoadForm<SendReceiveMessageForm>("IxveRix/UI/SendReceiveMessage.gaml");
         }
 
         #endregion

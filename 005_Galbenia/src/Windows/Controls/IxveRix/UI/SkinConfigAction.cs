@@ -41,7 +41,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
 		protected override SkinConfigForm CreateForm()
 		{
-			return GamlReader.LoadForm<SkinConfigForm>("UI/SkinConfig.gaml");
+			return GamlReader.LoadForm<SkinConfigForm>("IxveRix/UI/SkinConfig.gaml");
 		}
 
 		/// <summary>

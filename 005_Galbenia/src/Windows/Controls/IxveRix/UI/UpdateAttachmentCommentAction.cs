@@ -16,7 +16,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 		public UpdateAttachmentCommentAction (UpdateAttachmentCommentForm form):base(form) {}
 		protected override UpdateAttachmentCommentForm CreateForm ()
 		{
-			return GamlReader.LoadForm<UpdateAttachmentCommentForm>("UI/UpdateAttachmentComment.gaml");
+			return GamlReader.LoadForm<UpdateAttachmentCommentForm>("IxveRix/UI/UpdateAttachmentComment.gaml");
 		}
 
 		public override void Initialize ()

@@ -67,7 +67,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         /// </summary>
         protected override UpdateTreeNodeNameForm CreateForm()
         {
-            return GamlReader.LoadForm<UpdateTreeNodeNameForm>("UI/UpdateTreeNodeName.gaml");
+            return GamlReader.LoadForm<UpdateTreeNodeNameForm>("IxveRix/UI/UpdateTreeNodeName.gaml");
         }
     }
 }

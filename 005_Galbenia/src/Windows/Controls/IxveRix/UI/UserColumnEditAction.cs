@@ -567,7 +567,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         #region 重写方法
         protected override UserColumnEditForm CreateForm()
         {
-            return GamlReader.LoadForm<UserColumnEditForm>("UI/UserColumnEdit.gaml");
+            return GamlReader.LoadForm<UserColumnEditForm>("IxveRix/UI/UserColumnEdit.gaml");
         }
         #endregion
     }

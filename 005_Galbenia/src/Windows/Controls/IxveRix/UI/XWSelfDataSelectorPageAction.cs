@@ -92,7 +92,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         #region Override Methods
         protected override XWSelfDataSelectorPageForm CreateForm()
         {
-            return GamlReader.LoadForm<XWSelfDataSelectorPageForm>("UI/XWSelfDataSelectorPage.gaml");
+            return GamlReader.LoadForm<XWSelfDataSelectorPageForm>("IxveRix/UI/XWSelfDataSelectorPage.gaml");
         }
         #endregion
 
