@@ -18,6 +18,7 @@ namespace Galbenia.Windows.Common
             ClientSettings.RegisterClientCacheConsumer("__BusinessDataList", new BusinessDataListClientCacheConsumer());
             ClientSettings.RegisterClientCacheConsumer("__SkinConfig", new SkinConfigClientCacheConsumer());
             ClientSettings.RegisterClientCacheConsumer("__CustomReportConfig", new CustomReportConfigClientCacheConsumer());
+            ClientSettings.RegisterClientCacheConsumer("__ReportLimitData", new ReportLimitDataCustomer());
             AllowCustomization = true;
             BaseInfoDisplayFields = new HashObject();
             BaseInfoCoumnVisibleInfo = new HashObject();
