@@ -120,6 +120,16 @@ namespace Galbenia.Windows.Controls
                 DoChange();
         }
 
+        /// 数据源改变时重建列表项，已初始化时同时重建 Tab 页
+        protected override void DoDataSourceChanged()
+        {
+            ListControl.FillItems(Items, DataSource, DataTextField, DataValueField);
+            if (tabControl != null)
+            {
+                DoInitElements();
+            }
+        }
+
         /// 刷新数据项
         private void DoRefreshItems() // [V2OK]
         {

@@ -539,6 +539,7 @@ namespace Galbenia.Windows.Controls
             {
                 destParentNodes.Add(node);
             }
+            node.ParentNode = destParentNode;
 
             // Detached while the item is moved so that removing and reinserting it raises no
             // SelectionChanged to consumers for the in-between states. Reattached in finally so

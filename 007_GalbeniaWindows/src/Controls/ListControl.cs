@@ -82,8 +82,9 @@ namespace Galbenia.Windows.Controls
 
 		/// <summary>
 		/// Replaces the items with one per entry of the data source. A row (IHashObject) gives its
-		/// textField and valueField entries; any other entry is its own value and text. The entry
-		/// is kept as the item's Data. A null data source leaves the list empty.
+		/// textField and valueField entries ("Text" and "Value" when these are not set, as the
+		/// screens build their rows); any other entry is its own value and text. The entry is kept
+		/// as the item's Data. A null data source leaves the list empty.
 		/// </summary>
 		internal static void FillItems(ListItemCollection items, object dataSource, string textField, string valueField)
 		{
@@ -97,8 +98,8 @@ namespace Galbenia.Windows.Controls
 				IHashObject row = entry as IHashObject;
 				if (row != null)
 				{
-					value = string.IsNullOrEmpty(valueField) ? null : row[valueField];
-					text = string.IsNullOrEmpty(textField) ? value : row[textField];
+					value = row[string.IsNullOrEmpty(valueField) ? "Value" : valueField];
+					text = row[string.IsNullOrEmpty(textField) ? "Text" : textField];
 				}
 				ListItem item = new ListItem(value, text == null ? string.Empty : text.ToString());
 				item.Data = entry;

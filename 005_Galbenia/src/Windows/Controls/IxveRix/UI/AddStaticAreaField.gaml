@@ -4,5 +4,6 @@
     <RadioButton Name="radShowField" OnChange="DoFieldTypeChange" />
     <RadioButton Name="radSelfDefField" OnChange="DoFieldTypeChange" />
     <ListBox Name="lstSelfDefField" OnDoubleClick="DoAddField" />
+    <OkButton />
   </VPanel>
 </Form>

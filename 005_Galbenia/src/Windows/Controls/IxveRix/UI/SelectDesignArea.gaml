@@ -2,5 +2,6 @@
 <Form xmlns="Galbenia.Windows.Controls" ActionType="SelectDesignAreaAction">
   <VPanel>
     <RadioButtonList Name="rbtAreas" />
+    <OkButton />
   </VPanel>
 </Form>
