@@ -321,6 +321,11 @@ namespace Galbenia.Net
 
         private void BeginWaiting()
         {
+            if (this.AutoDisableOwningForm && this.OwningForm != null)
+            {
+                this.OwningForm.IsTemporaryDisabled = true;
+            }
+
             if (Progressor == null)
             {
                 return;
@@ -340,6 +345,11 @@ namespace Galbenia.Net
 
         private void EndWaiting()
         {
+            if (this.AutoDisableOwningForm && this.OwningForm != null)
+            {
+                this.OwningForm.IsTemporaryDisabled = false;
+            }
+
             if (this.hideWaitingOnComplete || this.AutoDisableOwningForm)
             {
                 this.hideWaitingOnComplete = false;

@@ -50,6 +50,10 @@ namespace Galbenia.Windows.Controls
         {
             pageControl.TabClose -= PageControl_TabClose;
             pageControl.Selected -= PageControl_Selected;
+            if (PageManager.HasMDIPanel && PageManager.MDIPanelInstance == this)
+            {
+                PageManager.MDIPanelInstance = null;
+            }
             base.Dispose();
         }
 
@@ -129,10 +133,15 @@ namespace Galbenia.Windows.Controls
         }
 
         /// <summary>
-        /// 重新载入路径相同（给出参数时参数也相同）的已打开页面
+        /// 重新载入路径相同（给出参数时参数也相同）的已打开页面；没有打开时打开它
         /// </summary>
         void IMDIPanel.InternalRefreshPage(string url, IHashObject pageParams)
         {
+            if (FindForm(url, pageParams) == null)
+            {
+                ((IMDIPanel)this).InternalShowPage(url, pageParams, null, MDITarget.Default);
+                return;
+            }
             foreach (Form form in forms.ToArray())
             {
                 if (IsSamePage(form, url, pageParams))
@@ -147,10 +156,17 @@ namespace Galbenia.Windows.Controls
         /// </summary>
         public void RefreshForm(Form oldForm, string url, IHashObject pageParams)
         {
-            TabPage tab;
-            if (!tabs.TryGetValue(oldForm, out tab))
+            if (!tabs.ContainsKey(oldForm))
                 return;
-            Form form = PageManager.CreateForm(url, pageParams, oldForm.FormParams);
+            ReplaceForm(oldForm, PageManager.CreateForm(url, pageParams, oldForm.FormParams));
+        }
+
+        /// <summary>
+        /// 窗体载入后在 oldForm 的选项卡中取代它并激活
+        /// </summary>
+        private void ReplaceForm(Form oldForm, Form form)
+        {
+            TabPage tab = tabs[oldForm];
             WebServiceSucceedEventHandler onLoaded = delegate
             {
                 form.InternalInitialize();
@@ -168,6 +184,7 @@ namespace Galbenia.Windows.Controls
                 tab.Content = form;
                 pageControl.InitTab(tab);
                 tab.Caption = form.Title;
+                ActiveForm = form;
             };
             if (!form.CheckGetContextDataFromServer(onLoaded))
             {
@@ -176,20 +193,28 @@ namespace Galbenia.Windows.Controls
         }
 
         /// <summary>
-        /// 在新的选项卡页中显示窗体并激活它
+        /// 在新的选项卡页中显示窗体并激活它；Default 时已打开相同页面（路径和参数都相同）则在它的选项卡中取代它。
+        /// 窗体载入后才加入面板，载入失败的窗体不留在面板中
         /// </summary>
         public void ShowForm(Form form, MDIVisualState visualState)
         {
+            // 没有页面参数的窗体与同一路径的任一页面相同，如同不给参数的 ShowPage
+            Form opened = visualState.Target == MDITarget.Default ? FindForm(form.Url, form.PageParams.Count == 0 ? null : form.PageParams) : null;
+            if (opened != null)
+            {
+                ReplaceForm(opened, form);
+                return;
+            }
             TabPage tab = new TabPage();
             tab.Caption = form.Title;
             tab.ShowCloseButton = ShowPageAllowClose;
             // MDIPageControl 据此判断选项卡头是否按 ImageTop 显示
             tab.Tag = this;
-            forms.Add(form);
-            tabs[form] = tab;
-            form.Closed += Form_Closed;
             WebServiceSucceedEventHandler onLoaded = delegate
             {
+                forms.Add(form);
+                tabs[form] = tab;
+                form.Closed += Form_Closed;
                 form.InternalInitialize();
                 tab.Content = form;
                 tab.Caption = form.Title;

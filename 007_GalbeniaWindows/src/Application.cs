@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Interop;
+using System.Windows.Threading;
 using Galbenia.Net;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls;
@@ -16,6 +17,7 @@ namespace Galbenia.Windows
         public Application()
         {
             this.Startup += new StartupEventHandler(this.Application_Startup);
+            this.DispatcherUnhandledException += new DispatcherUnhandledExceptionEventHandler(this.Application_DispatcherUnhandledException);
         }
 
         /// <summary>
@@ -40,6 +42,15 @@ namespace Galbenia.Windows
             };
             this.MainWindow.Show();
             this.DoStartup();
+        }
+
+        /// <summary>
+        /// 未处理的异常（包括 AbortException 和服务回调中抛出的异常）显示给用户，程序不结束。
+        /// </summary>
+        private void Application_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            UIUtils.HandleException(e.Exception);
+            e.Handled = true;
         }
 
         /// <summary>

@@ -1,6 +1,8 @@
 using System;
 using Galbenia.Collections;
 using System.Collections.Generic;
+using Galbenia.Net;
+using Galbenia.Windows.Data;
 
 namespace Galbenia.Windows
 {
@@ -70,6 +72,46 @@ namespace Galbenia.Windows
         {
             // The name is used only to prefix the missing-variable error message.
             this.contextName = "服务器";
+        }
+
+        /// <summary>
+        /// 页面参数先成为上下文的值；返回 infos 中还要向服务器取的那些（名称不在上下文中的）。
+        /// </summary>
+        internal IList<_RequiredServerContextInfo> SetPageParams(IHashObject pageParams, IEnumerable<_RequiredServerContextInfo> infos)
+        {
+            foreach (KeyValuePair<string, object> pair in pageParams)
+            {
+                this.Data[pair.Key] = pair.Value;
+            }
+            List<_RequiredServerContextInfo> required = new List<_RequiredServerContextInfo>();
+            foreach (_RequiredServerContextInfo info in infos)
+            {
+                if (!this.VariableExists(info.Name))
+                    required.Add(info);
+            }
+            return required;
+        }
+
+        /// <summary>
+        /// 向页面服务取上下文：GetContextData 收到所需的名称（各带控件的参数 Param）和页面参数，
+        /// 返回以名称为键的值，存入上下文后交给 onLoaded。
+        /// </summary>
+        internal void Load(WebServiceProxy service, IList<_RequiredServerContextInfo> required, IHashObject pageParams,
+            WebServiceSucceedEventHandler<IHashObject> onLoaded, WebServiceFailedEventHandler onFailed)
+        {
+            HashObject parameters = new HashObject("requiredInfos", required);
+            parameters["pageParams"] = pageParams;
+            service.Invoke<IHashObject>("GetContextData", parameters, delegate(IHashObject result)
+            {
+                if (result != null)
+                {
+                    foreach (KeyValuePair<string, object> pair in result)
+                    {
+                        this.Data[pair.Key] = pair.Value;
+                    }
+                }
+                onLoaded(result);
+            }, onFailed);
         }
     }
 }

@@ -108,7 +108,7 @@ namespace Galbenia.Windows.Controls {
 
         private PageAction action;
         private string url;
-        private IHashObject pageParams;
+        private IHashObject pageParams = new HashObject();
         private IHashObject formParams;
         private string title;
         private Form parentForm;
@@ -160,9 +160,12 @@ namespace Galbenia.Windows.Controls {
             set { url = value; }
         }
 
+        /// <summary>
+        /// 页面参数，从不为 null：调用者可以直接向其中写入参数。
+        /// </summary>
         public IHashObject PageParams {
             get { return pageParams; }
-            set { pageParams = value; }
+            set { pageParams = value ?? new HashObject(); }
         }
 
         public IHashObject FormParams {
@@ -296,7 +299,8 @@ namespace Galbenia.Windows.Controls {
         }
 
         /// <summary>
-        /// 为 true 时窗体在关闭前不能被关闭（例如正显示消息框）。
+        /// 为窗体显示的消息框（MessageBox.Show 的 targetForm）通知窗体取消紧接着的一次关闭：
+        /// 为 true 时下一次 Close 只把它清除，窗体不关闭。
         /// </summary>
         public bool NotifyDisableClose { get; set; }
 
@@ -337,7 +341,7 @@ namespace Galbenia.Windows.Controls {
         #region 事件
 
         /// <summary>
-        /// 窗体初始化完成。
+        /// 窗体初始化完成并已在界面中（模板已应用）。
         /// </summary>
         public new event EventHandler Loaded;
 
@@ -404,6 +408,23 @@ namespace Galbenia.Windows.Controls {
             DataBind();
             Initialize();
             ClientElapsedUI += Environment.TickCount - startTickCount;
+            if (IsLoaded) {
+                RaiseLoaded();
+            }
+            else {
+                base.Loaded += Form_ElementLoaded;
+            }
+        }
+
+        /// <summary>
+        /// 窗体放入界面后才触发 Loaded，此时模板已应用。
+        /// </summary>
+        private void Form_ElementLoaded(object sender, RoutedEventArgs e) {
+            base.Loaded -= Form_ElementLoaded;
+            RaiseLoaded();
+        }
+
+        private void RaiseLoaded() {
             EventHandler handler = Loaded;
             if (handler != null) {
                 handler(this, EventArgs.Empty);
@@ -454,36 +475,49 @@ namespace Galbenia.Windows.Controls {
         }
 
         /// <summary>
-        /// 窗体需要的服务器上下文数据由各控件声明；有需要时异步取回后再调用 onLoaded，并返回 true。
+        /// 窗体需要的服务器上下文：视图中 ${名称} 表达式的名称和各控件声明的名称。页面参数先成为上下文的值，
+        /// 其余名称连同页面参数向页面服务异步取回后再调用 onLoaded，并返回 true；不需要取时返回 false。
         /// </summary>
         public bool CheckGetContextDataFromServer(WebServiceSucceedEventHandler onLoaded) {
             return CheckGetContextDataFromServer(onLoaded, null, true);
         }
 
+        /// <summary>
+        /// 取上下文期间 waitingForm（没有时为本窗体）暂时不能操作；showWaiting 时（除非 DisableShowWaitingImmediately）
+        /// 在 waitingForm 上显示等待提示，没有 waitingForm 时盖住整个程序。
+        /// </summary>
         public bool CheckGetContextDataFromServer(WebServiceSucceedEventHandler onLoaded, Form waitingForm, bool showWaiting) {
             IDictionary<string, IServerContextConsumer> consumers = new Dictionary<string, IServerContextConsumer>();
-            FindServerContextConsumers(this, consumers);
-            if (consumers.Count == 0 || !HasService) {
+            IDictionary<string, _RequiredServerContextInfo> infos = new Dictionary<string, _RequiredServerContextInfo>();
+            if (expressionList != null) {
+                foreach (string name in expressionList.GetVariableNames()) {
+                    infos[name] = new _RequiredServerContextInfo { Name = name };
+                }
+            }
+            FindServerContextConsumers(this, consumers, infos);
+            IList<_RequiredServerContextInfo> required = serverContext.SetPageParams(pageParams, infos.Values);
+            if (required.Count == 0 || !HasService) {
+                SetConsumerValues(consumers);
                 return false;
             }
-            string[] names = new string[consumers.Count];
-            consumers.Keys.CopyTo(names, 0);
-            isLoading = true;
-            Service.Invoke<IHashObject>("GetContextData", new HashObject("names", names), delegate(IHashObject result) {
+            Form waiting = waitingForm ?? this;
+            SetLoading(waiting, true);
+            if (showWaiting && !DisableShowWaitingImmediately) {
+                Service.ShowWaiting(waitingForm, "正在加载", true, null);
+            }
+            serverContext.Load(Service, required, pageParams, delegate(IHashObject result) {
                 if (!isLoading) return;
-                isLoading = false;
-                if (result != null) {
-                    foreach (KeyValuePair<string, object> pair in result) {
-                        serverContext.Data[pair.Key] = pair.Value;
-                        IServerContextConsumer consumer;
-                        if (consumers.TryGetValue(pair.Key, out consumer)) {
-                            consumer.SetServerContextValue(pair.Value);
-                        }
-                    }
-                }
+                SetLoading(waiting, false);
+                SetConsumerValues(consumers);
                 onLoaded();
             }, delegate(Exception ex) {
-                isLoading = false;
+                SetLoading(waiting, false);
+                if (Array.IndexOf(PageManager.PopupForms, this) >= 0) {
+                    PageManager.RemovePopupForm(this);
+                    if (PageManager.ActiveModalForm == null) {
+                        UIUtils.HideOverlay();
+                    }
+                }
                 EventHandler handler = Failed;
                 if (handler != null) {
                     handler(this, EventArgs.Empty);
@@ -493,20 +527,35 @@ namespace Galbenia.Windows.Controls {
             return true;
         }
 
+        private void SetLoading(Form waiting, bool value) {
+            isLoading = value;
+            PageManager.HasFormIsLoading = value;
+            waiting.IsTemporaryDisabled = value;
+        }
+
+        private void SetConsumerValues(IDictionary<string, IServerContextConsumer> consumers) {
+            foreach (KeyValuePair<string, IServerContextConsumer> pair in consumers) {
+                if (serverContext.VariableExists(pair.Key)) {
+                    pair.Value.SetServerContextValue(serverContext[pair.Key]);
+                }
+            }
+        }
+
         /// <summary>
-        /// 控件（如由 "${名称}" 指定数据源的图表）声明所需的服务器上下文，按名称收集。
+        /// 控件（如由 "${名称}" 指定数据源的图表、分页的表格）声明所需的服务器上下文和参数，按名称收集。
         /// </summary>
-        private static void FindServerContextConsumers(DependencyObject parent, IDictionary<string, IServerContextConsumer> consumers) {
+        private static void FindServerContextConsumers(DependencyObject parent, IDictionary<string, IServerContextConsumer> consumers, IDictionary<string, _RequiredServerContextInfo> infos) {
             foreach (object child in LogicalTreeHelper.GetChildren(parent)) {
                 IServerContextConsumer consumer = child as IServerContextConsumer;
                 if (consumer != null) {
                     _RequiredServerContextInfo info = consumer.GetRequiredServerContextInfo();
                     if (info != null) {
                         consumers[info.Name] = consumer;
+                        infos[info.Name] = info;
                     }
                 }
                 if (child is DependencyObject && !(child is Form)) {
-                    FindServerContextConsumers((DependencyObject)child, consumers);
+                    FindServerContextConsumers((DependencyObject)child, consumers, infos);
                 }
             }
         }
@@ -516,6 +565,7 @@ namespace Galbenia.Windows.Controls {
         /// </summary>
         public void AbortGetContextDataFromServer() {
             isLoading = false;
+            PageManager.HasFormIsLoading = false;
             if (service != null) {
                 service.Abort();
             }
@@ -799,16 +849,21 @@ namespace Galbenia.Windows.Controls {
         /// 关闭窗体：触发 Closing，未被取消时关闭并触发 Closed，焦点回到打开它的窗体。
         /// </summary>
         public void Close() {
-            if (isClosed || isClosing || NotifyDisableClose) return;
-            CancelEventArgs e = new CancelEventArgs();
-            EventHandler<CancelEventArgs> closing = Closing;
-            if (closing != null && !isForceClose) {
-                closing(this, e);
+            if (isClosed || isClosing) return;
+            if (NotifyDisableClose) {
+                NotifyDisableClose = false;
+                return;
             }
-            if (e.Cancel) return;
-
+            // 先标记正在关闭：Closing 的处理中再次关闭本窗体时直接返回
             isClosing = true;
             try {
+                CancelEventArgs e = new CancelEventArgs();
+                EventHandler<CancelEventArgs> closing = Closing;
+                if (closing != null && !isForceClose) {
+                    closing(this, e);
+                }
+                if (e.Cancel) return;
+
                 CheckHideValidationHintBox();
                 if (popup != null) {
                     popup.IsOpen = false;

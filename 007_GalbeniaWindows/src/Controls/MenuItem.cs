@@ -350,6 +350,13 @@ namespace Galbenia.Windows.Controls
             set { SetValue(TextProperty, value); }
         }
 
+        /// <summary>
+        /// XAML 中的 IsVisible 属性：WPF 的 XAML 读取器先按名称找依赖属性，没有本类的这个属性时会找到
+        /// UIElement 只读的 IsVisible 而无法载入；设置时转到本类的 IsVisible。
+        /// </summary>
+        public static readonly DependencyProperty XamlIsVisibleProperty =
+            DependencyProperty.Register("IsVisible", typeof(bool), typeof(MenuItem), new PropertyMetadata(true, (d, e) => ((MenuItem)d).IsVisible = (bool)e.NewValue));
+
         public bool IsVisible
         {
             get { return UIUtils.GetElementVisible(this); }

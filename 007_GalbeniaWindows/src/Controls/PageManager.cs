@@ -15,7 +15,7 @@ namespace Galbenia.Windows.Controls {
 	public static class PageManager {
 		
 		/// <summary>
-		/// Set elsewhere; nothing in this class reads or writes it.
+		/// Set by a form while it loads its server context.
 		/// </summary>
 		internal static bool HasFormIsLoading { get; set; }
 
@@ -657,8 +657,7 @@ namespace Galbenia.Windows.Controls {
 			IList<Form> list = new List<Form>();
 			for (int i = popupForms.Count - 1; i >= 0; i--) {
 				Form form = popupForms[i];
-				// A null pageParams matches any parameters. A form whose PageParams is null throws
-				// here when pageParams is non-null.
+				// A null pageParams matches any parameters.
 				if ((form.Url == url) && ((pageParams == null) || (form.PageParams.Equals(pageParams)))) {
 					list.Add(form);
 				}

@@ -238,6 +238,17 @@ namespace Galbenia.Windows.Gaml
         }
         #endregion
 
+        internal override void CollectVariableNames(IList<string> names)
+        {
+            foreach (IExpression expr in expressions)
+            {
+                if (expr is Expression)
+                {
+                    ((Expression)expr).CollectVariableNames(names);
+                }
+            }
+        }
+
         #region property ExpressionText
         public override string ExpressionText
         {

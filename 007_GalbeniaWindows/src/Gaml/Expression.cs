@@ -6,6 +6,11 @@ namespace Galbenia.Windows.Gaml {
 		internal abstract class Expression : IExpression {
 				public abstract string ExpressionText { get; }
 				public abstract object Evaluate(GamlContext context);
+				/// <summary>
+				/// 把表达式用到的上下文变量的名称加入 names（已有的不再加入）。
+				/// </summary>
+				internal virtual void CollectVariableNames(System.Collections.Generic.IList<string> names) {
+				}
 				public virtual string EvaluateAsString(GamlContext context) {
 						object v = this.EvaluateRecurse(context);
 						return v == null ? null : v.ToString();

@@ -59,6 +59,14 @@ namespace Galbenia.Windows.Gaml
             get { return text; }
         }
 
+        /// <summary>
+        /// 表达式读取的上下文变量的名称；字面值为 null。
+        /// </summary>
+        public string VariableName
+        {
+            get { return path == null ? null : path[0]; }
+        }
+
         public object Evaluate(GamlContext context)
         {
             if (path == null)

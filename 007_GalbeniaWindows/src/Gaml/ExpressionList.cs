@@ -56,6 +56,23 @@ namespace Galbenia.Windows.Gaml
 			set { ar = value; }
 		}
 
+		/// <summary>
+		/// 表达式中用到的上下文变量的名称（如 "${date.DayOfWeek}" 中的 "date"），不重复。
+		/// </summary>
+		internal IList<string> GetVariableNames()
+		{
+			List<string> names = new List<string>();
+			foreach (ExpressionInfo info in this)
+			{
+				Expression expression = info.Expression as Expression;
+				if (expression != null)
+				{
+					expression.CollectVariableNames(names);
+				}
+			}
+			return names;
+		}
+
 		internal void Evaluate(Form form, GamlContext context)
 		{
 			foreach (ExpressionInfo info in this)

@@ -11,6 +11,13 @@ namespace Galbenia.Windows.Gaml {
 						get { return "${" + expression.Text + "}"; }
 				}
 
+				internal override void CollectVariableNames(System.Collections.Generic.IList<string> names) {
+						string name = expression.VariableName;
+						if(name != null && !names.Contains(name)) {
+								names.Add(name);
+						}
+				}
+
 				public override object Evaluate(GamlContext context) {
 						return expression.Evaluate(context);
 				}

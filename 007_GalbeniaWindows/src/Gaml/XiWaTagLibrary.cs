@@ -22,6 +22,8 @@ namespace Galbenia.Windows.Gaml
 
         public XiWaTagLibrary() : base("xw", "Galbenia.Windows.Controls", "Galbenia.Windows.Controls")
         {
+            // 命名空间为 Primitives 的 XW 控件在它们自己的标签库中，随本库一起注册
+            TagLibrary.Register(new XiWaPrimitivesTagLibrary());
             RegisterTag("XWGrid", new TagInfo { ServerContextPropName = "PagerDataSource", IsUIObjectContainer = true });
             RegisterTag("VoucherGrid", new TagInfo { ServerContextPropName = "PagerDataSource", IsUIObjectContainer = true });
             RegisterTag("XWSelectorEdit");
@@ -33,12 +35,9 @@ namespace Galbenia.Windows.Gaml
             RegisterTag("XWMenuBar");
             RegisterTag("XWNextLayerButton");
             RegisterTag("XWPrevLayerButton");
-            RegisterTag("XWGridFilterButton");
-            RegisterTag("XWGridFilterPanel");
             RegisterTag("XWRichTextBox");
             RegisterTag("XWOnlineEditerMenu");
             RegisterTag("XWTable");
-            RegisterTag("FiscalControl");
             RegisterTag("ImageViewer");
             RegisterTag("DayEdit");
             RegisterTag("MonthEdit");
@@ -49,6 +48,19 @@ namespace Galbenia.Windows.Gaml
             RegisterTag("MessageMemo");
             RegisterTag("FontStyle");
             RegisterTag("ColorSelector");
+        }
+    }
+
+    /// <summary>
+    /// XW 控件中命名空间为 Galbenia.Windows.Controls.Primitives 的那些，前缀 "xwp"。
+    /// </summary>
+    internal class XiWaPrimitivesTagLibrary : TagLibrary
+    {
+        public XiWaPrimitivesTagLibrary() : base("xwp", "Galbenia.Windows.Controls.Primitives", "Galbenia.Windows.Controls")
+        {
+            RegisterTag("XWGridFilterButton");
+            RegisterTag("XWGridFilterPanel");
+            RegisterTag("FiscalControl");
         }
     }
 }

@@ -1,7 +1,7 @@
 <?xml version="1.0" encoding="utf-8"?>
 <Form xmlns="Galbenia.Windows.Controls" ActionType="BaseInfoLayerAction">
   <VPanel>
-    <HiddenField Name="MaxLayer" />
+    <HiddenField Name="MaxLayer" Value="${MaxLayer}" />
     <RadioButtonList Name="level" />
     <CheckBox Name="useTree" />
   </VPanel>

@@ -1,6 +1,7 @@
 <?xml version="1.0" encoding="utf-8"?>
 <Form xmlns="Galbenia.Windows.Controls" ActionType="CustomProcedureAction">
   <VPanel>
+    <HiddenField Name="source" Value="${source}" />
     <TextEdit Name="text_ProcName" />
     <MemoEdit Name="memo_ProcPara" />
     <MemoEdit Name="memo_ProcContent" />

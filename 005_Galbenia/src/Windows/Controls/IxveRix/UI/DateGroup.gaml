@@ -1,8 +1,8 @@
 <?xml version="1.0" encoding="utf-8"?>
 <Form xmlns="Galbenia.Windows.Controls" ActionType="DateGroupAction">
   <VPanel>
-    <HiddenField Name="mindate" />
-    <HiddenField Name="maxdate" />
+    <HiddenField Name="mindate" Value="${mindate}" />
+    <HiddenField Name="maxdate" Value="${maxdate}" />
     <HiddenField Name="DateField" />
     <ListBox Name="querymode" OnChange="DoChange" />
     <XWGrid Name="grid" />

@@ -1,7 +1,7 @@
 <?xml version="1.0" encoding="utf-8"?>
 <Form xmlns="Galbenia.Windows.Controls" ActionType="DistributingChartAction" OnLoading="DoFormLoading">
   <VPanel>
-    <HiddenField Name="ExistsCircus" />
+    <HiddenField Name="ExistsCircus" Value="${ExistsCircus}" />
     <RadioButtonList Name="rbtn" OnChange="DoChangeMode" />
     <CheckBox OnChange="DoChangeValueVisible" />
     <CheckBox OnChange="DoChangeView3D" />

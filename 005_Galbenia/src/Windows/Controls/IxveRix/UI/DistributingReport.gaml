@@ -1,7 +1,7 @@
 <?xml version="1.0" encoding="utf-8"?>
 <Form xmlns="Galbenia.Windows.Controls" ActionType="DistributingReportAction">
   <VPanel>
-    <HiddenField Name="distList" />
+    <HiddenField Name="distList" Value="${distList}" />
     <XWGrid Name="grid" OnSummaryLoaded="DoSummaryLoaded" />
     <DataPager Name="pgCustomer" OnPageIndexChanged="DoCustomerPageIndexChanged" />
     <XWPrintButton Name="btnCurrentPagePrint" Text="打印" OnAfterClick="DoPrintCurPageAfterClick" />

@@ -121,7 +121,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         /// </summary>
         protected override NumberConfigForm CreateForm()
         {
-            return GamlReader.LoadForm<NumberConfigForm>(string.Format("UI/NumberConfig.gaml"));
+            return GamlReader.LoadForm<NumberConfigForm>(string.Format("IxveRix/UI/NumberConfig.gaml"));
         }
         #endregion
     }

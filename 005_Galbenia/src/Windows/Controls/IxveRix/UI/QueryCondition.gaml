@@ -1,6 +1,7 @@
 <?xml version="1.0" encoding="utf-8"?>
 <Form xmlns="Galbenia.Windows.Controls" ActionType="QueryConditionAction">
   <VPanel>
+    <HiddenField Name="config" Value="${config}" />
     <VPanel Name="CustomerControls" />
     <HPanel Name="buttonHPanel">
       <Button Name="custom" Text="自定义" OnClick="Custom_Click" />
