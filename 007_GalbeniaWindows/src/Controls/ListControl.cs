@@ -81,6 +81,25 @@ namespace Galbenia.Windows.Controls
 		}
 
 		/// <summary>
+		/// Replaces the items with one per "value=text" entry of a comma-separated list, as the
+		/// views write ListItems. A value that reads as a whole number is kept as an int, since
+		/// the screens cast the selected value to their enums; an entry without "=" is its own
+		/// value and text.
+		/// </summary>
+		internal static void FillItems(ListItemCollection items, string listItems)
+		{
+			items.Clear();
+			if (string.IsNullOrEmpty(listItems)) return;
+			foreach (string entry in listItems.Split(','))
+			{
+				int index = entry.IndexOf('=');
+				string value = index < 0 ? entry : entry.Substring(0, index);
+				int number;
+				items.Add(new ListItem(int.TryParse(value, out number) ? (object)number : value, entry.Substring(index + 1)));
+			}
+		}
+
+		/// <summary>
 		/// Replaces the items with one per entry of the data source. A row (IHashObject) gives its
 		/// textField and valueField entries ("Text" and "Value" when these are not set, as the
 		/// screens build their rows); any other entry is its own value and text. The entry is kept

@@ -10,8 +10,9 @@ using Galbenia.Windows.Gaml;
 namespace Galbenia.Windows.Controls.Primitives
 {
     /// <summary>
-    /// Holds list data for derived controls. The setters only store values; setting DataSource
-    /// also calls DoDataSourceChanged, where a derived control binds it into Items.
+    /// Holds list data for derived controls. Setting ListItems ("value=text,value=text") fills
+    /// Items from it; setting DataSource calls DoDataSourceChanged, where a derived control binds
+    /// it into Items.
     /// </summary>
     public abstract class SelectableListBase : EditBase, IListControl
     {
@@ -19,7 +20,15 @@ namespace Galbenia.Windows.Controls.Primitives
         public string ListItems
         {
             get { return _listItems; }
-            set { _listItems = value; }
+            set
+            {
+                _listItems = value;
+                ListControl.FillItems(Items, value);
+                if (IsInitialized)
+                {
+                    DoInitElements();
+                }
+            }
         }
 
         object _dataSource;
