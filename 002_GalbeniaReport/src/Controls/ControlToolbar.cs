@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
+using Galbenia.Report.Elements;
+using Galbenia.Report.Kernel;
 using Galbenia.Report.UI;
 using Galbenia.Windows.Controls;
 using Control = System.Windows.Controls.Control;
@@ -60,8 +62,8 @@ namespace Galbenia.Report.Controls
         }
 
         /// <summary>
-        /// A table is added at once, so its button does not stay checked; other controls wait for
-        /// a click on the editor.
+        /// A table asks for its rows and columns and is added on OK, so its button does not stay
+        /// checked; other controls wait for a click on the editor.
         /// </summary>
         private void AddControl(ToolBarButton button, ReportControlCreator creator)
         {
@@ -69,8 +71,43 @@ namespace Galbenia.Report.Controls
             if (reportEdit.IsAddControl) reportEdit.FinishAddControl();
             ReportControl reportControl = creator.CreateControl();
             if (reportControl == null) return;
+            if (reportControl.ReportElement is TableElement)
+            {
+                AddTable((TableElement)reportControl.ReportElement);
+                return;
+            }
             reportEdit.AppendReportElement(reportControl.ReportElement);
             button.IsChecked = reportEdit.IsAddControl;
+        }
+
+        /// <summary>
+        /// The editor holds one table only: with a table already there the new rows are appended
+        /// to it, split into equal columns across its width; otherwise they make a new table
+        /// across the page between the margins.
+        /// </summary>
+        private void AddTable(TableElement tableElement)
+        {
+            TableRowColumn tableRowColumn = new TableRowColumn();
+            tableRowColumn.Ok += (sender, e) =>
+            {
+                PageSettings pageSettings = Engine.Instance.Template.PageSettings;
+                TableControl table = reportEdit.TableControl;
+                double width = table != null ? table.ReportElement.Width : pageSettings.RealPageWidth - pageSettings.MarginLeft - pageSettings.MarginRight;
+                int rows = Convert.ToInt32(tableRowColumn.txtTableRows.Text);
+                int columns = Convert.ToInt32(tableRowColumn.txtTableColumns.Text);
+                for (int i = 0; i < rows; i++)
+                {
+                    Row row = new Row();
+                    for (int j = 0; j < columns; j++)
+                    {
+                        row.Cells.Add(new Cell() { OrigWidth = width / columns });
+                    }
+                    tableElement.Rows.Add(row);
+                }
+                if (table != null) reportEdit.AddTableRows(tableElement);
+                else reportEdit.AppendReportElement(tableElement);
+            };
+            tableRowColumn.ShowModal();
         }
 
         /// <summary>
