@@ -40,6 +40,16 @@ namespace Galbenia.Report.Controls
             get { return lineElement; }
         }
 
+        /// <summary>
+        /// Resizing writes the element's Width (Height for an upright line) while it draws
+        /// X + Length, so Length follows the size along the line before the base method renders.
+        /// </summary>
+        internal override void RenderControl()
+        {
+            lineElement.Length = lineElement.IsHorizontal ? lineElement.Width : lineElement.Height;
+            base.RenderControl();
+        }
+
         private void LineControl_DoubleClick(object sender, MouseButtonEventArgs e)
         {
             LineEdit dialog = new LineEdit(lineElement, this, ReportEditor);
