@@ -38,7 +38,11 @@ namespace Galbenia.Report.Controls
             screen.Canvas = canvas;
             this.Width = canvas.Width = screen.MMToXPixie(page.Width);
             this.Height = canvas.Height = screen.MMToYPixie(page.Height);
+            // One outer level for the page: the screen clears the canvas only there, so each
+            // element's own BeginRenderControl no longer wipes the ones drawn before it.
+            screen.BeginRenderControl();
             page.Render(screen);
+            screen.EndRenderControl();
         }
     }
 }
