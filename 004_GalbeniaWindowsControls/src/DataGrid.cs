@@ -967,7 +967,7 @@ namespace Galbenia.Windows.Controls
 
         #endregion
 
-        #region 005 grid
+        #region 列状态与过滤
 
         /// <summary>
         /// 列的格式改变之后，只刷新该列的合计栏，不重新载入单元格。

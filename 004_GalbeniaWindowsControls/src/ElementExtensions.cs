@@ -18,7 +18,7 @@ namespace Galbenia.Windows.Controls
             UIUtils.SetHint(element, hint);
         }
 
-        #region 005 controls
+        #region Panel 扩展
 
         public static bool ContainsChild(this System.Windows.Controls.Panel panel, UIElement child)
         {

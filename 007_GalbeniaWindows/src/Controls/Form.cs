@@ -922,7 +922,7 @@ namespace Galbenia.Windows.Controls {
 
         #endregion
 
-        #region 004
+        #region 布局配置、焦点与快捷键设置
 
         /// <summary>
         /// 页面再次显示时（例如切换到它所在的选项卡）重新计算界面生成所用的时间：从此刻到界面重新布局完毕；子窗体一并重新计算。
@@ -1019,7 +1019,7 @@ namespace Galbenia.Windows.Controls {
 
         #endregion
 
-        #region 002
+        #region 数据源、取消与强制关闭
 
         private bool isForceClose;
 
@@ -1068,7 +1068,7 @@ namespace Galbenia.Windows.Controls {
 
         #endregion
 
-        #region 005 ui
+        #region 载入事件、数据保存与布局树
 
         /// <summary>
         /// 窗体正在载入：控件已收集，数据尚未填入、动作尚未初始化。

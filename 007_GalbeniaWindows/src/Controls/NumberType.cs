@@ -8,7 +8,7 @@ namespace Galbenia.Windows.Controls {
         PositiveFloat,
         PositiveInt,
 
-        #region 005 grid
+        #region 千分位
         /// <summary>
         /// 带千分位的小数
         /// </summary>
@@ -23,7 +23,7 @@ namespace Galbenia.Windows.Controls {
         IntegerNoGrouping,
         #endregion
 
-        #region 005 ui
+        #region 表格数字列的类型
         /// <summary>
         /// 双精度小数（表格的公式列）
         /// </summary>

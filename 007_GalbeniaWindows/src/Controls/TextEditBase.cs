@@ -548,7 +548,7 @@ namespace Galbenia.Windows.Controls
 		{
 		}
 
-		#region 005 controls
+		#region 文本改变事件
 
 		/// <summary>
 		/// 文本改变时发生

@@ -191,7 +191,7 @@ namespace Galbenia.Common
             return url + (url.IndexOf('?') < 0 ? "?" : "&") + name + "=" + Uri.EscapeDataString(value ?? string.Empty);
         }
 
-        #region 005 ui
+        #region 页面跳转
 
         /// <summary>
         ///     在新的浏览器窗口中打开 url（如附件的下载地址）。

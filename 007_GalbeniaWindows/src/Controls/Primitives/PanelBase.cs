@@ -309,13 +309,12 @@ namespace Galbenia.Windows.Controls.Primitives {
             }
         }
 
-        #region 004
+        #region 清空
 
         /// <summary>
         /// 移除面板中的所有项目。
         /// </summary>
-        public void Clear()
-        {
+        public void Clear() {
             Items.Clear();
         }
 

@@ -175,7 +175,7 @@ namespace Galbenia.Web.Script.Proxy
         }
         #endregion
 
-        #region 005 controls
+        #region 选择框配置
 
         /// <summary>
         /// Like SaveGridConfig(gridId, data): no callbacks, so the caller gets no notice of success
