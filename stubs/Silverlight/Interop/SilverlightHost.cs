@@ -1,7 +1,10 @@
 // Stand-in for Silverlight's System.Windows.Interop.SilverlightHost (the plug-in that hosts the
 // program is not available here). Its start parameters come from the setting
-// GALBENIA_INIT_PARAMS ("name=value,name=value", as a page passes initParams to the plug-in), and
-// its size from GALBENIA_HOST_WIDTH and GALBENIA_HOST_HEIGHT (1024 x 768 when not set).
+// GALBENIA_INIT_PARAMS ("name=value,name=value", as a page passes initParams to the plug-in): the
+// data of that name of the program's application domain, where a host that starts the program in
+// a domain of its own puts it (the report host component's stand-in does), else the environment
+// variable. Its size comes from GALBENIA_HOST_WIDTH and GALBENIA_HOST_HEIGHT (1024 x 768 when not
+// set).
 using System.Collections.Generic;
 using System.Globalization;
 
@@ -15,7 +18,7 @@ namespace System.Windows.Interop
 
         private SilverlightHost()
         {
-            string text = Environment.GetEnvironmentVariable("GALBENIA_INIT_PARAMS");
+            string text = AppDomain.CurrentDomain.GetData("GALBENIA_INIT_PARAMS") as string ?? Environment.GetEnvironmentVariable("GALBENIA_INIT_PARAMS");
             if (!string.IsNullOrEmpty(text))
             {
                 foreach (string pair in text.Split(','))
