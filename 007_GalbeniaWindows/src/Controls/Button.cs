@@ -1,13 +1,15 @@
 using System;
 using System.Windows;
+using System.Windows.Markup;
 using Galbenia.Windows.Controls.Primitives;
 
 namespace Galbenia.Windows.Controls
 {
 	/// <summary>
-	/// 按钮。按下时先触发 Click 事件，再执行 Action。
+	/// 按钮。按下时触发 Click 事件；没有 Click 处理时执行 Action。视图中写在按钮里面的操作（如 ReportAction）就是它的 Action。
 	/// </summary>
 	[TemplatePart(Name = "InnerControl", Type = typeof(System.Windows.Controls.Button))]
+	[ContentProperty("Action")]
 	public class Button : ButtonBase
 	{
 		/// <summary>
@@ -82,10 +84,14 @@ namespace Galbenia.Windows.Controls
 			}
 		}
 
+		/// <summary>
+		/// A Click handler takes the click in place of the action: it runs the action itself when it
+		/// wants it run (as the distributing reports' full print does), so the action runs once.
+		/// </summary>
 		public override void DoClick()
 		{
 			base.DoClick();
-			if (action != null)
+			if (action != null && !HasClickHandler)
 			{
 				action.Execute();
 			}

@@ -5,6 +5,8 @@ namespace Galbenia.Windows.Controls {
     /// <summary>
     /// 为所有操作类提供基础功能
     /// </summary>
+    // Name 是视图中的名称：载入视图时登记到窗体，Form.FindControl 按名称可以找到操作。
+    [System.Windows.Markup.RuntimeNameProperty("Name")]
     public abstract class ControlAction : System.Windows.DependencyObject, IControlAction, INamedObject, IAction, IFormInject {
         private Form form;
         private EventHandler<System.ComponentModel.CancelEventArgs> beforeExecute;

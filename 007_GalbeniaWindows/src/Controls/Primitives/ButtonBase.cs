@@ -63,6 +63,14 @@ namespace Galbenia.Windows.Controls.Primitives
 		}
 
 		/// <summary>
+		/// Whether a Click handler is attached.
+		/// </summary>
+		protected bool HasClickHandler
+		{
+			get { return Click != null; }
+		}
+
+		/// <summary>
 		/// Acts as if the button were clicked: the Click handlers run.
 		/// </summary>
 		public virtual void DoClick()

@@ -4,10 +4,12 @@
     <HiddenField Name="ExistsOtherDate" />
     <XWGrid Name="grid" OnSummaryLoaded="DoSummaryLoaded" />
     <DataPager Name="pgCustomer" OnPageIndexChanged="DoCustomerPageIndexChanged" />
-    <XWPrintButton Name="btnCurrentPagePrint" Text="打印" OnAfterClick="DoPrintCurPageAfterClick" />
-    <ReportAction Name="reportActionCurrent" />
-    <XWPrintButton Name="btnFullDataPrint" Text="打印" OnClick="DoPrintAll" OnAfterClick="DoPrintAllAfterClick" />
-    <ReportAction Name="reportAction" />
+    <XWPrintButton Name="btnCurrentPagePrint" Text="打印" OnAfterClick="DoPrintCurPageAfterClick">
+      <ReportAction Name="reportActionCurrent" ReportName="时间日期分布表" Grid="grid" ReportMode="CurrentPage" />
+    </XWPrintButton>
+    <XWPrintButton Name="btnFullDataPrint" Text="打印" OnClick="DoPrintAll" OnAfterClick="DoPrintAllAfterClick">
+      <ReportAction Name="reportAction" ReportName="时间日期分布表" Grid="grid" ReportMode="FullData" />
+    </XWPrintButton>
     <Button Text="图表" OnClick="DoChart" />
   </VPanel>
 </Form>
