@@ -119,7 +119,8 @@ namespace Galbenia.Net
                 WriteText(stream, "--" + boundary + "--\r\n");
             }
 
-            return WebServiceProxy.ReadResponse(request);
+            string clientCache;
+            return WebServiceProxy.ReadResponse(request, out clientCache);
         }
 
         private static void WriteText(Stream stream, string text)

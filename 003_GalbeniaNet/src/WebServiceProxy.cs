@@ -9,6 +9,7 @@ using System.Windows;
 using Galbenia.Collections;
 using Galbenia.Common;
 using Galbenia.Serialization.Json;
+using Galbenia.Windows.Common;
 
 namespace Galbenia.Net
 {
@@ -26,6 +27,16 @@ namespace Galbenia.Net
         private const string ClientTypeHeader = "X-Client-Type";
 
         private const string ClientType = "Silverlight";
+
+        /// <summary>
+        /// Client caches (ClientSettings' registered consumers): each call sends the version the
+        /// client holds of every cache, 0 for none, as a JSON object keyed by cache key; the site
+        /// answers the caches whose version differs in the response header, as a JSON object of
+        /// key => { "version", "data" } with non-ASCII characters escaped as \uXXXX.
+        /// </summary>
+        private const string ClientCacheVersionsHeader = "X-Client-Cache-Versions";
+
+        private const string ClientCacheHeader = "X-Client-Cache";
 
         private readonly string path;
 
@@ -101,7 +112,9 @@ namespace Galbenia.Net
         public T Invoke<T>(string methodName, IHashObject parameters)
         {
             HttpWebRequest request = this.CreateRequest(methodName);
-            string text = Send(request, JavaScriptSerializer.SerializeInternal(parameters ?? new HashObject()));
+            string clientCache;
+            string text = Send(request, JavaScriptSerializer.SerializeInternal(parameters ?? new HashObject()), out clientCache);
+            SetClientCacheData(clientCache);
             return JavaScriptSerializer.CreateInstance().Deserialize<T>(text);
         }
 
@@ -170,9 +183,10 @@ namespace Galbenia.Net
             {
                 T result = default(T);
                 Exception error = null;
+                string clientCache = null;
                 try
                 {
-                    result = JavaScriptSerializer.CreateInstance().Deserialize<T>(Send(request, body));
+                    result = JavaScriptSerializer.CreateInstance().Deserialize<T>(Send(request, body, out clientCache));
                 }
                 catch (Exception ex)
                 {
@@ -194,6 +208,7 @@ namespace Galbenia.Net
                     this.EndWaiting();
                     if (error == null)
                     {
+                        SetClientCacheData(clientCache);
                         onSuccess(result);
                     }
                     else if (onFailure != null)
@@ -242,13 +257,43 @@ namespace Galbenia.Net
             request.Method = "POST";
             request.ContentType = "application/json; charset=utf-8";
             InitClientType(request.Headers);
+            if (ClientSettings.HasClientCacheConsumers)
+            {
+                IHashObject versions = new HashObject();
+                foreach (string key in ClientSettings.ClientCacheConsumers.Keys)
+                {
+                    int version;
+                    ClientSettings.ClientCacheVersions.TryGetValue(key, out version);
+                    versions[key] = version;
+                }
+                request.Headers[ClientCacheVersionsHeader] = JavaScriptSerializer.SerializeInternal(versions);
+            }
             return request;
         }
 
         /// <summary>
-        /// Posts the JSON body and returns the answer's text.
+        /// Hands each cache the site answered to its consumer, then records its version; a cache
+        /// whose consumer throws keeps its old version, so the next call asks for it again.
         /// </summary>
-        private static string Send(HttpWebRequest request, string body)
+        private static void SetClientCacheData(string clientCache)
+        {
+            if (string.IsNullOrEmpty(clientCache))
+            {
+                return;
+            }
+            foreach (KeyValuePair<string, object> item in JavaScriptSerializer.CreateInstance().Deserialize<IHashObject>(clientCache))
+            {
+                IHashObject cache = (IHashObject)item.Value;
+                ClientSettings.GetClientCacheConsumer(item.Key).SetData(cache["data"]);
+                ClientSettings.ClientCacheVersions[item.Key] = cache.GetValue<int>("version");
+            }
+        }
+
+        /// <summary>
+        /// Posts the JSON body and returns the answer's text, with the client caches the site
+        /// answered (null when none).
+        /// </summary>
+        private static string Send(HttpWebRequest request, string body, out string clientCache)
         {
             byte[] data = Encoding.UTF8.GetBytes(body);
             using (Stream stream = request.GetRequestStream())
@@ -256,19 +301,20 @@ namespace Galbenia.Net
                 stream.Write(data, 0, data.Length);
             }
 
-            return ReadResponse(request);
+            return ReadResponse(request, out clientCache);
         }
 
         /// <summary>
         /// Waits for the answer and returns its text. An error status becomes a WebException
         /// whose message is the text the site answered.
         /// </summary>
-        internal static string ReadResponse(HttpWebRequest request)
+        internal static string ReadResponse(HttpWebRequest request, out string clientCache)
         {
             try
             {
                 using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 {
+                    clientCache = response.Headers[ClientCacheHeader];
                     return GetResponseStr(response);
                 }
             }

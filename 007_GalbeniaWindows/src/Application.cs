@@ -30,6 +30,8 @@ namespace Galbenia.Windows
         {
             Theme.Load(ClientSettings.DefaultSkinName);
             GamlReader.Init();
+            XWClientSettings.Init();
+            ReportAction.BusinessReportInterceptor = new Galbenia.Windows.Controls.IxveRix.Common.XWBusinessReportInterceptor();
             Form.DefaultAssembly = this.GetType().Assembly;
             WebServiceProxy.Progressor = new WebServiceProgressor();
             this.MainWindow = new Window

@@ -2,13 +2,17 @@
 // cannot be had here. An HttpListener on 127.0.0.1 answers each called address with the JSON a
 // caller stored for it, keeps every request it received so the caller can read it back, and
 // answers 500 for an address with nothing stored. No business logic. The port is the setting
-// GALBENIA_SITE_PORT (environment) when set, else a free port.
+// GALBENIA_SITE_PORT (environment) when set, else a free port. It also keeps the site's client
+// caches (key, version, JSON data) and, as the site does, answers with each request the caches
+// whose version differs from the one the client sent (headers X-Client-Cache-Versions and
+// X-Client-Cache, see Galbenia.Net.WebServiceProxy).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace Galbenia.Stubs.SiteServices
@@ -18,6 +22,7 @@ namespace Galbenia.Stubs.SiteServices
         private readonly HttpListener listener = new HttpListener();
         private readonly Dictionary<string, string> answers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly List<SiteRequest> requests = new List<SiteRequest>();
+        private readonly Dictionary<string, KeyValuePair<int, string>> clientCaches = new Dictionary<string, KeyValuePair<int, string>>();
         private readonly Thread thread;
 
         public SiteServer()
@@ -48,6 +53,15 @@ namespace Galbenia.Stubs.SiteServices
             lock (this.answers)
             {
                 this.answers[path.TrimStart('/')] = json;
+            }
+        }
+
+        /// <summary>Stores a client cache of the site: its version (1 or more) and its data as JSON.</summary>
+        public void SetClientCache(string key, int version, string json)
+        {
+            lock (this.clientCaches)
+            {
+                this.clientCaches[key] = new KeyValuePair<int, string>(version, json);
             }
         }
 
@@ -116,6 +130,11 @@ namespace Galbenia.Stubs.SiteServices
             }
 
             HttpListenerResponse response = context.Response;
+            string caches = this.GetStaleClientCaches(request.Headers["X-Client-Cache-Versions"]);
+            if (caches != null)
+            {
+                response.Headers["X-Client-Cache"] = caches;
+            }
             if (answer == null)
             {
                 response.StatusCode = 500;
@@ -131,6 +150,51 @@ namespace Galbenia.Stubs.SiteServices
             response.ContentLength64 = data.Length;
             response.OutputStream.Write(data, 0, data.Length);
             response.Close();
+        }
+
+        /// <summary>
+        /// The caches the client asked about (versions: {"key":version,...}) whose version here
+        /// differs, as {"key":{"version":n,"data":...},...} with non-ASCII characters escaped; null
+        /// when none.
+        /// </summary>
+        private string GetStaleClientCaches(string versions)
+        {
+            if (string.IsNullOrEmpty(versions))
+            {
+                return null;
+            }
+            StringBuilder result = new StringBuilder();
+            lock (this.clientCaches)
+            {
+                foreach (KeyValuePair<string, KeyValuePair<int, string>> cache in this.clientCaches)
+                {
+                    Match asked = Regex.Match(versions, "\"" + Regex.Escape(cache.Key) + "\":(-?\\d+)");
+                    if (!asked.Success || int.Parse(asked.Groups[1].Value) == cache.Value.Key)
+                    {
+                        continue;
+                    }
+                    result.Append(result.Length == 0 ? "{" : ",");
+                    result.AppendFormat("\"{0}\":{{\"version\":{1},\"data\":{2}}}", cache.Key, cache.Value.Key, cache.Value.Value);
+                }
+            }
+            if (result.Length == 0)
+            {
+                return null;
+            }
+            result.Append('}');
+            StringBuilder ascii = new StringBuilder();
+            foreach (char c in result.ToString())
+            {
+                if (c > 127)
+                {
+                    ascii.Append("\\u").Append(((int)c).ToString("x4"));
+                }
+                else
+                {
+                    ascii.Append(c);
+                }
+            }
+            return ascii.ToString();
         }
 
         private static int GetPortSetting()

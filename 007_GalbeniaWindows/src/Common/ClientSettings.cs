@@ -208,14 +208,16 @@ namespace Galbenia.Windows.Common
         #endregion
         
         #region 数据表格列默认抬头对齐方式        
-        private static HorizontalAlignment gridColumnDefaultHeaderAlign = HorizontalAlignment.Left;
+        // Kept as its number: the web-service client reads this class on every call (the client
+        // caches), and a static field of WPF's type keeps the class from loading where WPF is absent.
+        private static int gridColumnDefaultHeaderAlign = (int)HorizontalAlignment.Left;
         /// <summary>
         /// 获取或设置数据表格列默认抬头对齐方式
         /// </summary>
         public static HorizontalAlignment GridColumnDefaultHeaderAlign
         {
-            get { return gridColumnDefaultHeaderAlign; }
-            set { gridColumnDefaultHeaderAlign = value; }
+            get { return (HorizontalAlignment)gridColumnDefaultHeaderAlign; }
+            set { gridColumnDefaultHeaderAlign = (int)value; }
         }
         #endregion
 
@@ -560,8 +562,8 @@ namespace Galbenia.Windows.Common
         }
 
         /// <summary>
-        /// Null until the first consumer is registered. This class creates the map but never adds
-        /// entries to it.
+        /// Null until the first consumer is registered. The web-service client sends these versions
+        /// with each call and records the version of each cache the site answers.
         /// </summary>
         internal static IDictionary<string, int> ClientCacheVersions
         {

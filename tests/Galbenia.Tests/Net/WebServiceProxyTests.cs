@@ -6,6 +6,8 @@ using Galbenia.Collections;
 using Galbenia.IxveRix.UI.Proxy;
 using Galbenia.Stubs.SiteServices;
 using Galbenia.Web.Script.Proxy;
+using Galbenia.Windows.Common;
+using Galbenia.Windows.Controls.IxveRix.Common;
 using Xunit;
 
 namespace Galbenia.Tests.Net
@@ -74,6 +76,38 @@ namespace Galbenia.Tests.Net
             Assert.IsType<WebException>(error);
             Assert.Equal("No answer stored for " + DataService + "GetPagerSummary", error.Message);
             Assert.Equal("{\"pagerId\":\"grid1\"}", site.Requests[0].Body);
+        }
+
+        [Fact]
+        public void CallsSendTheClientCacheVersionsAndTheSitesNewerCachesReachTheirConsumers()
+        {
+            XWClientSettings.Init();
+            site.SetClientCache("__ReportLimitData", 3, "{\"printCount\":true,\"allCount\":2,\"password\":\"口令\"}");
+            site.Answer(DataService + "GetReportInitData", "{}");
+
+            new DataServiceProxy().GetReportInitData();
+            new DataServiceProxy().GetReportInitData();
+
+            Assert.Equal("口令", ReportLimitDataCustomer.ReportLimitData["password"]);
+            Assert.Equal(2, ReportLimitDataCustomer.ReportLimitData["allCount"]);
+            Assert.Contains("\"__ReportLimitData\":0", site.Requests[0].Headers["X-Client-Cache-Versions"]);
+            Assert.Contains("\"__ReportLimitData\":3", site.Requests[1].Headers["X-Client-Cache-Versions"]);
+        }
+
+        [Fact]
+        public void ACacheItsConsumerRefusesIsAskedForAgain()
+        {
+            XWClientSettings.Init();
+            site.SetClientCache("__CustomReportConfig", 1, "{\"not\":\"a list\"}");
+            site.Answer(DataService + "GetReportInitData", "{}");
+
+            Assert.Throws<InvalidCastException>(() => new DataServiceProxy().GetReportInitData());
+            site.SetClientCache("__CustomReportConfig", 2, "[]");
+            new DataServiceProxy().GetReportInitData();
+            new DataServiceProxy().GetReportInitData();
+
+            Assert.Contains("\"__CustomReportConfig\":0", site.Requests[1].Headers["X-Client-Cache-Versions"]);
+            Assert.Contains("\"__CustomReportConfig\":2", site.Requests[2].Headers["X-Client-Cache-Versions"]);
         }
     }
 }

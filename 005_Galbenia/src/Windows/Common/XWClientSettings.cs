@@ -25,6 +25,13 @@ namespace Galbenia.Windows.Common
             GridRowBackColorInfoList = new HashObject();
         }
 
+        /// <summary>
+        /// 程序启动时调用：只为执行静态构造函数，登记以上的客户端缓存消费者
+        /// </summary>
+        internal static void Init()
+        {
+        }
+
         #region XWGrid
         /// <summary>
         /// 是否使用第三版的功能（行展开、公式说明等）
