@@ -8,6 +8,7 @@ using Galbenia.Collections;
 using Galbenia.Windows.Common;
 using Galbenia.Windows.Controls.Primitives;
 using Galbenia.Windows.Data;
+using Galbenia.Web.Script.Proxy;
 
 namespace Galbenia.Windows.Controls
 {
@@ -54,6 +55,8 @@ namespace Galbenia.Windows.Controls
                 target.SetPageSizeInternal(this.GetConfigPageSize());
             }
             target.ShowAll = this.PagerShowAll;
+            // 服务器分页时，有合计列才向服务器取合计
+            target.HasSummary = value is ServerPagerInfo && this.columnsInternal.ItemsInternal.Exists(c => c.SummaryKind == ColumnSummaryKind.Sum);
             target.Visibility = Visibility.Visible;
             target.DataSource = value;
         }
@@ -257,14 +260,18 @@ namespace Galbenia.Windows.Controls
         }
 
         /// <summary>
-        /// 服务器返回的分页数据：IList 为客户端分页；IHashObject 转换为 <see cref="ServerPagerInfo"/>，
-        /// 其中的 serverInfo 交给 <see cref="DoGotServerInfo"/>。
+        /// 服务器返回的分页数据：IHashObject 转换为 <see cref="ServerPagerInfo"/>，其中的 serverInfo
+        /// 交给 <see cref="DoGotServerInfo"/>，config 是保存过的用户配置；数组由子类读取（XWGrid 的层信息）。
         /// </summary>
         protected virtual void SetServerContextValue(object value)
         {
             IHashObject hash = value as IHashObject;
             if (hash != null)
             {
+                if (this.UseConfigData && hash.ContainsKey("config"))
+                {
+                    this.ConfigData = hash.GetValue<IHashObject>("config");
+                }
                 this.DoGotServerInfo(hash.GetValue<IHashObject>("serverInfo"));
                 ServerPagerInfo info = new ServerPagerInfo();
                 info.PagerId = hash.GetValue<string>("pagerId");
@@ -280,10 +287,6 @@ namespace Galbenia.Windows.Controls
                 info.PageIndex = hash.GetValue<int>("pageIndex");
                 info.SelectRowIndex = hash.GetValue<int>("selectRowIndex");
                 this.PagerDataSource = info;
-            }
-            else if (value is IList)
-            {
-                this.PagerDataSource = value;
             }
         }
 
@@ -694,14 +697,15 @@ namespace Galbenia.Windows.Controls
         private IHashObject configData;
 
         /// <summary>
-        /// 用户配置：列的可见性（键 "visible"）、标题（"captions"）、对齐（"textAligns"）、
-        /// 显示顺序（"order"）、冻结列数（"frozenColumnCount"）和每页行数（"PageSize"）。
+        /// 用户配置：列的可见性（键 "ColumnsVisible"）、用户改的标题（"ColumnsCaption"）、对齐（"textAligns"）、
+        /// 显示顺序（"ColumnsDisplayOrder"）、冻结列数（"frozenColumnCount"）和每页行数（"PageSize"）。
+        /// 不使用用户配置（<see cref="UseConfigData"/> 为 false）时也有，只是不载入、不保存。
         /// </summary>
         public IHashObject ConfigData
         {
             get
             {
-                if (this.configData == null && this.UseConfigData)
+                if (this.configData == null)
                 {
                     this.configData = new HashObject();
                 }
@@ -726,12 +730,17 @@ namespace Galbenia.Windows.Controls
         public string ConfigGUID { get; set; }
 
         /// <summary>
-        /// 配置改变：save 为 true 时交给窗体保存。
+        /// 配置改变：save 为 true 时保存，有 <see cref="ConfigGUID"/> 时按它存到服务器上，否则交给窗体保存。
         /// </summary>
         public void NotifyConfigChanged(bool save)
         {
             if (!save || !this.UseConfigData || this.configData == null)
             {
+                return;
+            }
+            if (!string.IsNullOrEmpty(this.ConfigGUID))
+            {
+                new DataServiceProxy().SaveGridConfig(this.ConfigGUID, this.configData);
                 return;
             }
             Form form = this.Form;
@@ -759,9 +768,9 @@ namespace Galbenia.Windows.Controls
                 if (column.Caption != column.DesignCaption) captions[key] = column.Caption;
                 order.Add(key);
             }
-            config["visible"] = visible;
-            config["captions"] = captions;
-            config["order"] = order.ToArray();
+            config[ColumnsVisibleKey] = visible;
+            config[ColumnsCaptionKey] = captions;
+            config[ColumnsDisplayOrderKey] = order.ToArray();
             config["frozenColumnCount"] = this.FrozenColumnCount;
             this.NotifyConfigChanged(true);
         }
@@ -771,7 +780,7 @@ namespace Galbenia.Windows.Controls
         /// </summary>
         public void ResetConfig()
         {
-            this.ConfigData = null;
+            this.ConfigData = new HashObject();
             foreach (Column column in this.columnsInternal)
             {
                 column.IsVisible = column.DesignVisible;
@@ -784,11 +793,15 @@ namespace Galbenia.Windows.Controls
             }
             this.RefreshHeaders();
             this.InvalidateRows();
-            if (this.Form != null && !string.IsNullOrEmpty(this.Name))
-            {
-                this.Form.SaveControlConfig(this.Name, null);
-            }
+            this.NotifyConfigChanged(true);
         }
+
+        /// <summary>
+        /// 用户配置的键，与 XWGrid 的相同。
+        /// </summary>
+        private const string ColumnsVisibleKey = "ColumnsVisible";
+        private const string ColumnsCaptionKey = "ColumnsCaption";
+        private const string ColumnsDisplayOrderKey = "ColumnsDisplayOrder";
 
         private static string GetConfigKey(Column column)
         {
@@ -806,7 +819,7 @@ namespace Galbenia.Windows.Controls
         /// </summary>
         public bool? LoadColumnVisible(Column column)
         {
-            IHashObject section = this.GetConfigSection("visible");
+            IHashObject section = this.GetConfigSection(ColumnsVisibleKey);
             string key = GetConfigKey(column);
             if (section == null || key == null || !section.ContainsKey(key))
             {
@@ -820,7 +833,7 @@ namespace Galbenia.Windows.Controls
         /// </summary>
         public string LoadColumnCaption(Column column)
         {
-            IHashObject section = this.GetConfigSection("captions");
+            IHashObject section = this.GetConfigSection(ColumnsCaptionKey);
             string key = GetConfigKey(column);
             return section != null && key != null ? section.GetValue<string>(key) : null;
         }
@@ -840,11 +853,14 @@ namespace Galbenia.Windows.Controls
                 if (visible.HasValue && column.AllowConfig) column.IsVisible = visible.Value;
                 string caption = this.LoadColumnCaption(column);
                 if (caption != null && column.AllowConfig) column.Caption = caption;
+                IHashObject textAligns = this.GetConfigSection("textAligns");
+                string key = GetConfigKey(column);
+                if (textAligns != null && key != null && textAligns.ContainsKey(key)) column.TextAlign = (HorizontalAlignment)textAligns.GetValue<int>(key);
             }
-            object[] order = this.configData.GetValue<object[]>("order");
+            IList order = this.configData.GetValue<IList>(ColumnsDisplayOrderKey);
             if (order != null)
             {
-                for (int i = 0; i < order.Length; i++)
+                for (int i = 0; i < order.Count; i++)
                 {
                     Column column = this.FindColumn(order[i] as string);
                     if (column != null) column.DisplayIndex = i;
@@ -873,11 +889,11 @@ namespace Galbenia.Windows.Controls
             IHashObject config = this.ConfigData;
             string key = GetConfigKey(column);
             if (config == null || key == null) return;
-            IHashObject section = config.GetValue<IHashObject>("visible");
+            IHashObject section = config.GetValue<IHashObject>(ColumnsVisibleKey);
             if (section == null)
             {
                 section = new HashObject();
-                config["visible"] = section;
+                config[ColumnsVisibleKey] = section;
             }
             section[key] = column.IsVisible;
             this.NotifyConfigChanged(true);
@@ -892,11 +908,11 @@ namespace Galbenia.Windows.Controls
             IHashObject config = this.ConfigData;
             string key = GetConfigKey(column);
             if (config == null || key == null) return;
-            IHashObject section = config.GetValue<IHashObject>("captions");
+            IHashObject section = config.GetValue<IHashObject>(ColumnsCaptionKey);
             if (section == null)
             {
                 section = new HashObject();
-                config["captions"] = section;
+                config[ColumnsCaptionKey] = section;
             }
             section[key] = caption;
             this.NotifyConfigChanged(true);
@@ -950,7 +966,7 @@ namespace Galbenia.Windows.Controls
                     string key = GetConfigKey(column);
                     if (key != null) order.Add(key);
                 }
-                config["order"] = order.ToArray();
+                config[ColumnsDisplayOrderKey] = order.ToArray();
                 this.NotifyConfigChanged(true);
             }
             EventHandler<DataGridAfterColumnReorderedEventArgs> handler = this.AfterColumnReordered;

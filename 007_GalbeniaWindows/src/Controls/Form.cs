@@ -675,10 +675,12 @@ namespace Galbenia.Windows.Controls {
         }
 
         /// <summary>
-        /// 保存控件的个人配置，下次打开时由 ApplyConfig 使用。
+        /// 保存控件的个人配置，下次打开时由 ApplyConfig 使用：记入窗体的配置（控件名 => 配置），
+        /// 再把窗体的配置按窗体的 Url 存到服务器上。
         /// </summary>
         public void SaveControlConfig(string controlName, IHashObject config) {
             controlConfigs[controlName] = config;
+            new Galbenia.Web.Script.Proxy.DataServiceProxy().SaveFormConfig(url, controlConfigs, null, null);
         }
 
         #endregion
