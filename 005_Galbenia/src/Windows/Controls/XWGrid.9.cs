@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Galbenia.IxveRix.Script.Proxy;
+using Galbenia.Windows.Common;
 
 namespace Galbenia.Windows.Controls
 {
@@ -24,6 +25,25 @@ namespace Galbenia.Windows.Controls
             columnsDisplayOrder[index] = newColumn.ColumnName;
             ConfigData[cColumnsDisplayOrderKey] = columnsDisplayOrder;
             newColumn.DisplayIndex = index;
+        }
+
+        private XWBusinessStatData businessStatData;
+
+        /// <summary>
+        /// 运算列公式中业务函数（Sum、Count...）用的数据统计：一轮求值（同一次处理中的各单元格）共用一份，
+        /// 统计时不提交正在编辑的单元格；之后的求值重新统计
+        /// </summary>
+        internal XWBusinessStatData BusinessStatData
+        {
+            get
+            {
+                if (businessStatData == null)
+                {
+                    businessStatData = new XWBusinessStatData(SaveData(false), new List<string>(ColumnExpressions.Keys));
+                    Dispatcher.BeginInvoke(() => businessStatData = null);
+                }
+                return businessStatData;
+            }
         }
     }
 }

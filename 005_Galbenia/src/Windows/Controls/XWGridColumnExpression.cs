@@ -31,7 +31,7 @@ namespace Galbenia.Windows.Controls
         public XWGridColumnExpression(XWExpressionTextColumn column, XWGrid xwGrid, int rowIndex, string exprText)
         {
             this.xwGrid = xwGrid;
-            this.expression = new StrongExpression(exprText, new XWBusinessStatData(xwGrid));
+            this.expression = xwGrid == null ? new StrongExpression(exprText) : new StrongExpression(exprText, xwGrid.BusinessStatData);
         }
 
         /// <summary>
