@@ -1,10 +1,15 @@
 // Silverlight-only members of WPF's WriteableBitmap: the bitmap of a rendered element (Silverlight's
 // WriteableBitmap(UIElement, Transform) constructor, here the static Render) and Pixels, the pixels
-// as premultiplied ARGB integers, row by row.
+// as premultiplied ARGB integers, row by row: like Silverlight's, one array kept with the bitmap
+// (read from it on the first use), so reading a pixel through Pixels[i] costs no copy.
+using System.Runtime.CompilerServices;
+
 namespace System.Windows.Media.Imaging
 {
     public static class WriteableBitmapExtensions
     {
+        private static readonly ConditionalWeakTable<WriteableBitmap, int[]> pixelArrays = new ConditionalWeakTable<WriteableBitmap, int[]>();
+
         extension(WriteableBitmap)
         {
             /// <summary>
@@ -43,10 +48,13 @@ namespace System.Windows.Media.Imaging
             {
                 get
                 {
-                    BitmapSource source = bitmap.Format == PixelFormats.Pbgra32 ? (BitmapSource)bitmap : new FormatConvertedBitmap(bitmap, PixelFormats.Pbgra32, null, 0);
-                    int[] pixels = new int[source.PixelWidth * source.PixelHeight];
-                    source.CopyPixels(pixels, source.PixelWidth * 4, 0);
-                    return pixels;
+                    return pixelArrays.GetValue(bitmap, delegate
+                    {
+                        BitmapSource source = bitmap.Format == PixelFormats.Pbgra32 ? (BitmapSource)bitmap : new FormatConvertedBitmap(bitmap, PixelFormats.Pbgra32, null, 0);
+                        int[] pixels = new int[source.PixelWidth * source.PixelHeight];
+                        source.CopyPixels(pixels, source.PixelWidth * 4, 0);
+                        return pixels;
+                    });
                 }
             }
         }
