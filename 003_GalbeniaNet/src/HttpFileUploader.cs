@@ -23,13 +23,16 @@ namespace Galbenia.Net
         private readonly IHashObject parameters;
         private readonly int timeout;
         private readonly WebServiceSucceedEventHandler<T> onSuccess;
+        private readonly UIElement owner;
 
         /// <summary>
-        /// owner is the control that submits; timeout is in seconds. There is no failure callback: an error goes to
+        /// owner is the control that submits, on whose thread the result is handed on; timeout is in
+        /// seconds. There is no failure callback (FileUpload.Submit takes none): an error goes to
         /// WebServiceProxy.HandleError.
         /// </summary>
         public HttpFileUploader(UIElement owner, string url, IList<UploadFileInfo> files, IHashObject parameters, int timeout, WebServiceSucceedEventHandler<T> onSuccess)
         {
+            this.owner = owner;
             this.url = url;
             this.files = files;
             this.parameters = parameters;
@@ -38,12 +41,11 @@ namespace Galbenia.Net
         }
 
         /// <summary>
-        /// Starts the upload and returns at once. onSuccess runs on the SynchronizationContext
-        /// current here when there is one, else on the thread that completed the request.
+        /// Starts the upload and returns at once; the result or error is handed on through the
+        /// owner's dispatcher, as HttpMultiFileUploader does.
         /// </summary>
         public void Upload()
         {
-            SynchronizationContext context = SynchronizationContext.Current;
             ThreadPool.QueueUserWorkItem(delegate
             {
                 T result = default(T);
@@ -57,7 +59,7 @@ namespace Galbenia.Net
                     error = ex;
                 }
 
-                SendOrPostCallback complete = delegate
+                Action complete = delegate
                 {
                     if (error != null)
                     {
@@ -68,15 +70,7 @@ namespace Galbenia.Net
                         this.onSuccess(result);
                     }
                 };
-
-                if (context != null)
-                {
-                    context.Post(complete, null);
-                }
-                else
-                {
-                    complete(null);
-                }
+                this.owner.Dispatcher.BeginInvoke(complete);
             });
         }
 

@@ -76,6 +76,10 @@ namespace Galbenia.Windows.Controls
 
         public void Dispose() {}
 
+        /// <summary>
+        /// Nothing to send: the newer engine has no DefaultUseNewDesignForm (Facade has none), and
+        /// ReportV11 leaves it empty too.
+        /// </summary>
         public void SetUseNewDesignForm()
         {
         }
@@ -285,6 +289,10 @@ namespace Galbenia.Windows.Controls
             reportService.ActionInvoke("MergeTemplateTableCell:" + Args(this.pageIndex, this.tableIndex, topLeftRowIndex, topLeftCellIndex, rightBottomRowIndex, rightBottomCellIndex), string.Empty);
         }
 
+        /// <summary>
+        /// Nothing to send: the newer engine's rows are added one by one (AddTemplateTableRow) and
+        /// need no EndLine, as in ReportV11.
+        /// </summary>
         public void EndRow()
         {
         }
