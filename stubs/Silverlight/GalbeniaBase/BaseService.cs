@@ -1,7 +1,8 @@
 // Stand-in for the printing ActiveX control "GalbeniaBase.BaseService" (not available here): the
 // root object that the page creates. It keeps its two sub-objects, ReportService (the printing
-// device, see ReportService.cs) and PosService (the point-of-sale devices, of which the receipt
-// printer BillPrintService is kept), and the hot keys registered with it. There is no screen to
+// device, see ReportService.cs) and PosService (the point-of-sale devices: the INI file object,
+// the receipt printer, the customer display, the cash drawer, the port driver and the barcode
+// printer, each in its own file), and the hot keys registered with it. There is no screen to
 // capture here; the machine's id is its name. Pages also create it by its class id, as the
 // <object> element 004's report devices ask for (the control that holds ReportService).
 using System;
@@ -57,19 +58,54 @@ namespace GalbeniaBase
         }
     }
 
-    /// <summary>The point-of-sale devices of the control; only the receipt printer is called.</summary>
+    /// <summary>
+    /// The point-of-sale devices of the control. The ReportService's POS members drive the same
+    /// customer display and cash drawer.
+    /// </summary>
     public class PosService
     {
+        private readonly IniFileService iniFileService = new IniFileService();
         private readonly BillPrintService billPrintService;
+        private readonly PosScreenService posScreenService = new PosScreenService();
+        private readonly CashboxService cashboxService = new CashboxService();
+        private readonly PosDriverService posDriverService = new PosDriverService();
+        private readonly BarcodePrintService barcodePrintService;
 
         internal PosService(ReportService reportService)
         {
             this.billPrintService = new BillPrintService(reportService);
+            this.barcodePrintService = new BarcodePrintService(reportService);
+            reportService.PosService = this;
+        }
+
+        public IniFileService IniFileService
+        {
+            get { return this.iniFileService; }
         }
 
         public BillPrintService BillPrintService
         {
             get { return this.billPrintService; }
+        }
+
+        public PosScreenService PosScreenService
+        {
+            get { return this.posScreenService; }
+        }
+
+        public CashboxService CashboxService
+        {
+            get { return this.cashboxService; }
+        }
+
+        public PosDriverService PosDriverService
+        {
+            get { return this.posDriverService; }
+        }
+
+        public BarcodePrintService BarcodePrintService
+        {
+            get { return this.barcodePrintService; }
         }
     }
 }

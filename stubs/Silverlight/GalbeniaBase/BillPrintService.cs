@@ -13,7 +13,7 @@ namespace GalbeniaBase
 {
     public class BillPrintService
     {
-        private const string Driver = "Stand-in Receipt Printer";
+        private const string Driver = StandInPos.ReceiptPrinter;
 
         private readonly ReportService reportService;
         private readonly List<List<string>> receipts = new List<List<string>>();
@@ -40,7 +40,7 @@ namespace GalbeniaBase
 
         public string GetPortList(string driverName)
         {
-            return "COM1;COM2;LPT1;USB001";
+            return string.Join(";", StandInPos.Ports);
         }
 
         /// <summary>The stand-in knows no template fields, so the template is its own result.</summary>

@@ -1,7 +1,8 @@
 // Stand-in for the printing ActiveX control "GalbeniaBase.BaseService" (not available here): what
-// its ReportService keeps of each printed page, for a caller to read back, and the fixed list of
-// stand-in printers with their papers. Paper sizes are in hundredths of a millimetre, as the
-// control answers them; positions and sizes of drawn items are in the printer's pixels.
+// its ReportService keeps of each printed page, and its barcode printer of each label page, for a
+// caller to read back, and the fixed list of stand-in printers with their papers. Paper sizes are
+// in hundredths of a millimetre, as the control answers them; positions and sizes of drawn items
+// are in the printer's pixels (label pages: sizes and positions as the caller gave them).
 using System.Collections.Generic;
 
 namespace GalbeniaBase
@@ -36,7 +37,9 @@ namespace GalbeniaBase
     /// <summary>
     /// One drawn item. Kind is "Text" (X, Y, Width, Height, Text, font, alignment, Wrap), "Line"
     /// (from X, Y to X2, Y2 with the pen), "Rect" (a filled rectangle in Color), "Ellipse" (in the
-    /// box X, Y to X2, Y2 with the pen) or "Image" (X, Y, Width, Height, Data, ImageStyle).
+    /// box X, Y to X2, Y2 with the pen), "Image" (X, Y, Width, Height, Data, ImageStyle) or, on a
+    /// label page, "Barcode" (X, Y, Width, Height, the code in Text, BarcodeType, the narrow bar's
+    /// LineWidth, BarcodeRatio, LabelPosition and LabelDistance of its human-readable text).
     /// Colors are the integers the caller sent.
     /// </summary>
     public class DrawnItem
@@ -86,6 +89,16 @@ namespace GalbeniaBase
 
         public bool Transparent { get; internal set; }
 
+        /// <summary>An index into the label printer's barcode kinds (GetSupportTypes).</summary>
+        public int BarcodeType { get; internal set; }
+
+        public int BarcodeRatio { get; internal set; }
+
+        /// <summary>The position the code is printed at as text beside its bars; -1 when it is not printed.</summary>
+        public int LabelPosition { get; internal set; }
+
+        public double LabelDistance { get; internal set; }
+
         public override string ToString()
         {
             switch (this.Kind)
@@ -96,6 +109,9 @@ namespace GalbeniaBase
                 case "Line":
                 case "Ellipse":
                     return string.Format("{0} {1},{2} to {3},{4} pen {5}/{6}", this.Kind, this.X, this.Y, this.X2, this.Y2, this.LineWidth, this.LineKind);
+                case "Barcode":
+                    return string.Format("Barcode \"{0}\" type {1} at {2},{3} size {4}x{5} bar {6}/{7} label {8}/{9}",
+                        this.Text, this.BarcodeType, this.X, this.Y, this.Width, this.Height, this.LineWidth, this.BarcodeRatio, this.LabelPosition, this.LabelDistance);
                 case "Rect":
                     return string.Format("Rect {0},{1} size {2}x{3} color {4}", this.X, this.Y, this.Width, this.Height, this.Color);
                 default:

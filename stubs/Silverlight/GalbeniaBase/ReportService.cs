@@ -13,8 +13,9 @@
 // wide, any other a whole size; a line is 1.2 sizes high). The screen DPI is GALBENIA_OCX_SCREEN_DPI
 // (default 96). File dialogs answer as a user who cancels (empty) unless GALBENIA_OCX_OPEN_FILE or
 // GALBENIA_OCX_SAVE_FILE names the file chosen; the printer property dialog is cancelled; a preview
-// or configuration window is closed without printing. Numbers are answered as Double, as the
-// control answers them.
+// or configuration window is closed without printing or changes. The POS configuration names the
+// first POS type of the fixed list (PosDevices.cs); PosOpenCashBox and PosScreenOut drive its cash
+// drawer and customer display. Numbers are answered as Double, as the control answers them.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -110,6 +111,21 @@ namespace GalbeniaBase
         {
             get { return this.isPosPrintLimit ? this.posPrintLimitTimes : -1; }
         }
+
+        /// <summary>The remaining barcode prints, or -1 when no limit is set.</summary>
+        internal int BarPrintTimesLeft
+        {
+            get { return this.isBarPrintLimit ? this.barPrintLimitTimes : -1; }
+        }
+
+        /// <summary>Whether a barcode limit is set and leaves no print.</summary>
+        internal bool BarPrintUsedUp
+        {
+            get { return this.isBarPrintLimit && this.barPrintLimitTimes <= 0; }
+        }
+
+        /// <summary>The POS devices of the same control.</summary>
+        internal PosService PosService { get; set; }
         #endregion
 
         #region files
@@ -746,6 +762,40 @@ namespace GalbeniaBase
             this.PrintPos("GalbeniaPosPrint", moduleFileName, design, detailTableCount);
         }
 
+        /// <summary>
+        /// The POS print as 004's report devices call it: tableCount counts the tables they added,
+        /// the master table (0) and its detail tables.
+        /// </summary>
+        public void MultiTableBillPrint(string moduleFileName, bool design, int tableCount)
+        {
+            this.PrintPos("MultiTableBillPrint", moduleFileName, design, tableCount - 1);
+        }
+
+        /// <summary>The POS configuration window is closed without changes.</summary>
+        public void ShowPosCfg()
+        {
+            this.messages.Add("ShowPosCfg");
+        }
+
+        public void HidePosConfigPage(int pageIndex)
+        {
+            this.messages.Add("HidePosConfigPage " + pageIndex);
+        }
+
+        /// <summary>Opens the cash drawer of the configured POS type on its port.</summary>
+        public void PosOpenCashBox()
+        {
+            string[] pos = StandInPos.Types[0];
+            this.PosService.CashboxService.OpenOn(pos[3], pos[4]);
+        }
+
+        /// <summary>Shows the text on the customer display of the configured POS type, on its port.</summary>
+        public void PosScreenOut(int type, string text)
+        {
+            string[] pos = StandInPos.Types[0];
+            this.PosService.PosScreenService.Show(pos[5], pos[6], type, text);
+        }
+
         /// <summary>The preview window is closed without printing.</summary>
         public void PosPreview(int paperWidth, string moduleFileName, int detailTableCount)
         {
@@ -773,18 +823,63 @@ namespace GalbeniaBase
         /// <summary>One print of that many labels, refused when the limit leaves none.</summary>
         public void PrintBarcode(int count)
         {
-            this.barcodePrintCount = 0;
-            if (this.isBarPrintLimit && this.barPrintLimitTimes <= 0)
+            if (this.TakeBarcodePrint("PrintBarcode"))
             {
-                this.printLog.Add("PrintBarcode: refused, print limit reached");
-                return;
+                this.printLog.Add(string.Format("PrintBarcode: {0} label(s), {1} table(s)", count, this.dataSet.Tables.Count));
+            }
+        }
+
+        /// <summary>
+        /// One print of the labels of the first table's rows, each that many times, in a label style
+        /// of the barcode configuration; answers whether it printed.
+        /// </summary>
+        public bool PrintBarcode(int nCopy, string styleName)
+        {
+            if (Array.IndexOf(StandInPos.BarStyles, styleName) < 0)
+            {
+                this.barcodePrintCount = 0;
+                this.printLog.Add(string.Format("PrintBarcode {0}: no such label style", styleName));
+                return false;
+            }
+            if (!this.TakeBarcodePrint("PrintBarcode " + styleName))
+            {
+                return false;
+            }
+            int rows = this.dataSet.Tables.Count > 0 ? this.dataSet.Tables[0].Rows.Count : 0;
+            this.printLog.Add(string.Format("PrintBarcode {0}: {1} label(s), {2} of each of {3} row(s)", styleName, nCopy * rows, nCopy, rows));
+            return true;
+        }
+
+        /// <summary>The label styles of the barcode configuration, separated by commas.</summary>
+        public string GetBarStyleNames()
+        {
+            return string.Join(",", StandInPos.BarStyles);
+        }
+
+        /// <summary>Counts one barcode print made elsewhere (the barcode printer) under the limit.</summary>
+        internal void CountBarcodePrint()
+        {
+            if (this.isBarPrintLimit && this.barPrintLimitTimes > 0)
+            {
+                this.barPrintLimitTimes--;
+            }
+        }
+
+        /// <summary>Takes one barcode print; false, and logged, when the limit leaves none.</summary>
+        private bool TakeBarcodePrint(string kind)
+        {
+            this.barcodePrintCount = 0;
+            if (this.BarPrintUsedUp)
+            {
+                this.printLog.Add(kind + ": refused, print limit reached");
+                return false;
             }
             if (this.isBarPrintLimit)
             {
                 this.barPrintLimitTimes--;
             }
             this.barcodePrintCount = 1;
-            this.printLog.Add(string.Format("PrintBarcode: {0} label(s), {1} table(s)", count, this.dataSet.Tables.Count));
+            return true;
         }
 
         /// <summary>The configuration window is closed without printing.</summary>

@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Galbenia.Tests.BaseOcx
 {
+    [Collection("PrintingControl")]
     public class BillPrintTests
     {
         private GalbeniaBase.BaseService control;
