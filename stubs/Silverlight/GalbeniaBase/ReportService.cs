@@ -345,12 +345,15 @@ namespace GalbeniaBase
             }
         }
 
-        /// <summary>Sets the size of the custom paper, in hundredths of a millimetre.</summary>
+        /// <summary>
+        /// Sets the size of the custom paper, in tenths of a millimetre as its callers send it; it is
+        /// kept and answered in hundredths, as the other paper sizes.
+        /// </summary>
         public void SetPrinterPaperSize(int printerIndex, double width, double height)
         {
             if (this.Select(printerIndex) != null)
             {
-                this.customSizes[printerIndex] = new double[] { width, height };
+                this.customSizes[printerIndex] = new double[] { width * 10, height * 10 };
             }
         }
 
