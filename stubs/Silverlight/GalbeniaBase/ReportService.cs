@@ -7,8 +7,12 @@
 // - the data set handed over for POS printing (DataSet), messages (Messages) and the clipboard;
 // - honest counts for the print limits the caller sets: a POS or barcode print is refused when a
 //   limit is set and no print is left, and each print made counts once.
-// Files are read and written in the folder named by the GALBENIA_OCX_DIR environment variable
-// (default: the temp folder + "GalbeniaOcx"); binary content travels as Base64 text. Text is
+// The control's file functions (LoadTextFile, SaveTextFile, LoadBinaryFile, SaveBinaryFile,
+// DeleteTextFile, MoveTextFile, CopyFile, OpenExcelFile, OpenDir, ConvertTemplate: template,
+// style, Excel and export files) are opened by the product key its caller gives GetScreenDpi. The
+// stand-in accepts no key, so they refuse, as the control does without a valid key. Its own files
+// (POS templates, INI files, its log galbenia.elf, DataSet.xml) are in the folder named by the
+// GALBENIA_OCX_DIR environment variable (default: the temp folder + "GalbeniaOcx"). Text is
 // measured with simple font metrics (font size in pixels; a narrow character is half the size
 // wide, any other a whole size; a line is 1.2 sizes high). The screen DPI is GALBENIA_OCX_SCREEN_DPI
 // (default 96). File dialogs answer as a user who cancels (empty) unless GALBENIA_OCX_OPEN_FILE or
@@ -131,63 +135,47 @@ namespace GalbeniaBase
         #region files
         public string LoadTextFile(string filename)
         {
-            string path = ResolvePath(filename);
-            return File.Exists(path) ? File.ReadAllText(path, Encoding.UTF8) : string.Empty;
+            throw NoProductKey("LoadTextFile");
         }
 
         public void SaveTextFile(string filename, string content)
         {
-            File.WriteAllText(PrepareFile(filename), content ?? string.Empty, new UTF8Encoding(false));
+            throw NoProductKey("SaveTextFile");
         }
 
         public string LoadBinaryFile(string fileName)
         {
-            string path = ResolvePath(fileName);
-            return File.Exists(path) ? Convert.ToBase64String(File.ReadAllBytes(path)) : string.Empty;
+            throw NoProductKey("LoadBinaryFile");
         }
 
         public void SaveBinaryFile(string fileName, string base64)
         {
-            File.WriteAllBytes(PrepareFile(fileName), Convert.FromBase64String(base64 ?? string.Empty));
+            throw NoProductKey("SaveBinaryFile");
         }
 
         public bool DeleteTextFile(string filename)
         {
-            string path = ResolvePath(filename);
-            if (!File.Exists(path))
-            {
-                return false;
-            }
-            File.Delete(path);
-            return true;
+            throw NoProductKey("DeleteTextFile");
         }
 
         public void MoveTextFile(string existingFileName, string newFileName)
         {
-            string target = PrepareFile(newFileName);
-            if (File.Exists(target))
-            {
-                File.Delete(target);
-            }
-            File.Move(ResolvePath(existingFileName), target);
+            throw NoProductKey("MoveTextFile");
         }
 
-        /// <summary>Copies a file and answers the full name of the copy.</summary>
         public string CopyFile(string fromFilename, string toFilename)
         {
-            string target = PrepareFile(toFilename);
-            File.Copy(ResolvePath(fromFilename), target, true);
-            return target;
+            throw NoProductKey("CopyFile");
         }
 
         public void OpenDir(string dir)
         {
-            this.messages.Add("OpenDir " + ResolvePath(dir));
+            throw NoProductKey("OpenDir");
         }
 
         public void OpenExcelFile(string filename)
         {
-            this.messages.Add("OpenExcelFile " + ResolvePath(filename));
+            throw NoProductKey("OpenExcelFile");
         }
 
         public string GetOpenFileName(string filter)
@@ -221,18 +209,16 @@ namespace GalbeniaBase
             this.ClipboardText = text;
         }
 
+        /// <summary>The control's version and edition, separated by a comma.</summary>
         public string GetVersionInfo()
         {
             return "1.0.0.0,stand-in";
         }
 
-        /// <summary>
-        /// Templates of the older format would be converted here; the stand-in knows no older
-        /// format, so there is nothing to convert.
-        /// </summary>
+        /// <summary>Converts a template file of the older format: a template file function.</summary>
         public string ConvertTemplate(string fileName, string templateName)
         {
-            return string.Empty;
+            throw NoProductKey("ConvertTemplate");
         }
 
         public void Close()
@@ -258,10 +244,19 @@ namespace GalbeniaBase
             string chosen = Environment.GetEnvironmentVariable(setting);
             return string.IsNullOrEmpty(chosen) ? string.Empty : Path.GetFullPath(ResolvePath(chosen));
         }
+
+        /// <summary>The refusal of a file function by a control that accepted no product key.</summary>
+        private static Exception NoProductKey(string function)
+        {
+            return new InvalidOperationException("No valid product key: the printing control's file function " + function + " is not available");
+        }
         #endregion
 
         #region screen and printers
-        /// <summary>The screen DPI. The product key selects a user's stored setting; here there is none.</summary>
+        /// <summary>
+        /// The screen DPI. The product key would also open the file functions; the stand-in
+        /// accepts no key, so they stay refused.
+        /// </summary>
         public double GetScreenDpi(string productKey)
         {
             string dpi = Environment.GetEnvironmentVariable("GALBENIA_OCX_SCREEN_DPI");
