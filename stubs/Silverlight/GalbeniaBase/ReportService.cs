@@ -7,14 +7,19 @@
 // - the data set handed over for POS printing (DataSet), messages (Messages) and the clipboard;
 // - honest counts for the print limits the caller sets: a POS or barcode print is refused when a
 //   limit is set and no print is left, and each print made counts once.
-// Files are read and written in the folder named by the GALBENIA_OCX_DIR environment variable
-// (default: the temp folder + "GalbeniaOcx"); binary content travels as Base64 text. Text is
+// The control's file functions (LoadTextFile, SaveTextFile, LoadBinaryFile, SaveBinaryFile,
+// DeleteTextFile, MoveTextFile, CopyFile, OpenExcelFile, OpenDir, ConvertTemplate: template,
+// style, Excel and export files) are opened by the product key its caller gives GetScreenDpi. The
+// stand-in accepts no key, so they refuse, as the control does without a valid key. Its own files
+// (POS templates, INI files, its log galbenia.elf, DataSet.xml) are in the folder named by the
+// GALBENIA_OCX_DIR environment variable (default: the temp folder + "GalbeniaOcx"). Text is
 // measured with simple font metrics (font size in pixels; a narrow character is half the size
 // wide, any other a whole size; a line is 1.2 sizes high). The screen DPI is GALBENIA_OCX_SCREEN_DPI
 // (default 96). File dialogs answer as a user who cancels (empty) unless GALBENIA_OCX_OPEN_FILE or
 // GALBENIA_OCX_SAVE_FILE names the file chosen; the printer property dialog is cancelled; a preview
-// or configuration window is closed without printing. Numbers are answered as Double, as the
-// control answers them.
+// or configuration window is closed without printing or changes. The POS configuration names the
+// first POS type of the fixed list (PosDevices.cs); PosOpenCashBox and PosScreenOut drive its cash
+// drawer and customer display. Numbers are answered as Double, as the control answers them.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -110,68 +115,67 @@ namespace GalbeniaBase
         {
             get { return this.isPosPrintLimit ? this.posPrintLimitTimes : -1; }
         }
+
+        /// <summary>The remaining barcode prints, or -1 when no limit is set.</summary>
+        internal int BarPrintTimesLeft
+        {
+            get { return this.isBarPrintLimit ? this.barPrintLimitTimes : -1; }
+        }
+
+        /// <summary>Whether a barcode limit is set and leaves no print.</summary>
+        internal bool BarPrintUsedUp
+        {
+            get { return this.isBarPrintLimit && this.barPrintLimitTimes <= 0; }
+        }
+
+        /// <summary>The POS devices of the same control.</summary>
+        internal PosService PosService { get; set; }
         #endregion
 
         #region files
         public string LoadTextFile(string filename)
         {
-            string path = ResolvePath(filename);
-            return File.Exists(path) ? File.ReadAllText(path, Encoding.UTF8) : string.Empty;
+            throw NoProductKey("LoadTextFile");
         }
 
         public void SaveTextFile(string filename, string content)
         {
-            File.WriteAllText(PrepareFile(filename), content ?? string.Empty, new UTF8Encoding(false));
+            throw NoProductKey("SaveTextFile");
         }
 
         public string LoadBinaryFile(string fileName)
         {
-            string path = ResolvePath(fileName);
-            return File.Exists(path) ? Convert.ToBase64String(File.ReadAllBytes(path)) : string.Empty;
+            throw NoProductKey("LoadBinaryFile");
         }
 
         public void SaveBinaryFile(string fileName, string base64)
         {
-            File.WriteAllBytes(PrepareFile(fileName), Convert.FromBase64String(base64 ?? string.Empty));
+            throw NoProductKey("SaveBinaryFile");
         }
 
         public bool DeleteTextFile(string filename)
         {
-            string path = ResolvePath(filename);
-            if (!File.Exists(path))
-            {
-                return false;
-            }
-            File.Delete(path);
-            return true;
+            throw NoProductKey("DeleteTextFile");
         }
 
         public void MoveTextFile(string existingFileName, string newFileName)
         {
-            string target = PrepareFile(newFileName);
-            if (File.Exists(target))
-            {
-                File.Delete(target);
-            }
-            File.Move(ResolvePath(existingFileName), target);
+            throw NoProductKey("MoveTextFile");
         }
 
-        /// <summary>Copies a file and answers the full name of the copy.</summary>
         public string CopyFile(string fromFilename, string toFilename)
         {
-            string target = PrepareFile(toFilename);
-            File.Copy(ResolvePath(fromFilename), target, true);
-            return target;
+            throw NoProductKey("CopyFile");
         }
 
         public void OpenDir(string dir)
         {
-            this.messages.Add("OpenDir " + ResolvePath(dir));
+            throw NoProductKey("OpenDir");
         }
 
         public void OpenExcelFile(string filename)
         {
-            this.messages.Add("OpenExcelFile " + ResolvePath(filename));
+            throw NoProductKey("OpenExcelFile");
         }
 
         public string GetOpenFileName(string filter)
@@ -205,18 +209,16 @@ namespace GalbeniaBase
             this.ClipboardText = text;
         }
 
+        /// <summary>The control's version and edition, separated by a comma.</summary>
         public string GetVersionInfo()
         {
             return "1.0.0.0,stand-in";
         }
 
-        /// <summary>
-        /// Templates of the older format would be converted here; the stand-in knows no older
-        /// format, so there is nothing to convert.
-        /// </summary>
+        /// <summary>Converts a template file of the older format: a template file function.</summary>
         public string ConvertTemplate(string fileName, string templateName)
         {
-            return string.Empty;
+            throw NoProductKey("ConvertTemplate");
         }
 
         public void Close()
@@ -242,10 +244,19 @@ namespace GalbeniaBase
             string chosen = Environment.GetEnvironmentVariable(setting);
             return string.IsNullOrEmpty(chosen) ? string.Empty : Path.GetFullPath(ResolvePath(chosen));
         }
+
+        /// <summary>The refusal of a file function by a control that accepted no product key.</summary>
+        private static Exception NoProductKey(string function)
+        {
+            return new InvalidOperationException("No valid product key: the printing control's file function " + function + " is not available");
+        }
         #endregion
 
         #region screen and printers
-        /// <summary>The screen DPI. The product key selects a user's stored setting; here there is none.</summary>
+        /// <summary>
+        /// The screen DPI. The product key would also open the file functions; the stand-in
+        /// accepts no key, so they stay refused.
+        /// </summary>
         public double GetScreenDpi(string productKey)
         {
             string dpi = Environment.GetEnvironmentVariable("GALBENIA_OCX_SCREEN_DPI");
@@ -329,12 +340,15 @@ namespace GalbeniaBase
             }
         }
 
-        /// <summary>Sets the size of the custom paper, in hundredths of a millimetre.</summary>
+        /// <summary>
+        /// Sets the size of the custom paper, in tenths of a millimetre as its callers send it; it is
+        /// kept and answered in hundredths, as the other paper sizes.
+        /// </summary>
         public void SetPrinterPaperSize(int printerIndex, double width, double height)
         {
             if (this.Select(printerIndex) != null)
             {
-                this.customSizes[printerIndex] = new double[] { width, height };
+                this.customSizes[printerIndex] = new double[] { width * 10, height * 10 };
             }
         }
 
@@ -746,6 +760,40 @@ namespace GalbeniaBase
             this.PrintPos("GalbeniaPosPrint", moduleFileName, design, detailTableCount);
         }
 
+        /// <summary>
+        /// The POS print as 004's report devices call it: tableCount counts the tables they added,
+        /// the master table (0) and its detail tables.
+        /// </summary>
+        public void MultiTableBillPrint(string moduleFileName, bool design, int tableCount)
+        {
+            this.PrintPos("MultiTableBillPrint", moduleFileName, design, tableCount - 1);
+        }
+
+        /// <summary>The POS configuration window is closed without changes.</summary>
+        public void ShowPosCfg()
+        {
+            this.messages.Add("ShowPosCfg");
+        }
+
+        public void HidePosConfigPage(int pageIndex)
+        {
+            this.messages.Add("HidePosConfigPage " + pageIndex);
+        }
+
+        /// <summary>Opens the cash drawer of the configured POS type on its port.</summary>
+        public void PosOpenCashBox()
+        {
+            string[] pos = StandInPos.Types[0];
+            this.PosService.CashboxService.OpenOn(pos[3], pos[4]);
+        }
+
+        /// <summary>Shows the text on the customer display of the configured POS type, on its port.</summary>
+        public void PosScreenOut(int type, string text)
+        {
+            string[] pos = StandInPos.Types[0];
+            this.PosService.PosScreenService.Show(pos[5], pos[6], type, text);
+        }
+
         /// <summary>The preview window is closed without printing.</summary>
         public void PosPreview(int paperWidth, string moduleFileName, int detailTableCount)
         {
@@ -773,18 +821,63 @@ namespace GalbeniaBase
         /// <summary>One print of that many labels, refused when the limit leaves none.</summary>
         public void PrintBarcode(int count)
         {
-            this.barcodePrintCount = 0;
-            if (this.isBarPrintLimit && this.barPrintLimitTimes <= 0)
+            if (this.TakeBarcodePrint("PrintBarcode"))
             {
-                this.printLog.Add("PrintBarcode: refused, print limit reached");
-                return;
+                this.printLog.Add(string.Format("PrintBarcode: {0} label(s), {1} table(s)", count, this.dataSet.Tables.Count));
+            }
+        }
+
+        /// <summary>
+        /// One print of the labels of the first table's rows, each that many times, in a label style
+        /// of the barcode configuration; answers whether it printed.
+        /// </summary>
+        public bool PrintBarcode(int nCopy, string styleName)
+        {
+            if (Array.IndexOf(StandInPos.BarStyles, styleName) < 0)
+            {
+                this.barcodePrintCount = 0;
+                this.printLog.Add(string.Format("PrintBarcode {0}: no such label style", styleName));
+                return false;
+            }
+            if (!this.TakeBarcodePrint("PrintBarcode " + styleName))
+            {
+                return false;
+            }
+            int rows = this.dataSet.Tables.Count > 0 ? this.dataSet.Tables[0].Rows.Count : 0;
+            this.printLog.Add(string.Format("PrintBarcode {0}: {1} label(s), {2} of each of {3} row(s)", styleName, nCopy * rows, nCopy, rows));
+            return true;
+        }
+
+        /// <summary>The label styles of the barcode configuration, separated by commas.</summary>
+        public string GetBarStyleNames()
+        {
+            return string.Join(",", StandInPos.BarStyles);
+        }
+
+        /// <summary>Counts one barcode print made elsewhere (the barcode printer) under the limit.</summary>
+        internal void CountBarcodePrint()
+        {
+            if (this.isBarPrintLimit && this.barPrintLimitTimes > 0)
+            {
+                this.barPrintLimitTimes--;
+            }
+        }
+
+        /// <summary>Takes one barcode print; false, and logged, when the limit leaves none.</summary>
+        private bool TakeBarcodePrint(string kind)
+        {
+            this.barcodePrintCount = 0;
+            if (this.BarPrintUsedUp)
+            {
+                this.printLog.Add(kind + ": refused, print limit reached");
+                return false;
             }
             if (this.isBarPrintLimit)
             {
                 this.barPrintLimitTimes--;
             }
             this.barcodePrintCount = 1;
-            this.printLog.Add(string.Format("PrintBarcode: {0} label(s), {1} table(s)", count, this.dataSet.Tables.Count));
+            return true;
         }
 
         /// <summary>The configuration window is closed without printing.</summary>
