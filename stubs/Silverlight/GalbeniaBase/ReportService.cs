@@ -209,10 +209,14 @@ namespace GalbeniaBase
             this.ClipboardText = text;
         }
 
-        /// <summary>The control's version and edition, separated by a comma.</summary>
+        /// <summary>
+        /// The control's version and edition, separated by a comma. The stand-in has the members of
+        /// the version its callers ask for at least (004's ReportAction: 10.2.0.410 unless a site
+        /// requires another), so it tells that version.
+        /// </summary>
         public string GetVersionInfo()
         {
-            return "1.0.0.0,stand-in";
+            return "10.2.0.410,stand-in";
         }
 
         /// <summary>Converts a template file of the older format: a template file function.</summary>

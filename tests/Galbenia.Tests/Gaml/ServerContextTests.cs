@@ -13,6 +13,7 @@ namespace Galbenia.Tests.Gaml
 {
     // A form opening asks its page service for the context its view's ${...} expressions need, as
     // Form.CheckGetContextDataFromServer does (Form itself is a WPF type and does not load here).
+    [Collection("Site")]
     public class ServerContextTests : IDisposable
     {
         private const string DateGroupService = "Galbenia.XiWa/Galbenia.Web.UI.DateGroupService.ajax/";

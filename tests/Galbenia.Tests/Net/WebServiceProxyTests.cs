@@ -12,6 +12,8 @@ using Xunit;
 
 namespace Galbenia.Tests.Net
 {
+    // The site's address is a process-wide setting: the classes that start a site stand-in run in turn.
+    [Collection("Site")]
     public class WebServiceProxyTests : IDisposable
     {
         private const string SkinService = "Galbenia.XiWa/Galbenia.XiWa.UI.SkinConfigService.ajax/";
