@@ -131,6 +131,7 @@ namespace Galbenia.Windows.Controls {
         private bool isClosing;
         private bool isClosed;
         private bool isLoading;
+        private Form loadingWaitingForm;
         private bool showCloseButton = true;
         private readonly string id;
 
@@ -500,18 +501,18 @@ namespace Galbenia.Windows.Controls {
                 SetConsumerValues(consumers);
                 return false;
             }
-            Form waiting = waitingForm ?? this;
-            SetLoading(waiting, true);
+            loadingWaitingForm = waitingForm ?? this;
+            SetLoading(true);
             if (showWaiting && !DisableShowWaitingImmediately) {
                 Service.ShowWaiting(waitingForm, "正在加载", true, null);
             }
             serverContext.Load(Service, required, pageParams, delegate(IHashObject result) {
                 if (!isLoading) return;
-                SetLoading(waiting, false);
+                SetLoading(false);
                 SetConsumerValues(consumers);
                 onLoaded();
             }, delegate(Exception ex) {
-                SetLoading(waiting, false);
+                SetLoading(false);
                 if (Array.IndexOf(PageManager.PopupForms, this) >= 0) {
                     PageManager.RemovePopupForm(this);
                     if (PageManager.ActiveModalForm == null) {
@@ -527,10 +528,15 @@ namespace Galbenia.Windows.Controls {
             return true;
         }
 
-        private void SetLoading(Form waiting, bool value) {
+        /// <summary>
+        /// 载入上下文期间本窗体在载入、PageManager 有窗体在载入、等待的窗体暂时不能操作。
+        /// </summary>
+        private void SetLoading(bool value) {
             isLoading = value;
             PageManager.HasFormIsLoading = value;
-            waiting.IsTemporaryDisabled = value;
+            if (loadingWaitingForm != null) {
+                loadingWaitingForm.IsTemporaryDisabled = value;
+            }
         }
 
         private void SetConsumerValues(IDictionary<string, IServerContextConsumer> consumers) {
@@ -564,8 +570,9 @@ namespace Galbenia.Windows.Controls {
         /// 放弃尚未返回的上下文数据请求。
         /// </summary>
         public void AbortGetContextDataFromServer() {
-            isLoading = false;
-            PageManager.HasFormIsLoading = false;
+            if (isLoading) {
+                SetLoading(false);
+            }
             if (service != null) {
                 service.Abort();
             }
