@@ -21,7 +21,7 @@ namespace Galbenia.Windows.Controls
         private int pagerPageSize = ClientSettings.GridDefaultPagerPageSize;
 
         /// <summary>
-        /// 分页的数据源：标记中是服务器上下文的名称，取回后为 <see cref="ServerPagerInfo"/>，
+        /// 分页的数据源：标记中是 ${服务器上下文的名称}，取回后为 <see cref="ServerPagerInfo"/>，
         /// 也可以是客户端的 IList。
         /// </summary>
         public object PagerDataSource
@@ -243,8 +243,9 @@ namespace Galbenia.Windows.Controls
 
         _RequiredServerContextInfo IServerContextConsumer.GetRequiredServerContextInfo()
         {
-            string name = this.pagerDataSource as string;
-            if (string.IsNullOrEmpty(name))
+            // 标记写的是 ${名称}，如 Chart.DataSource 那样取出名称
+            string name = null;
+            if (!UIUtils.GetServerContext(this.pagerDataSource, ref name))
             {
                 return null;
             }

@@ -169,6 +169,8 @@ namespace Galbenia.Windows.Controls
             TabPage tab = tabs[oldForm];
             WebServiceSucceedEventHandler onLoaded = delegate
             {
+                // 选中的选项卡再次选中时不触发 Selected：替换后的页面在下面直接成为当前的 MDI 页面
+                bool wasSelected = pageControl.SelectedTab == tab;
                 form.InternalInitialize();
                 oldForm.Closed -= Form_Closed;
                 oldForm.NotifyFormExit();
@@ -185,6 +187,10 @@ namespace Galbenia.Windows.Controls
                 pageControl.InitTab(tab);
                 tab.Caption = form.Title;
                 ActiveForm = form;
+                if (wasSelected)
+                {
+                    PageManager.SetCurrentMDIForm(form);
+                }
             };
             if (!form.CheckGetContextDataFromServer(onLoaded))
             {

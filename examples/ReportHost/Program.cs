@@ -15,8 +15,8 @@ namespace ReportHost
     {
         // Galbenia.Report.Elements.FieldKind: static text, master field, detail field.
         private const int FieldNone = 0;
-        private const int FieldMaster = 1;
-        private const int FieldDetail = 2;
+        private const int FieldMaster = 2;
+        private const int FieldDetail = 3;
 
         [STAThread]
         private static int Main(string[] args)

@@ -1,7 +1,7 @@
 namespace Galbenia.Report.Elements
 {
     /// <summary>
-    /// 文本或单元格所绑定字段的类型
+    /// 文本或单元格所绑定字段的类型；数值与报表宿主传来的字段类型（004 的 ReportFieldKind）相同
     /// </summary>
     public enum FieldKind
     {
@@ -12,30 +12,30 @@ namespace Galbenia.Report.Elements
         /// <summary>
         /// 主表(表头表尾)字段
         /// </summary>
-        Master = 1,
+        Master = 2,
         /// <summary>
         /// 明细表字段
         /// </summary>
-        Detail = 2,
+        Detail = 3,
         /// <summary>
         /// 系统变量
         /// </summary>
-        System = 3,
+        System = 1,
         /// <summary>
         /// 总计
         /// </summary>
-        Total = 4,
+        Total = 7,
         /// <summary>
         /// 本页小计
         /// </summary>
-        CurPageSum = 5,
+        CurPageSum = 4,
         /// <summary>
         /// 至本页累计
         /// </summary>
-        ToCurPageSum = 6,
+        ToCurPageSum = 5,
         /// <summary>
         /// 分组小计
         /// </summary>
-        GroupSum = 7
+        GroupSum = 6
     }
 }

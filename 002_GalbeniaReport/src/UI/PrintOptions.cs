@@ -42,7 +42,7 @@ namespace Galbenia.Report.UI
             base.Initialize();
             LoadStyleNames();
             // Ok and Closing both run DoExecute, and the Closing handler always sets Exit first,
-            // so closing the dialog by any route runs the exit query.
+            // so closing the dialog by any route but OK (which raises no Closing) runs the exit query.
             Ok += delegate(object sender, System.ComponentModel.CancelEventArgs e)
             {
                 DoExecute();

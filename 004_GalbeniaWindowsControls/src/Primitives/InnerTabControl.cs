@@ -195,7 +195,7 @@ namespace Galbenia.Windows.Controls.Primitives
         /// <summary>
         /// 选中项的内容放到 ContentHost 中
         /// </summary>
-        protected void UpdateSelectedContent()
+        protected internal void UpdateSelectedContent()
         {
             if (contentHost != null)
             {

@@ -169,6 +169,19 @@ namespace Galbenia.Windows.Controls.Primitives
 		}
 
 		/// <summary>
+		/// 选中的选项卡换了内容（如 MDI 页面被刷新）时，所属的选项卡控件改为显示新内容
+		/// </summary>
+		protected override void OnContentChanged(object oldContent, object newContent)
+		{
+			base.OnContentChanged(oldContent, newContent);
+			InnerTabControl tabControl = this.TabControlParent;
+			if (tabControl != null && this.IsSelected)
+			{
+				tabControl.UpdateSelectedContent();
+			}
+		}
+
+		/// <summary>
 		/// 单击头部：先通知所属的选项卡控件（此时 IsSelected 还是单击前的状态），再选中本选项卡；双击时执行 DoDoubleClick
 		/// </summary>
 		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)

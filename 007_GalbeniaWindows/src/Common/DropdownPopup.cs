@@ -88,7 +88,7 @@ namespace Galbenia.Windows.Common
 			MatrixTransform ownerTransformToScreen = null;
 			try
 			{
-				ownerTransformToScreen = ownerElement.TransformToVisual(null) as MatrixTransform;
+				ownerTransformToScreen = ownerElement.TransformToVisual(UIUtils.ApplicationRootVisual) as MatrixTransform;
 			}catch
 			{
 				// TransformToVisual can throw, for example when the owner is not in the visual

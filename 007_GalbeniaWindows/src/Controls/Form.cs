@@ -621,14 +621,31 @@ namespace Galbenia.Windows.Controls {
         }
 
         /// <summary>
-        /// 创建属于本窗体的控件。
+        /// 创建属于本窗体的控件：放入窗体可视树中的第一个面板并套用模板（如弹出菜单要用模板中的 Popup）。
         /// </summary>
         public T CreateControl<T>() where T : new() {
             T control = new T();
             if (control is IFormInject) {
                 ((IFormInject)(object)control).SetForm(this);
             }
+            FrameworkElement element = control as FrameworkElement;
+            Panel host = element != null ? FindControlHost(this) : null;
+            if (host != null) {
+                host.Children.Add(element);
+                element.ApplyTemplate();
+            }
             return control;
+        }
+
+        private static Panel FindControlHost(DependencyObject parent) {
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++) {
+                DependencyObject child = VisualTreeHelper.GetChild(parent, i);
+                Panel panel = child as Panel;
+                if (panel != null && !panel.IsItemsHost) return panel;
+                panel = FindControlHost(child);
+                if (panel != null) return panel;
+            }
+            return null;
         }
 
         #endregion
@@ -841,7 +858,7 @@ namespace Galbenia.Windows.Controls {
         }
 
         /// <summary>
-        /// 确定：触发 Ok，未被取消时关闭窗体。
+        /// 确定：触发 Ok，未被取消时关闭窗体；确定后的关闭不再触发 Closing，只触发 Closed。
         /// </summary>
         public void DoOk() {
             CancelEventArgs e = new CancelEventArgs();
@@ -850,7 +867,7 @@ namespace Galbenia.Windows.Controls {
                 handler(this, e);
             }
             if (!e.Cancel) {
-                Close();
+                Close(true);
             }
         }
 
@@ -858,12 +875,13 @@ namespace Galbenia.Windows.Controls {
         /// 关闭窗体：触发 Closing，未被取消时关闭并触发 Closed，焦点回到打开它的窗体。
         /// </summary>
         public void Close() {
-            if (isClosed || isClosing) return;
+            // Closing 的处理中再次关闭本窗体时直接返回，强制关闭（Close(true)）除外
+            if (isClosed || (isClosing && !isForceClose)) return;
             if (NotifyDisableClose) {
                 NotifyDisableClose = false;
                 return;
             }
-            // 先标记正在关闭：Closing 的处理中再次关闭本窗体时直接返回
+            bool wasClosing = isClosing;
             isClosing = true;
             try {
                 CancelEventArgs e = new CancelEventArgs();
@@ -871,7 +889,8 @@ namespace Galbenia.Windows.Controls {
                 if (closing != null && !isForceClose) {
                     closing(this, e);
                 }
-                if (e.Cancel) return;
+                // Closing 的处理中已强制关闭时不再关闭一次
+                if (e.Cancel || isClosed) return;
 
                 CheckHideValidationHintBox();
                 if (popup != null) {
@@ -887,7 +906,7 @@ namespace Galbenia.Windows.Controls {
                 }
             }
             finally {
-                isClosing = false;
+                isClosing = wasClosing;
             }
             if (formFocusRestorer != null) {
                 formFocusRestorer.Restore();

@@ -380,7 +380,7 @@ namespace Galbenia.Windows.Controls
 		{
 			try
 			{
-				MatrixTransform mt = (MatrixTransform)element.TransformToVisual(null);
+				MatrixTransform mt = (MatrixTransform)element.TransformToVisual(UIUtils.ApplicationRootVisual);
 				return mt.Matrix.Transform(_zeroPoint);
 			}
 			catch

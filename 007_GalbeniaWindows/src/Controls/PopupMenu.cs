@@ -205,7 +205,7 @@ namespace Galbenia.Windows.Controls {
 				// this control, so the offset to the root is removed below.
 				MatrixTransform transform = null;
 				try {
-					transform = this.TransformToVisual(null) as MatrixTransform;
+					transform = this.TransformToVisual(UIUtils.ApplicationRootVisual) as MatrixTransform;
 				} catch // 当鼠标右击 popup 里边时会抛出 System.Windows.Media.MatrixTransform 异常
 				{
 					this.Hide();
