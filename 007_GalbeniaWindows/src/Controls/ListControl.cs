@@ -102,13 +102,14 @@ namespace Galbenia.Windows.Controls
 		/// <summary>
 		/// Replaces the items with one per entry of the data source. A row (IHashObject) gives its
 		/// textField and valueField entries ("Text" and "Value" when these are not set, as the
-		/// screens build their rows); any other entry is its own value and text. The entry is kept
-		/// as the item's Data. A null data source leaves the list empty.
+		/// screens build their rows); an entry of a dictionary data source (IHashObject, Hashtable)
+		/// gives its key as the value and its value as the text; any other entry is its own value
+		/// and text. The entry is kept as the item's Data. A null data source leaves the list empty.
 		/// </summary>
 		internal static void FillItems(ListItemCollection items, object dataSource, string textField, string valueField)
 		{
 			items.Clear();
-			IEnumerable source = dataSource as IEnumerable;
+			IEnumerable source = dataSource is IDictionary ? GetEntries((IDictionary)dataSource) : dataSource as IEnumerable;
 			if (source == null) return;
 			foreach (object entry in source)
 			{
@@ -120,9 +121,22 @@ namespace Galbenia.Windows.Controls
 					value = row[string.IsNullOrEmpty(valueField) ? "Value" : valueField];
 					text = row[string.IsNullOrEmpty(textField) ? "Text" : textField];
 				}
+				else if (entry is DictionaryEntry)
+				{
+					value = ((DictionaryEntry)entry).Key;
+					text = ((DictionaryEntry)entry).Value;
+				}
 				ListItem item = new ListItem(value, text == null ? string.Empty : text.ToString());
 				item.Data = entry;
 				items.Add(item);
+			}
+		}
+
+		private static IEnumerable GetEntries(IDictionary dictionary)
+		{
+			foreach (DictionaryEntry entry in dictionary)
+			{
+				yield return entry;
 			}
 		}
 	}

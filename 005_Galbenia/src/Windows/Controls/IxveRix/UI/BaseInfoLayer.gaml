@@ -4,5 +4,6 @@
     <HiddenField Name="MaxLayer" Value="${MaxLayer}" />
     <RadioButtonList Name="level" />
     <CheckBox Name="useTree" />
+    <OkButton Name="OkButton" />
   </VPanel>
 </Form>

@@ -4,12 +4,12 @@
     <TextEdit Name="fieldName" OnKeyPress="DoKeyPress" />
     <DropDownEdit Name="fieldType" />
     <WrapPanel Name="variables" />
-    <Button Text="插入" OnClick="doInsertClick" />
-    <Button Text="插入" OnClick="doInsertClick" />
-    <Button Text="插入" OnClick="doInsertClick" />
-    <Button Text="插入" OnClick="doInsertClick" />
-    <Button Text="插入" OnClick="doInsertClick" />
-    <Button Text="插入" OnClick="doInsertClick" />
+    <Button Text="+" OnClick="doInsertClick" />
+    <Button Text="-" OnClick="doInsertClick" />
+    <Button Text="*" OnClick="doInsertClick" />
+    <Button Text="/" OnClick="doInsertClick" />
+    <Button Text="(" OnClick="doInsertClick" />
+    <Button Text=")" OnClick="doInsertClick" />
     <Button Name="ReadMe" Text="公式说明" OnClick="DoExpression" />
     <CheckBox Name="chkDisplayZeroValue" />
     <MemoEdit Name="exprText" />

@@ -38,14 +38,33 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         }
 
         /// <summary>
+        /// The grid gets one column per visible field of the report, captioned with its display
+        /// name.
+        /// </summary>
+        public override void Initialize()
+        {
+            base.Initialize();
+            foreach (CustomReportField field in GetReportInfo().Fields)
+            {
+                if (!field.IsVisible) continue;
+                Form.grid.Columns.Add(new TextColumn { ColumnName = field.FieldName, DataField = field.FieldName, Caption = field.ShowFieldName });
+            }
+        }
+
+        private CustomReportInfo GetReportInfo()
+        {
+            CustomReportConfigClientCacheConsumer consumer =
+                (CustomReportConfigClientCacheConsumer)ClientSettings.ClientCacheConsumers["__CustomReportConfig"];
+            return consumer.CustomReports[PageParams[QueryConditionAction.STR_ProcedureName].ToString()];
+        }
+
+        /// <summary>
         /// Asks the query conditions of this report again; on OK the grid is queried with the new
         /// values.
         /// </summary>
         internal void Search_Click(object sender, EventArgs e)
         {
-            CustomReportConfigClientCacheConsumer consumer =
-                (CustomReportConfigClientCacheConsumer)ClientSettings.ClientCacheConsumers["__CustomReportConfig"];
-            CustomReportInfo info = consumer.CustomReports[PageParams[QueryConditionAction.STR_ProcedureName].ToString()];
+            CustomReportInfo info = GetReportInfo();
             QueryConditionAction action = new QueryConditionAction(info);
             action.Form.Ok += (sen, ev) =>
             {

@@ -2,7 +2,7 @@
 <Form xmlns="Galbenia.Windows.Controls" ActionType="DateDistributingReportAction">
   <VPanel>
     <HiddenField Name="ExistsOtherDate" Value="${ExistsOtherDate}" />
-    <XWGrid Name="grid" OnSummaryLoaded="DoSummaryLoaded" />
+    <XWGrid Name="grid" PagerDataSource="${grid}" OnSummaryLoaded="DoSummaryLoaded" />
     <DataPager Name="pgCustomer" OnPageIndexChanged="DoCustomerPageIndexChanged" />
     <XWPrintButton Name="btnCurrentPagePrint" Text="打印" OnAfterClick="DoPrintCurPageAfterClick">
       <ReportAction Name="reportActionCurrent" ReportName="时间日期分布表" Grid="grid" ReportMode="CurrentPage" />

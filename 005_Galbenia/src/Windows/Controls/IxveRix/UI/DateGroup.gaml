@@ -5,11 +5,16 @@
     <HiddenField Name="maxdate" Value="${maxdate}" />
     <HiddenField Name="DateField" />
     <ListBox Name="querymode" OnChange="DoChange" />
-    <XWGrid Name="grid" />
+    <XWGrid Name="grid" IsReadOnly="true">
+      <TextColumn ColumnName="name" DataField="name" Caption="名称" />
+      <DateColumn ColumnName="startdate" DataField="startdate" Caption="起始日期" />
+      <DateColumn ColumnName="enddate" DataField="enddate" Caption="截止日期" />
+      <RowDeleteColumn OnClick="DoRowDeleteColumnClick" />
+    </XWGrid>
     <Button Name="Add" Text="添加" OnClick="DoAdd" />
-    <Button Name="Rename" Text="重命名" OnClick="DoRename" />
-    <Button Name="Delete" Text="删除" OnClick="DoDel" />
-    <Button Name="Save" Text="保存" OnClick="DoSave" />
+    <Button Name="Rename" Text="重命名" IsEnabled="false" OnClick="DoRename" />
+    <Button Name="Delete" Text="删除" IsEnabled="false" OnClick="DoDel" />
+    <Button Name="Save" Text="保存" IsEnabled="false" OnClick="DoSave" />
     <OkButton Name="OkButton" />
     <CloseButton Name="CloseButton" />
   </VPanel>

@@ -9,6 +9,6 @@
     <Button Text="保存" OnClick="DoSaveAs" />
     <Button Text="放大" OnClick="DoLarge" />
     <Button Text="缩小" OnClick="DoSmall" />
-    <Chart Name="chart" />
+    <Chart Name="chart" DataSource="${chart}" Width="600" Height="400" />
   </VPanel>
 </Form>

@@ -2,7 +2,7 @@
 <Form xmlns="Galbenia.Windows.Controls" ActionType="DistributingReportAction">
   <VPanel>
     <HiddenField Name="distList" Value="${distList}" />
-    <XWGrid Name="grid" OnSummaryLoaded="DoSummaryLoaded" />
+    <XWGrid Name="grid" PagerDataSource="${grid}" OnSummaryLoaded="DoSummaryLoaded" />
     <DataPager Name="pgCustomer" OnPageIndexChanged="DoCustomerPageIndexChanged" />
     <XWPrintButton Name="btnCurrentPagePrint" Text="打印" OnAfterClick="DoPrintCurPageAfterClick">
       <ReportAction Name="reportActionCurrent" ReportName="分布表" Grid="grid" ReportMode="CurrentPage" />

@@ -39,7 +39,7 @@
     <VPanel Name="pnlSelfConfig">
       <DropDownEdit Name="drpDataTypes" Label="数据类型" OnChange="DoDataTypesChange" />
       <Label Name="numberTypes" Text="数字类型" />
-      <DropDownEdit Name="drpNumberTypes" OnChange="DoNumberTypsChange" />
+      <DropDownEdit Name="drpNumberTypes" DataSource="${numberTypes}" OnChange="DoNumberTypsChange" />
       <NumberEdit Name="edtNumLength" Label="长度" OnLostFocus="NumberEditLostFocus" />
       <Label Name="numDigit" Text="小数位数" />
       <NumberEdit Name="edtNumDigit" OnLostFocus="NumberDigitLostFocus" />

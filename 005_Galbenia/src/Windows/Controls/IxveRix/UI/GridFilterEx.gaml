@@ -4,5 +4,6 @@
     <HPanel Name="rootPanel">
       <GridFilterTreeView Name="gfTree" />
     </HPanel>
+    <Button Name="btnOk" Text="确定" OnClick="OKClick" />
   </VPanel>
 </Form>

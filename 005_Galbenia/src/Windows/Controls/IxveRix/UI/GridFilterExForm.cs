@@ -8,6 +8,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
     {
         internal HPanel rootPanel;
         internal GridFilterTreeView gfTree;
+        internal Button btnOk;
 
         [System.Diagnostics.DebuggerNonUserCode()]
         protected override void InitializeAction()
@@ -16,9 +17,11 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
             // form's layout.
             this.rootPanel = this.GetControl<HPanel>("rootPanel");
             this.gfTree = this.GetControl<GridFilterTreeView>("gfTree");
-            // The cast throws if the form's Action is not a GridFilterExAction; no handlers are
-            // attached here.
+            this.btnOk = this.GetControl<Button>("btnOk");
+            // The cast throws if the form's Action is not a GridFilterExAction; the OK button
+            // confirms through OKClick, which refuses an empty filter.
             GridFilterExAction action = ((GridFilterExAction)(this.Action));
+            this.btnOk.Click += new EventHandler(action.OKClick);
         }
     }
 }

@@ -1,9 +1,9 @@
 <?xml version="1.0" encoding="utf-8"?>
 <Form xmlns="Galbenia.Windows.Controls" ActionType="MainMenuConfigAction">
   <VPanel>
-    <RadioButtonList Name="RadioSelect" OnChange="DoChange" />
+    <RadioButtonList Name="RadioSelect" ListItems="0=全部,1=已选,2=未选" SelectedIndex="0" OnChange="DoChange" />
     <ListBox Name="MenuList" />
-    <TreeView Name="MenuTree" OnTreeNodeDoubleClick="DoTreeNodeDoubleClick" OnTreeNodeBeginDrag="DoTreeNodeBeginDrag" OnTreeNodeDrop="DoTreeNodeDrop" />
+    <TreeView Name="MenuTree" PopupMenu="menu" OnTreeNodeDoubleClick="DoTreeNodeDoubleClick" OnTreeNodeBeginDrag="DoTreeNodeBeginDrag" OnTreeNodeDrop="DoTreeNodeDrop" />
     <PopupMenu Name="menu">
       <MenuItem Text="删除" OnClick="DoDeleteTreeNode" />
       <MenuItem Text="插入" OnClick="DoInsertTreeNode" />

@@ -5,7 +5,7 @@
     <Button Name="panelAdd" Text="添加" OnClick="PanelAdd_Click" />
     <ListBox Name="items" OnDoubleClick="Items_DoubleClick" />
     <Button Name="itemsAdd" Text="添加" OnClick="ItemsAdd_Click" />
-    <TreeView Name="tree" />
+    <TreeView Name="tree" PopupMenu="popup" />
     <PopupMenu Name="popup">
       <MenuItem Text="删除" OnClick="RemoveNode" />
     </PopupMenu>

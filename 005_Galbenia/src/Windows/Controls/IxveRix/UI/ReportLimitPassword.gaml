@@ -2,5 +2,6 @@
 <Form xmlns="Galbenia.Windows.Controls" ActionType="ReportLimitPasswordAction">
   <VPanel>
     <PasswordEdit Name="password" />
+    <OkButton Name="OkButton" />
   </VPanel>
 </Form>

@@ -4,8 +4,16 @@
     <Button Name="btnAddType" Text="添加" OnClick="DoAddType" />
     <Button Name="btnMidfyType" Text="修改" OnClick="DoModifyType" />
     <Button Name="btnDelType" Text="删除" OnClick="DoDelType" />
-    <ListBox Name="lbItem" OnClick="DoItemClick" />
-    <XWGrid Name="grid" />
+    <ListBox Name="lbItem" Tag="00000" OnClick="DoItemClick" />
+    <XWGrid Name="grid" PagerDataSource="${selfData}">
+      <TextColumn ColumnName="usercode" DataField="usercode" />
+      <TextColumn ColumnName="fullname" DataField="fullname" />
+      <TextColumn ColumnName="pycode" DataField="pycode" />
+      <TextColumn ColumnName="field1" DataField="field1" />
+      <TextColumn ColumnName="field2" DataField="field2" />
+      <TextColumn ColumnName="field3" DataField="field3" />
+      <TextColumn ColumnName="field4" DataField="field4" />
+    </XWGrid>
     <Button Name="btnAddRecord" Text="添加" OnClick="DoAddRecord" />
     <Button Name="btnCopyRecord" Text="复制新增" OnClick="DoCopyAddRecord" />
     <Button Name="btnModifyRecord" Text="修改" OnClick="DoModifyRecord" />

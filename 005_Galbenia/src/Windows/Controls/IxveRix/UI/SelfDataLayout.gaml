@@ -12,7 +12,7 @@
     </PopupMenu>
     <Label Name="lblSystem" />
     <DropDownEdit Name="drpDataTypes" OnChange="DoDataTypesChange" />
-    <DropDownEdit Name="drpNumberTypes" OnChange="DoNumberTypsChange" />
+    <DropDownEdit Name="drpNumberTypes" DataSource="${numberTypes}" OnChange="DoNumberTypsChange" />
     <NumberEdit Name="edtNumLength" />
     <NumberEdit Name="edtNumPrec" />
     <CheckBox Name="chkMust" />

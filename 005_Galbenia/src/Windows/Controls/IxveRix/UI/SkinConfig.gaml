@@ -21,7 +21,12 @@
     <Button Text="复制新增" OnClick="CopyAddWay" />
     <Button Text="修改" OnClick="UpdateWay" />
     <Button Text="删除" OnClick="RemoveWay" />
-    <XWGrid Name="grid" />
+    <XWGrid Name="grid">
+      <TextColumn DataField="fullname" />
+      <TextColumn DataField="total" />
+      <TextColumn DataField="costprice" />
+      <TextColumn DataField="qty" />
+    </XWGrid>
     <Button Text="保存" OnClick="DoSave" />
     <Button Text="保存并应用" OnClick="DoSaveAndApply" />
     <Button Text="退出" OnClick="DoQuit" />
