@@ -103,8 +103,8 @@ namespace Galbenia.Windows.Controls
 		/// Replaces the items with one per entry of the data source. A row (IHashObject) gives its
 		/// textField and valueField entries ("Text" and "Value" when these are not set, as the
 		/// screens build their rows); an entry of a dictionary data source (IHashObject, Hashtable)
-		/// gives its key as the value and its value as the text; any other entry is its own value
-		/// and text. The entry is kept as the item's Data. A null data source leaves the list empty.
+		/// gives its key as the value and its value as the text, unless the fields name "key" and
+		/// "value" otherwise; any other entry is its own value and text. The entry is kept as the item's Data. A null data source leaves the list empty.
 		/// </summary>
 		internal static void FillItems(ListItemCollection items, object dataSource, string textField, string valueField)
 		{
@@ -123,13 +123,24 @@ namespace Galbenia.Windows.Controls
 				}
 				else if (entry is DictionaryEntry)
 				{
-					value = ((DictionaryEntry)entry).Key;
-					text = ((DictionaryEntry)entry).Value;
+					value = GetPairPart((DictionaryEntry)entry, valueField, true);
+					text = GetPairPart((DictionaryEntry)entry, textField, false);
 				}
 				ListItem item = new ListItem(value, text == null ? string.Empty : text.ToString());
 				item.Data = entry;
 				items.Add(item);
 			}
+		}
+
+		/// <summary>
+		/// The pair's key or value as the field names it ("key" or "value", as the screens that
+		/// list number types write them); another or no field takes the default part.
+		/// </summary>
+		private static object GetPairPart(DictionaryEntry pair, string field, bool defaultKey)
+		{
+			if (string.Equals(field, "key", StringComparison.OrdinalIgnoreCase)) return pair.Key;
+			if (string.Equals(field, "value", StringComparison.OrdinalIgnoreCase)) return pair.Value;
+			return defaultKey ? pair.Key : pair.Value;
 		}
 
 		private static IEnumerable GetEntries(IDictionary dictionary)

@@ -9,7 +9,7 @@ namespace Galbenia.Tests.Controls
     public class ListControlTests
     {
         [Fact]
-        public void DictionaryEntriesGiveKeyAsValueAndValueAsTextRowsTheirFields()
+        public void DictionaryEntriesGiveTheirKeyAndValueRowsTheirFields()
         {
             ListItemCollection items = new ListItemCollection();
 
@@ -24,6 +24,11 @@ namespace Galbenia.Tests.Controls
             ListControl.FillItems(items, new HashObject("<HPanel>", "横向面板"), null, null);
             Assert.Equal("<HPanel>", Assert.Single(items).Value);
             Assert.Equal("横向面板", items[0].Text);
+
+            // CustomFieldAction's number kinds name the pair's parts: text the key, value the value.
+            ListControl.FillItems(items, new HashObject("单价", "price"), "key", "value");
+            Assert.Equal("price", Assert.Single(items).Value);
+            Assert.Equal("单价", items[0].Text);
 
             // A list of rows gives each row's named fields; the row stays the item's data.
             HashObject row = new HashObject(new[] { "Caption", "DataField" }, new object[] { "金额", "amount" });

@@ -9,7 +9,7 @@
       <TextColumn ColumnName="name" DataField="name" Caption="名称" />
       <DateColumn ColumnName="startdate" DataField="startdate" Caption="起始日期" />
       <DateColumn ColumnName="enddate" DataField="enddate" Caption="截止日期" />
-      <RowDeleteColumn OnClick="DoRowDeleteColumnClick" />
+      <RowDeleteColumn />
     </XWGrid>
     <Button Name="Add" Text="添加" OnClick="DoAdd" />
     <Button Name="Rename" Text="重命名" IsEnabled="false" OnClick="DoRename" />

@@ -127,14 +127,14 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         }
 
         /// <summary>
-        /// Maps each edit under the first child node by name, so SetControlNodeProperties can
-        /// reattach the original controls once the layout dialog returns. Duplicate names keep the
-        /// first control. A child without an EditBase control makes edit null, and edit.Name then
+        /// Maps each edit of the panel by name, so SetControlNodeProperties can reattach the
+        /// original controls once the layout dialog returns. Duplicate names keep the first
+        /// control. A child without an EditBase control makes edit null, and edit.Name then
         /// throws.
         /// </summary>
         private void LoadControls()
         {
-            foreach (ControlNode controlNode in pnlNodeList.ChildNodes[0].ChildNodes)
+            foreach (ControlNode controlNode in pnlNodeList.ChildNodes)
             {
                 EditBase edit = controlNode.Control as EditBase;
                 if (!this.pnlControls.ContainsKey(edit.Name))
@@ -166,9 +166,8 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         internal void DoSelfDataLayout(object sender, EventArgs e)
         {
             IHashObject editConfigs = new HashObject();
-            // Walks the direct children of pnlNodeList, while LoadControls walks
-            // ChildNodes[0].ChildNodes. Each node's Name, Label and IsVisible are brought in line
-            // with its control before the item is built.
+            // Walks the direct children of pnlNodeList, as LoadControls does. Each node's Name,
+            // Label and IsVisible are brought in line with its control before the item is built.
             foreach (ControlNode controlnode in pnlNodeList.ChildNodes)
             {
                 EditBase edit = controlnode.Control as EditBase;

@@ -359,8 +359,11 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
             }
             if (IsSend)
             {
-                Form.list.PagerDataSource = userList;
-                Form.list.Refresh(userList);
+                // AdjustFormDataSource moves rows between the grids' ArrayLists; the answer is an array
+                ArrayList users = new ArrayList();
+                foreach (object user in userList) users.Add(user);
+                Form.list.PagerDataSource = users;
+                Form.list.Refresh(users);
             }
             else
                 BindReceiveMessage();

@@ -22,6 +22,8 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 		public override void Initialize ()
 		{
 			base.Initialize ();
+			// The opener sets NewComment first: the box starts with the current comment
+			Form.Comment.Text = newComment;
 		}
 		
 
