@@ -49,7 +49,7 @@ namespace Galbenia.Windows.Controls
         /// 绑定数据：清除编辑缓冲区、选择第一行、重算合计，并引发 <see cref="AfterDataBind"/>。
         /// </summary>
         /// <param name="list">数据。</param>
-        /// <param name="keepSort">保留列的排序标记并按它重新排序（客户端排序）。</param>
+        /// <param name="keepSort">保留列的排序标记，客户端排序时并按它重新排序。</param>
         /// <param name="keepPosition">保留滚动位置和当前列。</param>
         internal void SetDataSource(IList list, bool keepSort, bool keepPosition)
         {
@@ -66,7 +66,7 @@ namespace Galbenia.Windows.Controls
             {
                 this.ClearSortFlag();
             }
-            else
+            else if (this.IsClientSort)
             {
                 foreach (Column column in this.columnsInternal)
                 {
@@ -169,6 +169,11 @@ namespace Galbenia.Windows.Controls
         /// 当前页第一行在全部数据中的序号。
         /// </summary>
         public int StartRowIndex { get; set; }
+
+        /// <summary>
+        /// 当前页的数据取自的分页器数据源（客户端分页）。
+        /// </summary>
+        internal IList LoadedItemsSource { get; set; }
 
         /// <summary>
         /// 保存数据时为每一行写入 "__rowIndex"（行号）。
@@ -381,7 +386,7 @@ namespace Galbenia.Windows.Controls
         }
 
         /// <summary>
-        /// 客户端分页时，把当前页的数据写回分页器的数据源。
+        /// 客户端分页时，把当前页的数据写回它取自的分页器数据源。
         /// </summary>
         internal void SaveLoadedItems()
         {
@@ -392,7 +397,7 @@ namespace Galbenia.Windows.Controls
         {
             this.EndEdit();
             DataPager pager = this.FindPager();
-            IList source = pager != null ? pager.DataSource as IList : null;
+            IList source = pager != null ? this.LoadedItemsSource : null;
             if (source == null)
             {
                 return;

@@ -54,7 +54,7 @@ namespace Galbenia.Windows.Controls
             {
                 target.SetPageSizeInternal(this.GetConfigPageSize());
             }
-            target.ShowAll = this.PagerShowAll;
+            target.ShowAll = this.pagerShowAll;
             // 服务器分页时，有合计列才向服务器取合计
             target.HasSummary = value is ServerPagerInfo && this.columnsInternal.ItemsInternal.Exists(c => c.SummaryKind == ColumnSummaryKind.Sum);
             target.Visibility = Visibility.Visible;

@@ -731,7 +731,7 @@ namespace Galbenia.Windows.Controls {
             #endregion
 
             if (flag) {
-                this.DoPageIndexChanged(pageIndex, pageData);
+                this.DoPageIndexChanged(pageIndex, pageData, false);
                 this.InvokeAction(onSuccess);
             }
         }
@@ -1290,7 +1290,7 @@ namespace Galbenia.Windows.Controls {
                     QueryState = queryState;
                 }
 
-                this.DoPageIndexChanged(pageIndex, pageData);
+                this.DoPageIndexChanged(pageIndex, pageData, true);
                 this.CheckLoadSummary();
                 this.InvokeAction(onSuccess);
             }
@@ -1442,9 +1442,10 @@ namespace Galbenia.Windows.Controls {
 
         /// <summary>
         /// Writes the pageIndex field directly, because setting PageIndex here would navigate
-        /// again.
+        /// again. keepSort is true for a page loaded from the server, which comes in the sort the
+        /// pager was asked for, so the grid keeps its columns' sort flags.
         /// </summary>
-        private void DoPageIndexChanged(int pageIndex, IList list) {
+        private void DoPageIndexChanged(int pageIndex, IList list, bool keepSort) {
             if (this._gotoPageTextBox != null) {
                 this._gotoPageTextBox.Text = string.Empty;
             }
@@ -1454,7 +1455,8 @@ namespace Galbenia.Windows.Controls {
                 // The grid's first row number follows the page: page index 2 at size 20 starts at
                 // row 40.
                 this.target.StartRowIndex = pageIndex * this.PageSize;
-                bool flag = false;
+                this.target.LoadedItemsSource = this.DataSource as IList;
+                bool flag = keepSort;
                 if (this.target.IsClientSort) flag = true;
                 this.target.SetDataSource(list, flag, !this.target.IsRebuildOnDataBind);
                 // The horizontal scroll returns to the start unless the grid keeps the current

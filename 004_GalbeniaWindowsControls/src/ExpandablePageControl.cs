@@ -113,10 +113,12 @@ namespace Galbenia.Windows.Controls {
         }
 
         void ResetOtherControlAutoWidth() {
-            if (!(Parent is HBlock))
+            // The control sits in the block's template grid, whose templated parent is the block.
+            FrameworkElement grid = Parent as FrameworkElement;
+            if (grid == null || !(grid.TemplatedParent is HBlock))
                 throw new InvalidOperationException("ExpandablePageControl 目前只支持放在 HBlock 中");
 
-            HBlock block = (HBlock)Parent;
+            HBlock block = (HBlock)grid.TemplatedParent;
             double clientWidth = Form.ClientSize.Width;
             ResetOtherControlAutoWidth(block, clientWidth);
         }

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Galbenia.Windows.Controls.Primitives;
+using TabItem = Galbenia.Windows.Controls.Primitives.TabItem;
 
 namespace Galbenia.Windows.Controls
 {
@@ -31,6 +32,7 @@ namespace Galbenia.Windows.Controls
 
         public override void OnApplyTemplate()
         {
+            InitTabPages();
             base.OnApplyTemplate();
             tabLeftImagePresenter = GetTemplateChild(ElementTabLeftImageName) as ContentPresenter;
             headerPanel = GetTemplateChild(ElementHeaderPanelName) as FrameworkElement;
@@ -132,6 +134,25 @@ namespace Galbenia.Windows.Controls
                     callback();
                 };
                 content.Loaded += onLoaded;
+            }
+        }
+
+        /// <summary>
+        /// 直接放入的选项卡页（如报表设计器的属性对话框）换成它的选项卡：标题为选项卡头，内容移到选项卡中，如页面控件所做
+        /// </summary>
+        private void InitTabPages()
+        {
+            for (int i = 0; i < Items.Count; i++)
+            {
+                TabPage tab = Items[i] as TabPage;
+                if (tab == null)
+                    continue;
+                TabItem tabItem = new TabItem(true, tab.Caption, tab.ShowCloseButton, false);
+                object content = tab.Content;
+                tab.Content = null;
+                tab.TabItem = tabItem;
+                Items[i] = tabItem;
+                PageControlBase.InitTabItemContent(this, tabItem, content);
             }
         }
 

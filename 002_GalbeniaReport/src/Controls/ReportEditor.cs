@@ -472,6 +472,7 @@ namespace Galbenia.Report.Controls
         {
             controls.Remove(TableControl);
             canvas.Children.Clear();
+            canvas.Children.Add(popMenu);
             ReSetBand();
             foreach (ReportElement reportElement in page.Elements)
             {
@@ -3088,6 +3089,7 @@ namespace Galbenia.Report.Controls
         {
             controls.Clear();
             canvas.Children.Clear();
+            canvas.Children.Add(popMenu);
             disabledAreas.Clear();
 
             int currentPageIndex = Engine.Instance.Template.CurrentPageIndex;

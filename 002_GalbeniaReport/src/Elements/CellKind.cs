@@ -13,15 +13,18 @@ namespace Galbenia.Report.Elements
         /// 同 Default：表格控件以此名判断可编辑文本的单元格
         /// </summary>
         Data = Default,
-        Image = 1,
-        Barcode = 2,
+        Barcode = 1,
         /// <summary>
         /// 金额栏表头
         /// </summary>
-        FiscalHeader = 3,
+        FiscalHeader = 2,
         /// <summary>
         /// 金额栏
         /// </summary>
-        FiscalBody = 4
+        FiscalBody = 3,
+        /// <summary>
+        /// 图片：报表动作的图片列以 4 设置（SetTemplateTableCellKind）
+        /// </summary>
+        Image = 4
     }
 }

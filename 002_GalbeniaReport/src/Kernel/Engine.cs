@@ -634,7 +634,8 @@ namespace Galbenia.Report.Kernel
         private void DoBeforePrintRender(IList<IBeforePrintRender> list, Action action)
         {
             // Elements with a pre-print pass need a live visual tree. Pass 1 builds and measures
-            // each element inside a hidden open popup, and pass 2 runs once the popup has loaded.
+            // each element inside a hidden open popup, and pass 2 runs once the popup's canvas has
+            // loaded (WPF raises Loaded on the popup's child, not on a popup that is in no tree).
             Popup popup = new Popup();
             Canvas canvas = new Canvas();
             popup.Child = canvas;
@@ -647,7 +648,7 @@ namespace Galbenia.Report.Kernel
                 dependencyObject.Measure(new Size(dependencyObject.Width, dependencyObject.Height));
             }
 
-            popup.Loaded += (sender, e) =>
+            canvas.Loaded += (sender, e) =>
             {
                 int i = 0;
                 foreach (var item in list)

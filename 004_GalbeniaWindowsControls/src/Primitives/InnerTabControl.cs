@@ -235,7 +235,8 @@ namespace Galbenia.Windows.Controls.Primitives
             }
             else if (selectedItem == null)
             {
-                // 加入的选项卡已标为选中时，以它为选中项
+                // 加入的选项卡已标为选中时，以它为选中项；都没有标为选中时选中第一个
+                InnerTabItem first = null;
                 foreach (object item in Items)
                 {
                     InnerTabItem tabItem = item as InnerTabItem;
@@ -244,6 +245,14 @@ namespace Galbenia.Windows.Controls.Primitives
                         SelectItem(tabItem);
                         break;
                     }
+                    if (first == null)
+                    {
+                        first = tabItem;
+                    }
+                }
+                if (selectedItem == null && first != null)
+                {
+                    first.IsSelected = true;
                 }
             }
         }
@@ -268,6 +277,8 @@ namespace Galbenia.Windows.Controls.Primitives
                 InnerTabItem tabItem = item as InnerTabItem;
                 if (tabItem != null)
                 {
+                    // WPF 中选项卡是本控件的逻辑子元素，先放开才能放进 TabPanel
+                    RemoveLogicalChild(tabItem);
                     tabPanel.Children.Insert(index++, tabItem);
                     tabItem.UpdateTemplateVisibility();
                 }

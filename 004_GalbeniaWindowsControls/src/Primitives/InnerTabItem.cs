@@ -80,11 +80,15 @@ namespace Galbenia.Windows.Controls.Primitives
 		}
 
 		/// <summary>
-		/// 所属的选项卡控件；选项卡加入其 Items 后才有
+		/// 所属的选项卡控件；选项卡加入其 Items 后才有，放进选项卡控件的 TabPanel 后由 TabPanel 找到
 		/// </summary>
 		internal InnerTabControl TabControlParent
 		{
-			get { return this.Parent as InnerTabControl; }
+			get
+			{
+				TabPanel tabPanel = this.Parent as TabPanel;
+				return tabPanel != null ? tabPanel.TabControlParent : this.Parent as InnerTabControl;
+			}
 		}
 
 		/// <summary>

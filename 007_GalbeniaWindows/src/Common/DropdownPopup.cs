@@ -88,7 +88,7 @@ namespace Galbenia.Windows.Common
 			MatrixTransform ownerTransformToScreen = null;
 			try
 			{
-				ownerTransformToScreen = ownerElement.TransformToVisual(UIUtils.ApplicationRootVisual) as MatrixTransform;
+				ownerTransformToScreen = ownerElement.TransformToVisual(UIUtils.GetRootVisual(ownerElement)) as MatrixTransform;
 			}catch
 			{
 				// TransformToVisual can throw, for example when the owner is not in the visual
@@ -147,10 +147,9 @@ namespace Galbenia.Windows.Common
 			Matrix ownerScreenMatrix = ownerTransformToScreen.Matrix;
 			if (UIUtils.InvertMatrix(ref ownerScreenMatrix)) {
 				//MatrixTransform是绝对坐标的反向转换,这里转换至popup本地坐标系,因为RenderTransform是相对于元素本身的变换
-				ownerTransformToScreen.Matrix = ownerScreenMatrix;
 				// The outside canvas is moved back to the host origin so it covers the whole
 				// window. If inversion fails, its previous transform stays.
-				outsidePopupCanvas.RenderTransform = ownerTransformToScreen;
+				outsidePopupCanvas.RenderTransform = new MatrixTransform(ownerScreenMatrix);
 			}
 
 			popupChild.MinWidth = ownerWidth;

@@ -26,7 +26,8 @@ namespace Galbenia.Windows.Controls
 			Border innerControl = GetTemplateChild("InnerControl") as Border;
 
 			// The content is moved into the inner border by hand and must be a UIElement, or the
-			// cast throws.
+			// cast throws. WPF makes it the block's logical child, so the block lets go of it first.
+			RemoveLogicalChild(this.Content);
 			innerControl.Child = (UIElement)this.Content;
 		}
 

@@ -388,7 +388,7 @@ namespace Galbenia.Windows.Controls {
         }
 
         /// <summary>
-        /// 计算表达式、收集控件、绑定数据并调用 Initialize，只执行一次。
+        /// 计算表达式、收集控件、设置过 DataSource 时绑定数据，并调用 Initialize，只执行一次。
         /// </summary>
         internal void InternalInitialize() {
             if (isInitialized) return;
@@ -406,7 +406,7 @@ namespace Galbenia.Windows.Controls {
                 PageManager.ConvertLanguageForXaml(this);
             }
             RaiseLoading();
-            DataBind();
+            if (hasDataSource) DataBind();
             Initialize();
             ClientElapsedUI += Environment.TickCount - startTickCount;
             if (IsLoaded) {
@@ -999,11 +999,17 @@ namespace Galbenia.Windows.Controls {
                 UIElement element = node.Control as UIElement;
                 if (element == null) continue;
                 DependencyObject oldParent = LogicalTreeHelper.GetParent(element);
+                if (oldParent is Panel) {
+                    ((Panel)oldParent).Children.Remove(element);
+                    // 已排列的控件在布局的 Grid 中，也还是原容器 Items 中的一项
+                    foreach (IControl control in controls) {
+                        if (control is ItemsControl && ((ItemsControl)control).Items.Contains(element)) {
+                            oldParent = (ItemsControl)control;
+                        }
+                    }
+                }
                 if (oldParent is ItemsControl) {
                     ((ItemsControl)oldParent).Items.Remove(element);
-                }
-                else if (oldParent is Panel) {
-                    ((Panel)oldParent).Children.Remove(element);
                 }
                 panel.Items.Add(element);
                 if (node.Label != null && element is ILabeledControl) {
@@ -1023,6 +1029,10 @@ namespace Galbenia.Windows.Controls {
                 if (node.ControlKind == ControlKind.Container && element is ItemsControl) {
                     ApplyConfig((ItemsControl)element, node.ChildNodes, applyProperties);
                 }
+            }
+            // 已排列的面板按新的 Items 重新布局，移出的控件才又显示
+            if (panel is VPanel) {
+                ((VPanel)panel).Render();
             }
         }
 
@@ -1050,6 +1060,7 @@ namespace Galbenia.Windows.Controls {
         #region 数据源、取消与强制关闭
 
         private bool isForceClose;
+        private bool hasDataSource;
 
         /// <summary>
         /// 窗体的数据：设置后立即填入绑定的控件。
@@ -1058,6 +1069,7 @@ namespace Galbenia.Windows.Controls {
             get { return dataController.DataSource; }
             set {
                 dataController.DataSource = value;
+                hasDataSource = true;
                 DataBind();
             }
         }

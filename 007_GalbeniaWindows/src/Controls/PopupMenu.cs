@@ -205,7 +205,7 @@ namespace Galbenia.Windows.Controls {
 				// this control, so the offset to the root is removed below.
 				MatrixTransform transform = null;
 				try {
-					transform = this.TransformToVisual(UIUtils.ApplicationRootVisual) as MatrixTransform;
+					transform = this.TransformToVisual(UIUtils.GetRootVisual(this)) as MatrixTransform;
 				} catch // 当鼠标右击 popup 里边时会抛出 System.Windows.Media.MatrixTransform 异常
 				{
 					this.Hide();
@@ -228,8 +228,7 @@ namespace Galbenia.Windows.Controls {
 				// The inverted matrix moves the outside canvas back to the host origin; if it
 				// can't be inverted the canvas keeps no transform.
 				if (UIUtils.InvertMatrix(ref matrix)) {
-					transform.Matrix = matrix;
-					outsidePopupCanvas.RenderTransform = transform;
+					outsidePopupCanvas.RenderTransform = new MatrixTransform(matrix);
 				}
 				#endregion
 

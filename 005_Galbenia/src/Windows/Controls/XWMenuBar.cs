@@ -84,9 +84,10 @@ namespace Galbenia.Windows.Controls
             }
             internal set
             {
-                // The setter forces TargetType to Border on the style passed in, so a null value
-                // throws here.
-                value.TargetType = typeof(Border);
+                // The setter forces TargetType to Border on a style passed in that is not yet
+                // sealed (the application's shared style is sealed and already targets Border), so
+                // a null value throws here.
+                if (!value.IsSealed) value.TargetType = typeof(Border);
                 SetValue(MenuBarBorderStyleProperty, value);
             }
         }

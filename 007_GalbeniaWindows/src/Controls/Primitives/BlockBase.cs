@@ -124,6 +124,9 @@ namespace Galbenia.Windows.Controls.Primitives
                     }
                     rootGrid.RowDefinitions.Add(rd);
                     Grid.SetRow(fe, i);
+                    // WPF makes each item the block's logical child; the block lets go of it so
+                    // that the grid can take it.
+                    RemoveLogicalChild(fe);
                     rootGrid.Children.Add(fe);
                 }
             }
@@ -159,6 +162,7 @@ namespace Galbenia.Windows.Controls.Primitives
                     }
                     rootGrid.ColumnDefinitions.Add(cd);
                     Grid.SetColumn(fe, i);
+                    RemoveLogicalChild(fe);
                     rootGrid.Children.Add(fe);
                 }
             }
@@ -352,6 +356,7 @@ namespace Galbenia.Windows.Controls.Primitives
             this.Items.Insert(index, sv);
             // Assumes the grid children have the same order as Items. A skipped non-element item
             // would shift this index.
+            RemoveLogicalChild(sv);
             rootGrid.Children.Insert(index, sv);
             return sv;
         }

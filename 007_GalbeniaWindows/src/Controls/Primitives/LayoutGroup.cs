@@ -456,6 +456,10 @@ namespace Galbenia.Windows.Controls.Primitives {
 
             Grid.SetColumn(child, colIndex);
             Grid.SetRow(child, rowIndex);
+            // The child is an item of this group's panel or of one of its horizontal panels.
+            if (child.Parent is PanelBase) {
+                ((PanelBase)child.Parent).ReleaseItem(child);
+            }
             grid.Children.Add(child);
         }
 

@@ -121,6 +121,14 @@ namespace Galbenia.Windows.Controls.Primitives {
             base.Loaded -= new RoutedEventHandler(this.OnLoaded);
         }
 
+        /// <summary>
+        /// WPF makes each item the panel's logical child; the panel lets go of it so that a layout
+        /// group's grid can take it.
+        /// </summary>
+        internal void ReleaseItem(FrameworkElement item) {
+            base.RemoveLogicalChild(item);
+        }
+
         private void OnLoaded(object sender, RoutedEventArgs e) {
             this.isLoaded = true;
         }
