@@ -26,11 +26,14 @@ namespace Galbenia.Windows.Common
 			{
 				popupChildCanvas = new Canvas();
 				dropDownPopup.Child = popupChildCanvas;
+				// The popup's window covers the host (see Arrange), so it must let the program show through.
+				dropDownPopup.AllowsTransparency = true;
 
 				outsidePopupCanvas = new Canvas();
-				// A transparent brush makes the canvas hit-testable across the host area, so a
-				// left click anywhere outside the child closes the drop-down.
-				outsidePopupCanvas.Background = new SolidColorBrush(Colors.Transparent);
+				// A nearly transparent brush makes the canvas hit-testable across the host area (a
+				// fully transparent pixel of a transparent window lets clicks through), so a left
+				// click anywhere outside the child closes the drop-down.
+				outsidePopupCanvas.Background = new SolidColorBrush(Color.FromArgb(1, 255, 255, 255));
 				popupChildCanvas.Children.Add(outsidePopupCanvas);
 				// The child is added after the outside canvas, so it draws on top and receives its
 				// own clicks.
@@ -152,6 +155,7 @@ namespace Galbenia.Windows.Common
 				outsidePopupCanvas.RenderTransform = new MatrixTransform(ownerScreenMatrix);
 			}
 
+			UIUtils.CoverHostWithPopup(dropDownPopup, popupChildCanvas, ownerElement, ownerTransformToScreen.Matrix);
 			popupChild.MinWidth = ownerWidth;
 			popupChild.MaxWidth = hostWidth;
 			popupChild.MinHeight = 0;

@@ -990,6 +990,18 @@ namespace Galbenia.Windows.Controls {
         }
 
         /// <summary>
+        /// 本窗体中 Items 含有 item 的容器；没有时为 null。
+        /// </summary>
+        public ItemsControl FindItemsOwner(object item) {
+            foreach (IControl control in controls) {
+                if (control is ItemsControl && ((ItemsControl)control).Items.Contains(item)) {
+                    return (ItemsControl)control;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
         /// 按布局树在 panel 中排列控件：节点的控件移到 panel 中，按节点设置标签和可见性；
         /// applyProperties 时再按节点的 Properties 设置控件的属性。容器节点的子节点排在该容器中。
         /// </summary>
@@ -1002,11 +1014,7 @@ namespace Galbenia.Windows.Controls {
                 if (oldParent is Panel) {
                     ((Panel)oldParent).Children.Remove(element);
                     // 已排列的控件在布局的 Grid 中，也还是原容器 Items 中的一项
-                    foreach (IControl control in controls) {
-                        if (control is ItemsControl && ((ItemsControl)control).Items.Contains(element)) {
-                            oldParent = (ItemsControl)control;
-                        }
-                    }
+                    oldParent = FindItemsOwner(element);
                 }
                 if (oldParent is ItemsControl) {
                     ((ItemsControl)oldParent).Items.Remove(element);

@@ -50,11 +50,13 @@ namespace Galbenia.Windows.Controls {
 
 			popupChildCanvas = new Canvas();
 			_popup.Child = popupChildCanvas;
+			// The popup's window covers the host (see Show), so it must let the program show through.
+			_popup.AllowsTransparency = true;
 
-			// Transparent full-area canvas behind the items; it catches clicks outside the menu,
-			// and a transparent brush is needed for it to receive hit tests.
+			// Nearly transparent full-area canvas behind the items; it catches clicks outside the
+			// menu, since a fully transparent pixel of a transparent window lets clicks through.
 			outsidePopupCanvas = new Canvas();
-			outsidePopupCanvas.Background = new SolidColorBrush(Colors.Transparent);
+			outsidePopupCanvas.Background = new SolidColorBrush(Color.FromArgb(1, 255, 255, 255));
 			popupChildCanvas.Children.Add(outsidePopupCanvas);
 
 			// Added after the outside canvas so the items draw on top and get clicks first.
@@ -232,6 +234,7 @@ namespace Galbenia.Windows.Controls {
 				}
 				#endregion
 
+				UIUtils.CoverHostWithPopup(_popup, popupChildCanvas, this, transform.Matrix);
 				Canvas.SetLeft(_itemsRoot, newMenuX - transformOffsetX);
 				Canvas.SetTop(_itemsRoot, newMenuY - transformOffsetY);
 

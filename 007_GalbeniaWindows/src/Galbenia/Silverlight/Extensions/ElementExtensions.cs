@@ -11,11 +11,11 @@ namespace Galbenia.Silverlight.Extensions
     public static class ElementExtensions
     {
         /// <summary>
-        /// 设定的宽度，未设定时为 0。
+        /// 设定的宽度；未设定时为不限大小时测量出的宽度。
         /// </summary>
         public static double GetWidth(this FrameworkElement element)
         {
-            return double.IsNaN(element.Width) ? 0 : element.Width;
+            return double.IsNaN(element.Width) ? element.MeasureWidth() : element.Width;
         }
 
         /// <summary>

@@ -424,7 +424,15 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         {
             if (name.Equals(tagName))
             {
-                if (button.Parent != null) ((PanelBase)button.Parent).Items.Clear();
+                System.Windows.Controls.Panel grid = button.Parent as System.Windows.Controls.Panel;
+                if (grid != null)
+                {
+                    // 已排列的按钮在布局的 Grid 中，也还是原面板 Items 中的一项
+                    grid.Children.Remove(button);
+                    System.Windows.Controls.ItemsControl owner = Form.FindItemsOwner(button);
+                    if (owner != null) owner.Items.Clear();
+                }
+                else if (button.Parent != null) ((PanelBase)button.Parent).Items.Clear();
                 panel.Items.Add(button);
                 return true;
             }
