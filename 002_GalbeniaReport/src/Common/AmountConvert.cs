@@ -141,6 +141,7 @@ namespace Galbenia.Report.Common
                                 else if (len >= 11)
                                 {
                                     strcn = "";
+                                    vunits = vunit.Substring(i, 1);
                                     y = y + 1;
                                 }
                                 else

@@ -146,11 +146,10 @@ namespace Galbenia.Report.Common
                                 }
                                 else
                                 {
-                                    // Amounts of 11 digits or more keep the previous strun here
-                                    // instead of the wan unit.
                                     if (nlen >= 11)
                                     {
                                         strdeci = "";
+                                        strun = unit.Substring(ni, 1);
                                         nzero = nzero + 1;
                                     }
                                     else
