@@ -114,11 +114,13 @@ namespace Galbenia.Report.Common.Expression.AST
 
         /// <summary>
         /// Convert.ToInt32 rounds half to even, so 2.5 becomes 2 and 3.5 becomes 4. A value outside
-        /// the Int32 range throws OverflowException, and nothing here catches it.
+        /// the Int32 range gives a NullLIteral.
         /// </summary>
         private static Expression _DoubleLiteralToIntLiteral(DecimalLiteral exp)
         {
-            return new IntLiteral(exp.Line, exp.Col, Convert.ToInt32(exp.Value));
+            decimal rounded = Math.Round(exp.Value);
+            if (rounded < int.MinValue || rounded > int.MaxValue) return new NullLIteral(exp.Line, exp.Col);
+            return new IntLiteral(exp.Line, exp.Col, Convert.ToInt32(rounded));
         }
 
         public static Expression ConvertToDateTimeLiteral(Expression exp)
