@@ -324,14 +324,14 @@ namespace Galbenia.Report.Common.Expression.AST
         /// <summary>
         /// Truncates toward zero by flooring the magnitude scaled by 10^decimals, then rebuilding
         /// the decimal with that scale and the original sign. For example, 3.789 with 2 decimals
-        /// floors 378.9 to 378, which is read back with scale 2 as 3.78. The round trip through
-        /// double can lose precision for large or long values.
+        /// floors 378.9 to 378, which is read back with scale 2 as 3.78. The scaled magnitude
+        /// must fit in a decimal.
         /// </summary>
         private static decimal Trunc(decimal dValue, byte decimals)
         {
             int isign = Math.Sign(dValue);
             dValue = Math.Abs(dValue);
-            decimal d = Convert.ToDecimal(Math.Floor(Convert.ToDouble(dValue) * Math.Pow(10, decimals)));
+            decimal d = Math.Floor(dValue * Convert.ToDecimal(Math.Pow(10, decimals)));
             int[] a = decimal.GetBits(d);
             // The sign bit is set whenever the input was not positive.
             decimal DecValue = new decimal(a[0], a[1], a[2], isign > 0 ? false : true, decimals);
@@ -368,7 +368,7 @@ namespace Galbenia.Report.Common.Expression.AST
                 }
             }
 
-            return new DecimalLiteral(exp.Line, exp.Col, ChineseRound((exp as DecimalLiteral).Value, numDigits));
+            return new DecimalLiteral(exp.Line, exp.Col, ChineseRound(d, numDigits));
         }
 
         /// <summary>
@@ -408,7 +408,7 @@ namespace Galbenia.Report.Common.Expression.AST
             }
 
             return new DecimalLiteral(exp.Line, exp.Col,
-                    Math.Abs((exp as DecimalLiteral).Value));
+                    Math.Abs(d));
         }
 
         /// <summary>
