@@ -247,6 +247,11 @@ namespace Galbenia.Report.Common.Expression
                 char ch = LA(0);
                 char nextch = LA(1);
 
+                if (ch == _EOF)
+                {
+                    throw new ExpressionParserException("字符串缺少结束符号。", _Line, _Col);
+                }
+
                 // The current character is consumed before the closing quote check, so the closing
                 // quote belongs to the token text that CreateToken trims.
                 Consume();
