@@ -197,7 +197,7 @@ namespace Galbenia.Report.Common.Expression
 				{
 					exp = ci.Invoke(new object[] { exp, func() }) as AST.Expression;
 				}
-				catch (Exception ex)
+				catch (TargetInvocationException ex)
 				{
 					// Rethrows the constructor's own exception instead of the reflection wrapper.
 					throw ex.InnerException;
@@ -315,7 +315,7 @@ namespace Galbenia.Report.Common.Expression
 				if (Current.TokenKind == TokenKind.Double)
 				{
 					token = _Consume();
-					return new DecimalLiteral(token.Line, token.Col, 0 - decimal.Parse(token.Data));
+					return new DecimalLiteral(token.Line, token.Col, 0 - decimal.Parse(token.Data, System.Globalization.CultureInfo.InvariantCulture));
 				}
 				else if (Current.TokenKind == TokenKind.Integer)
 				{
@@ -328,7 +328,7 @@ namespace Galbenia.Report.Common.Expression
 			else if (Current.TokenKind == TokenKind.Double)
 			{
 				token = _Consume();
-				return new DecimalLiteral(token.Line, token.Col, decimal.Parse(token.Data));
+				return new DecimalLiteral(token.Line, token.Col, decimal.Parse(token.Data, System.Globalization.CultureInfo.InvariantCulture));
 			}
 			else if (Current.TokenKind == TokenKind.Integer)
 			{
