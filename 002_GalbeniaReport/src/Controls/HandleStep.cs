@@ -42,6 +42,10 @@ namespace Galbenia.Report.Controls
         /// </summary>
         private int currentOperate = 0;
         /// <summary>
+        /// 最早可撤消到的操作数
+        /// </summary>
+        private int firstOperate = 0;
+        /// <summary>
         /// 事件处理程序
         /// </summary>
         internal event ReDoReportEventHandler ReDoReport;
@@ -82,6 +86,7 @@ namespace Galbenia.Report.Controls
             operateDetails[0] = new OperatePath() { ChangeDetail = newStyle };
             allOperateCount = 1;
             currentOperate = 0;
+            firstOperate = 0;
         }
 
         /// <summary>
@@ -105,7 +110,7 @@ namespace Galbenia.Report.Controls
         {
             get
             {
-                bool canUnDo = (currentOperate > 0);
+                bool canUnDo = (currentOperate > firstOperate);
                 // Reading this property has the same side effect: any undo step marks the template
                 // as edited.
                 Engine.Instance.Template.HasEdited = Engine.Instance.Template.HasEdited ? true : canUnDo;
@@ -214,6 +219,8 @@ namespace Galbenia.Report.Controls
                 currentOperate = allOperateCount;
                 allOperateCount++;
             }
+            if (allOperateCount - firstOperate > operateDetails.Length)
+                firstOperate = allOperateCount - operateDetails.Length;
             // A re-render is only requested when an entry was actually recorded. The duplicate
             // case returns earlier, before this line.
             Engine.Instance.IsNeedReRender = true;
