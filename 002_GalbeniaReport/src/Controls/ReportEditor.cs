@@ -465,12 +465,12 @@ namespace Galbenia.Report.Controls
         }
 
         /// <summary>
-        /// Swaps the canvas to another page. The table control is taken out of controls first,
-        /// because canvas.Children.Clear() alone would leave it tracked.
+        /// Swaps the canvas to another page. The controls are taken out of controls first,
+        /// because canvas.Children.Clear() alone would leave them tracked.
         /// </summary>
         internal void LoadPage(Page page)
         {
-            controls.Remove(TableControl);
+            controls.Clear();
             canvas.Children.Clear();
             canvas.Children.Add(popMenu);
             ReSetBand();
@@ -2578,8 +2578,7 @@ namespace Galbenia.Report.Controls
         private void MouseMoveState(MouseEventArgs e)
         {
             // Hover tracking only runs when idle, or when already over a line.
-            if (mouseState != MouseState.None && tpDragLine != null &&
-                (tpDragLine == null || mouseState != MouseState.OverLine)) return;
+            if (mouseState != MouseState.None && mouseState != MouseState.OverLine) return;
             Point p = e.GetPosition(grid);//位置变化的绿线
             // Starts at 1, so the first, top band line can never be dragged.
             for (int i = 1; i < areaLine.Count; i++)
@@ -2835,13 +2834,14 @@ namespace Galbenia.Report.Controls
         {
             AreaFrameworkElementCellection areaFrameworkElementCellection = hashSaveShowTable[BandKind.PageDetail];
             int i = 1;
-            // Finds the line that follows the detail top line in areaLine. The detail band must
-            // not be the last band shown.
+            // Finds the line that follows the detail top line in areaLine. When the detail band
+            // is the last band shown, its own bottom edge is used instead.
             for (; i < areaLine.Count; i++)
             {
                 if (areaFrameworkElementCellection.TopLine == areaLine[i - 1]) break;
             }
-            if (tableActualHeight + reportControlY > areaLine[i].Y1 || reportControlY < areaFrameworkElementCellection.TopLine.Y1)
+            double detailBottomY = i < areaLine.Count ? areaLine[i].Y1 : screen.MMToYPixie(areaFrameworkElementCellection.AreaBand.Y + areaFrameworkElementCellection.AreaBand.Height);
+            if (tableActualHeight + reportControlY > detailBottomY || reportControlY < areaFrameworkElementCellection.TopLine.Y1)
             {
                 ReportElement.SetSelected(reportControl, false);
                 return false;
@@ -2957,11 +2957,11 @@ namespace Galbenia.Report.Controls
                         ResetOthersElementsSizeAndPos(reportElement);
                     }
                 }
-                // These are updated inside the page loop, so only the first page is rescaled from
-                // the old counts. Later pages see the new counts as the old ones.
-                pageOriColumns = Engine.Instance.Template.PageSettings.PageColumns;
-                pageOriRows = Engine.Instance.Template.PageSettings.PageRows;
             }
+            // These are updated after the page loop, so every page is rescaled from the old
+            // counts.
+            pageOriColumns = Engine.Instance.Template.PageSettings.PageColumns;
+            pageOriRows = Engine.Instance.Template.PageSettings.PageRows;
         }
         int pageOriColumns=1;
         int pageOriRows=1;
