@@ -68,6 +68,8 @@ namespace Galbenia.Report.Controls
             mouseLine.StrokeThickness = mouseLineThickness;
             mouseLine.Stroke = ColorUtils.CreateSolidColorBrush("red");
             // The marker is added after the ticks so it draws on top of them.
+            Panel oldParent = mouseLine.Parent as Panel;
+            if (oldParent != null) oldParent.Children.Remove(mouseLine);
             grid.Children.Add(mouseLine);
         }
 
