@@ -1826,7 +1826,11 @@ namespace Galbenia.Report.Controls
                     }
                 }
             }
-            if (this.IsEnableUniteCell)
+            foreach (Cell tempCell in selectedCells)
+            {
+                SaveSelectedControlPoints(tempCell, Screen.MMToXPixie(tempCell.X), Screen.MMToYPixie(tempCell.Y), selectedControlCornerHashtable);
+            }
+            if (this.selectedControlCornerHashtable.Count != 4)
                 throw new Exception("需要合并的单元格并不是一个矩形！");
             this.UniteCell();
         }
