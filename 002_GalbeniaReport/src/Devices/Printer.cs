@@ -281,11 +281,12 @@ namespace  Galbenia.Report.Devices
         /// <param name="imageRenderStyle">图像适应大小方式</param>
         internal override void Image(double x, double y, double width, double height, byte[] data, ImageRenderStyle imageRenderStyle)
         {
-            // Only the values passed in are rounded here. No offset is added in this method.
+            Page page = Engine.Instance.PrintingPage;
+            // The origin carries render and printer offsets. Width and height are rounded on their own.
             ReportService.Instance.Image(
                      printerIndex,
-                    (int)Math.Round(x),
-                    (int)Math.Round(y),
+                    (int)Math.Round(x + this.RenderOffset.X + MMToXPixie(page.PrinterOffsetX)),
+                    (int)Math.Round(y + this.RenderOffset.Y + MMToYPixie(page.PrinterOffsetY)),
                     (int)Math.Round(width),
                     (int)Math.Round(height),
                     data,
