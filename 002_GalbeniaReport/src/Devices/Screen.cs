@@ -532,7 +532,8 @@ namespace Galbenia.Report.Devices
         internal override void EndRenderControl()
         {
             // Undoes one BeginRenderControl level.
-            inRenderControl--;
+            if (inRenderControl > 0)
+                inRenderControl--;
         }
         #endregion EndRenderControl
         #region FillRect
