@@ -261,19 +261,22 @@ namespace Galbenia.Report.Elements
         private static void SaveTemplate(TemplateInfo templateInfo)
         {
             TemplatesIndex tempIndex = GetTemplateIndex();
-            // The old template's style files are deleted before the new ones are written, so style
-            // files that are no longer used do not remain. A style file whose path matches a new
-            // style is deleted and then written again.
+            // The old template's style files that are no longer used are deleted after the new ones
+            // and the index are written, so style files that are no longer used do not remain.
+            TemplateInfo oldTemplateInfo = null;
             if (tempIndex.Templates.Contains(templateInfo.TemplateName))
             {
-                TemplateInfo oldTemplateInfo = tempIndex.Templates[templateInfo.TemplateName];
-                DeleteStyleFile(templateInfo, oldTemplateInfo);
+                oldTemplateInfo = tempIndex.Templates[templateInfo.TemplateName];
             }
-            // The index is saved last, so a failure while writing the style files leaves the
-            // previous index on disk.
+            // The index is saved after the style files, so a failure while writing the style files
+            // leaves the previous index on disk.
             tempIndex.Templates[templateInfo.TemplateName] = templateInfo;
             SaveStyleContent(templateInfo);
             SaveTemplateIndex(tempIndex);
+            if (oldTemplateInfo != null)
+            {
+                DeleteStyleFile(templateInfo, oldTemplateInfo);
+            }
         }
 
         /// <summary>
@@ -313,6 +316,18 @@ namespace Galbenia.Report.Elements
             foreach (TemplateStyleInfo styleInfo in oldTemplateInfo.Styles)
             {
                 string filename = GetStylePath(templateInfo, styleInfo);
+                bool inUse = false;
+                foreach (TemplateStyleInfo newStyleInfo in templateInfo.Styles)
+                {
+                    if (GetStylePath(templateInfo, newStyleInfo) == filename)
+                    {
+                        inUse = true;
+                    }
+                }
+                if (inUse)
+                {
+                    continue;
+                }
                 ReportService.DeleteTextFile(filename);
             }
         }
