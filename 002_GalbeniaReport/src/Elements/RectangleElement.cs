@@ -322,7 +322,7 @@ namespace Galbenia.Report.Elements
 
         /// <summary>
         /// Sides that differ are drawn one by one, each with its own style; sides that all match
-        /// are drawn with the combined settings.
+        /// are drawn together with their shared settings.
         /// </summary>
         private void RenderBorder(Device device)
         {
@@ -372,12 +372,12 @@ namespace Galbenia.Report.Elements
             else
             {
                 // 如果四个边框颜色，宽度，类型，相同
-                if (LineVisible)
+                if (LineVisible && this.TopLineVisible)
                 {
                     // Render overwrites the stored LineWidth with the top width, which all sides
-                    // share here, but kind and colour still come from the combined properties.
+                    // share here; kind and colour also come from the top side.
                     LineWidth = TopLineWidth;
-                    device.SetLineStyle(this.LineWidth, this.LineKind, this.LineColor);
+                    device.SetLineStyle(this.LineWidth, this.TopLineKind, this.TopLineColor);
                     device.MoveTo(device.MMToXPixie(this.X), device.MMToYPixie(this.Y));
                     device.LineTo(device.MMToXPixie(this.X), device.MMToYPixie(this.Y + this.Height));
                     device.MoveTo(device.MMToXPixie(this.X), device.MMToYPixie(this.Y));
