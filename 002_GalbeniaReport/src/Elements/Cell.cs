@@ -347,6 +347,7 @@ namespace Galbenia.Report.Elements
             showLabel = sourceCell.showLabel;
             BarcodeKind = sourceCell.BarcodeKind;
             DotPositon = sourceCell.DotPositon;
+            DecimalDigits = sourceCell.DecimalDigits;
             TextHAlign = sourceCell.TextHAlign;
             TextVAlign = sourceCell.TextVAlign;
             TextFormat = sourceCell.TextFormat;

@@ -74,6 +74,7 @@ namespace Galbenia.Report.Elements
             BoldFont=textElementBase.BoldFont;
             TextFormat=textElementBase.TextFormat;
             DotPositon = textElementBase.DotPositon;
+            DecimalDigits = textElementBase.DecimalDigits;
            UnderlineFont=textElementBase.UnderlineFont;
             
             // Reading the colour through its getter copies the resolved default, so a source with
