@@ -292,13 +292,13 @@ namespace Galbenia.Report.Elements
         }
 
         /// <summary>
-        /// The getter returns its own property, so reading it recurses until the stack overflows.
+        /// Returns the current report control as a rectangle control, or null when it is not one.
         /// </summary>
         internal RectangleControl RectangleConrtol
         {
             get
             {
-                return RectangleConrtol;
+                return this.ReportControl as RectangleControl;
             }
         }
 
