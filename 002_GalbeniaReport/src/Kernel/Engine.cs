@@ -1389,7 +1389,7 @@ namespace Galbenia.Report.Kernel
         private void ExportDetailTable(DataTable table, Worksheet sheet, ref int rowIndex, bool exportImg, string exportImgDir,
             int tableIndex, IWaitingProgressor progressor)
         {
-            if (instance.CellExpand.HasExpand)
+            if (instance.CellExpand.HasExpand && tableIndex > 0)
             {
                 rowIndex = ExportExpandDetailTable(table, sheet, rowIndex, exportImg, exportImgDir, tableIndex, progressor);
             }
@@ -1852,7 +1852,7 @@ namespace Galbenia.Report.Kernel
         /// </summary>
         internal void RefreshByConfiguration(bool isFacade)
         {
-            FontStyle fontStyle = fileTemplateStore.TemplateInfo.FontStyle;
+            FontStyle fontStyle = FileTemplateStore.TemplateInfo.FontStyle;
             // Without a configured style, nothing is changed.
             if (!fontStyle.IsUseConfiguration) return;//常规报表样式
 
