@@ -117,8 +117,9 @@ namespace Galbenia.Report.Kernel {
 			DataTable newTable = new DataTable();
 			newTable.TableName = baseTable.TableName;
 			// The table is replaced with an empty one under the same name, which drops its rows
-			// and columns. TablesColumnNames for this index is left as it is.
+			// and columns. TablesColumnNames for this index is emptied to match.
 			Engine.Instance.Dataset.DataSet.Tables[tableIndex] = newTable;
+			Engine.Instance.Dataset.TablesColumnNames[tableIndex].Clear();
 		}
 
 		/// <summary>
