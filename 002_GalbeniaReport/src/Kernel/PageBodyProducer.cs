@@ -91,12 +91,12 @@ namespace Galbenia.Report.Kernel
                 // The band is split at the table's bottom edge: the part above is the header, the
                 // rest is the footer, and both clamp at zero.
                 Band pageBodyBand = context.TemplatePage.Bands[BandKind.PageDetail];
-                pageBodyHeaderProducer.BandHeight = Math.Max(context.TableElement.Bottom - pageBodyBand.Y, 0);
+                pageBodyHeaderProducer.BandHeight = context.TableElement != null ? Math.Max(context.TableElement.Bottom - pageBodyBand.Y, 0) : pageBodyBand.Height;
                 pageBodyFooterProducer.BandHeight = Math.Max(pageBodyBand.Height - pageBodyHeaderProducer.BandHeight, 0);
                 pageBodyHeaderProducer.Run(contentPage);
                 // The footer moves by however far the produced table ended below or above its
                 // designed bottom, and the page grows by the same amount.
-                pageBodyFooterProducer.ProduceOffsetY = tableProducer.TableBottom - context.TableElement.Bottom;
+                pageBodyFooterProducer.ProduceOffsetY = tableProducer != null ? tableProducer.TableBottom - context.TableElement.Bottom : 0;
                 contentPage.Height += pageBodyFooterProducer.ProduceOffsetY;
                 pageBodyFooterProducer.Run(contentPage);
             }
