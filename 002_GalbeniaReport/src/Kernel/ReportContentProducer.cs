@@ -78,12 +78,16 @@ namespace Galbenia.Report.Kernel
 
                 int pageCount = Engine.Instance.Content.Pages.Count;
                 // This is rebuilt on each run, keyed by the index of the source page, so
-                // non-virtual pages that are skipped leave gaps in the keys.
+                // non-virtual pages, which are passed on uncut, leave gaps in the keys.
                 Engine.Instance.EachPageSplitCount.Clear();
                 for (int i = 0; i < pageCount; i++)
                 {
                     VirtualPage virtualPage = Engine.Instance.Content.Pages[i] as VirtualPage;
-                    if (virtualPage == null) continue;
+                    if (virtualPage == null)
+                    {
+                        newPageCollection.Add(Engine.Instance.Content.Pages[i]);
+                        continue;
+                    }
 
                     progressor.UpdateStatus(string.Format("开始切割纸张以供预览（{0}/{1}）", i + 1, pageCount));
                     PageCollection splitPages = GetSplitPages(virtualPage);
