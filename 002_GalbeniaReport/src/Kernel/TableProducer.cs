@@ -873,6 +873,7 @@ namespace Galbenia.Report.Kernel
         private void ExpandByColumnCount(Cell expandCell, IList<string> cellTexts)
         {
             var fieldKind = expandCell.FieldKind;
+            if (cellTexts.Count == 0) return;
             int originalCellIndex = expandCell.ColumnIndex;
             int column = cellTexts.Count;
             expandCell.Text = cellTexts[0];
