@@ -103,10 +103,13 @@ namespace Galbenia.Report.Themes
         {
             CheckValueLabelKind();
             CheckChartPie();
+            int decimalScale;
+            if (!int.TryParse(DecimalScale.Text, out decimalScale))
+                throw new AbortException("小数位数必须为整数");
             SetChartStyle();
             element.ValueLabelKind = (ValueLabelKind)Convert.ToInt32(ShowRadioButton.Value);
-            // Throws on non-numeric text, which is outside the try block.
-            element.DecimalScale = Convert.ToInt32(DecimalScale.Text);
+            // Parsed and validated above, before any element property is written.
+            element.DecimalScale = decimalScale;
             try
             {
                 var selectValues = (object[]) FieldCheckBox.Value;
