@@ -56,7 +56,13 @@ namespace Galbenia.Report.Themes
         {
             // Line width is written before the size checks, so it stays on the element even when
             // commit stops on an empty size.
-            element.LineWidth = Convert.ToInt32(LineWidth.Text);
+            int lineWidth;
+            if (!int.TryParse(LineWidth.Text, out lineWidth))
+            {
+                MessageBox.Show("线宽输入值非法，只允许输入数值!");
+                return;
+            }
+            element.LineWidth = lineWidth;
 
             if(string.IsNullOrEmpty(this.controlWidth.Text))
             {
