@@ -103,6 +103,10 @@ namespace Galbenia.Report.Themes
         /// <param name="e">参数</param>
         private void Commit_Click(object sender, EventArgs e)
         {
+            EditCommon.CheckValueIsNullOrEmpty(LeftLineWidth.Text, "左线宽");
+            EditCommon.CheckValueIsNullOrEmpty(RightLineWidth.Text, "右线宽");
+            EditCommon.CheckValueIsNullOrEmpty(TopLineWidth.Text, "上线宽");
+            EditCommon.CheckValueIsNullOrEmpty(BottomLineWidth.Text, "下线宽");
             // Style, widths and visibility go to the element before the try, so they are kept even
             // if rendering then fails.
             element.ImageStyle = (ImageRenderStyle)this.ImageStyle.Value;
@@ -349,8 +353,8 @@ namespace Galbenia.Report.Themes
         private void SetFieldListBox()
         {
             IHashObjectList hashList = new HashObjectList();
-            // Every value is read from the first row of the master table. That table must have at
-            // least one row, or Rows[0] throws.
+            // Every value is read from the first row of the master table. With no rows, the values
+            // are null.
             DataTable dataTable = Kernel.Engine.Instance.Dataset.MasterTable;
             System.Collections.Generic.IList<string> list = Kernel.Engine.Instance.Dataset.GetMasterBinaryFields();
             foreach (string ss in list)
@@ -359,7 +363,7 @@ namespace Galbenia.Report.Themes
                 // The field name is both the display text and the key that SetSelectItem matches
                 // against FieldName.
                 hashObject["Text"] = ss.ToString();
-                hashObject["Value"] = dataTable.Rows[0][ss.ToString()];
+                hashObject["Value"] = dataTable.Rows.Count > 0 ? dataTable.Rows[0][ss.ToString()] : null;
                 //控件列表
                 hashList.Add(hashObject);
             }
