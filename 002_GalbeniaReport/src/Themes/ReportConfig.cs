@@ -115,9 +115,9 @@ namespace Galbenia.Report.Themes
             IHashObject ihash = base.SaveData();
             // Colours come from the combo index rather than the bound data, since items were built
             // by hand in LoadLineColor.
-            ihash["HeadFontColor"] = colorList[HeadFontColor.SelectedIndex];
-            ihash["BodyFontColor"] = colorList[BodyFontColor.SelectedIndex];
-            ihash["FootFontColor"] = colorList[FootFontColor.SelectedIndex];
+            ihash["HeadFontColor"] = HeadFontColor.SelectedIndex >= 0 ? colorList[HeadFontColor.SelectedIndex] : fontStyle.HeadFontColor;
+            ihash["BodyFontColor"] = BodyFontColor.SelectedIndex >= 0 ? colorList[BodyFontColor.SelectedIndex] : fontStyle.BodyFontColor;
+            ihash["FootFontColor"] = FootFontColor.SelectedIndex >= 0 ? colorList[FootFontColor.SelectedIndex] : fontStyle.FootFontColor;
             // Only properties whose names appear in the saved data are written back.
             ConvertFromHashObject(fontStyle, ihash);
             DoOk();
