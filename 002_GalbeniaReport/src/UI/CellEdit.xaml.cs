@@ -447,8 +447,8 @@ namespace Galbenia.Report.UI
 
         private void SetFieldStyleRadioIsEnabled()
         {
-            // At list position 2 the format choice is reset to the first option and locked.
-            if (this.FieldStyleRadio.SelectedIndex == 2)
+            // For system fields the format choice is reset to the first option and locked.
+            if (this.FieldStyleRadio.SelectedIndex == (Engine.Instance.Dataset.DataSet.Tables.Count == 1 ? 1 : 2))
             {              
                 this.FieldFormatRadio.SelectedIndex = 0;
                 this.FieldFormatRadio.IsEnabled = false;
@@ -576,7 +576,7 @@ namespace Galbenia.Report.UI
                     IHashObject ho = new HashObject();
                     ho["Text"] = labelName;
 
-                    if (!isSelected && label.ToString() != element.Text) index++;
+                    if (!isSelected && label.ToString() != element.Text) { if (!(Engine.Instance.Template.CurrentPage.IsAllowGrouping && label.ToString().Trim() == Engine.Instance.Template.CurrentPage.GroupingField.FieldName)) index++; }
                     else isSelected = true;
                     // When grouping is on, the grouping field is not added to the list.
                     if (Engine.Instance.Template.CurrentPage.IsAllowGrouping && label.ToString().Trim() == Engine.Instance.Template.CurrentPage.GroupingField.FieldName)
@@ -841,7 +841,7 @@ namespace Galbenia.Report.UI
 
             // With the fixed-text style, a loaded image file name wins over the kind chosen above
             // and becomes the cell text.
-            if (this.ImageName.Text != "" && this.FieldStyleRadio.SelectedIndex == 3)
+            if (this.ImageName.Text != "" && this.FieldStyleRadio.SelectedIndex == (Engine.Instance.Dataset.DataSet.Tables.Count == 1 ? 2 : 3))
             {
                 this.element.CellKind = CellKind.Image;
                 this.element.Text = this.ImageName.Text;
