@@ -218,9 +218,14 @@ namespace Galbenia.Report.UI
             string fieldName = Form.expressionField.Text;
             string tableName = Form.ddeTable.Value as string;
             string expression = Form.exprText.Text;
-            // The unboxing cast throws if no return type has been chosen, since Value is then
-            // null.
-            EReturnType returnType = (EReturnType)Form.drpFieldType.Value;
+            // Value is null if no return type has been chosen, so that case is reported first.
+            object typeValue = Form.drpFieldType.Value;
+            if (typeValue == null)
+            {
+                MessageBox.Show("返回值类型不能为空。");
+                return;
+            }
+            EReturnType returnType = (EReturnType)typeValue;
             ExpressionField newValue = new ExpressionField(fieldName, tableName, expression, returnType);
 
             DoModify(lb, newValue, isModifyMode);
