@@ -176,7 +176,7 @@ namespace Galbenia.Report.UI
                     if (btnIndex == 0)
                     {
                         SaveReportTemplate();
-                        this.Close(true);
+                        if (!Engine.Instance.Template.HasEdited) this.Close(true);
                     }
                     else if (btnIndex == 1)
                     {
@@ -666,7 +666,7 @@ namespace Galbenia.Report.UI
 
             // The style must be in Styles before StyleIndex is assigned, because the setter
             // rejects indexes that are not yet in the list.
-            TemplateStyleInfo templateStyle = new TemplateStyleInfo() { StyleName = styleName, StyleContent = template };
+            TemplateStyleInfo templateStyle = new TemplateStyleInfo() { StyleName = styleName, StyleContent = FileTemplateStore.SerializerReport(report) };
             fileTemplateStore.TemplateInfo.Styles.Add(templateStyle);
             fileTemplateStore.TemplateInfo.CurrentStyleIndex = templateStyle.StyleIndex;
             StyleIndex = templateStyle.StyleIndex;
@@ -937,11 +937,10 @@ namespace Galbenia.Report.UI
             {
                 SaveStyle();
                 SaveTemplate();
-            }
 
-            // The edited flag is cleared on both paths, including while the save-as prompt is
-            // still open.
-            Engine.Instance.Template.HasEdited = false;
+                // The edited flag is cleared only once the style and template have been saved.
+                Engine.Instance.Template.HasEdited = false;
+            }
         }
 
         /// <summary>
