@@ -133,7 +133,10 @@ namespace Galbenia.Report.UI
                 }
                 catch (Exception)
                 {
-                    throw new AbortException("下载失败!");
+                    this.Dispatcher.BeginInvoke(new Action(delegate()
+                                                               {
+                                                                   MessageBox.Show("下载失败!");
+                                                               }));
                 }
             }, null);
         }
