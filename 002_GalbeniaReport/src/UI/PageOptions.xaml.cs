@@ -197,7 +197,10 @@ namespace Galbenia.Report.UI
         private void DoOk(object sender, EventArgs e)
         {
             if (!EnableOk())
+            {
+                ((System.ComponentModel.CancelEventArgs)e).Cancel = true;
                 return;
+            }
 
             PageSettings newPageSetting = new PageSettings();
             newPageSetting.ContinuousPrintPages = chkContinuousPrintPages.IsChecked;
@@ -249,8 +252,11 @@ namespace Galbenia.Report.UI
                     {
                         if (result)
                         {
-                            Engine.Instance.Template.PageSettings.MarginRight =  Engine.Instance.Template.PageSettings.MarginLeft = minLeftMargin;
-                            Engine.Instance.Template.PageSettings.MarginBottom = Engine.Instance.Template.PageSettings.MarginTop = minTopMargin;
+                            newPageSetting.MarginLeft = Math.Max(newPageSetting.MarginLeft, minLeftMargin);
+                            newPageSetting.MarginRight = Math.Max(newPageSetting.MarginRight, minLeftMargin);
+                            newPageSetting.MarginTop = Math.Max(newPageSetting.MarginTop, minTopMargin);
+                            newPageSetting.MarginBottom = Math.Max(newPageSetting.MarginBottom, minTopMargin);
+                            Engine.Instance.IsNeedReRender = true;
                         }
                     }
                 );
@@ -382,8 +388,8 @@ namespace Galbenia.Report.UI
                 singleWidth = pageSetting.PageWidth / pageSetting.PageColumns;
             }
 
-            // Vertical offset starts one cell below the top margin and grows by one cell height as
-            // the count of added areas plus one reaches a multiple of PageColumns.
+            // Each cell's vertical offset below the top margin is its row index times the cell
+            // height.
             double top_limite = singleHeight;            
             for (int rowIndex = 0; rowIndex < pageSetting.PageRows; rowIndex++)
             {
@@ -395,7 +401,7 @@ namespace Galbenia.Report.UI
                     Rect areaRect = new Rect();
                     // Cell X starts at 0, not at the left margin.
                     areaRect.X = colIndex * singleWidth;
-                    areaRect.Y = pageSetting.MarginTop + top_limite;
+                    areaRect.Y = pageSetting.MarginTop + rowIndex * singleHeight;
                     areaRect.Width = singleWidth;
                     areaRect.Height = singleHeight;
 
