@@ -39,12 +39,12 @@ namespace Galbenia.Report.UI
             InitializeComponent();
             screen.RenderState = RenderState.Preview;
 
-            SetDisabledMenuItem(false);
             //预览按钮权限
             Print.IsEnabled = Engine.Instance.AllowPrint;
             ExportData.IsEnabled = Engine.Instance.AllowExport;
 
             mainForm = (MainForm)PageManager.MainForm;
+            SetDisabledMenuItem(false);
 
             //关闭窗口之前，显示界面
             this.Closed += (sender, e) =>
@@ -462,10 +462,10 @@ namespace Galbenia.Report.UI
                     {
                         var newRow = new Row(row);
                         expandRows.Add(newRow);
-                        // Each copy is inserted at i + 1, so the rows are in reverse order of
-                        // creation. They are all the same copy of the row until ExpandByRow fills
+                        // Each copy is inserted after the previous one, so the rows keep their
+                        // creation order. They are all the same copy of the row until ExpandByRow fills
                         // them.
-                        rowsData.Insert(i + 1, newRow);
+                        rowsData.Insert(i + 1 + j, newRow);
                     }
                     ExpandByRow(templateIndex, expandCellsIndex, row, expandRows);
                     RefreshExpandRowHeight(row, expandRows);
