@@ -301,7 +301,7 @@ namespace Galbenia.Report.UI
             if (!Engine.Instance.AllowPrint) throw new AbortException(String.Format("打印超出限制次数，不能打印！"));
             // A limit of -1 means unlimited. Example: limit 5, printed 2, exported 1, 8 copies
             // gives 2 remaining; the spinner is set to 2 and the user must press OK again.
-            if (Engine.Instance.IsFacadeCreate && Engine.Instance.PrintTimesLimit < copys && Engine.Instance.PrintTimesLimit != -1) //打印份数调整
+            if (Engine.Instance.IsFacadeCreate && Engine.Instance.PrintTimesLimit - Engine.Instance.PrintTimes - Engine.Instance.ExportTimes < copys && Engine.Instance.PrintTimesLimit != -1) //打印份数调整
             {
                 int ExportTimes= Engine.Instance.PrintTimesLimit - Engine.Instance.PrintTimes - Engine.Instance.ExportTimes;
                 if (ExportTimes > 0)
