@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 using Galbenia.Report.Elements;
 using Galbenia.Windows.Common;
@@ -13,6 +14,11 @@ namespace Galbenia.Report.UI
 		/// </summary>
 		private FileTemplateStore fileTemplateStore;
 
+		/// <summary>
+		/// Style names as they were when the dialog opened, put back on Cancel.
+		/// </summary>
+		private List<string> originalStyleNames = new List<string>();
+
         public TemplateStyleManage(FileTemplateStore fileTemplateStore)
 		{
 			this.InitializeComponent();
@@ -20,6 +26,8 @@ namespace Galbenia.Report.UI
             // Edits go into this new list, so Cancel leaves the store's list as it was.
             this.templateInfo = new TemplateInfo();
             this.templateInfo.Styles.AddRange(fileTemplateStore.TemplateInfo.Styles);
+            foreach (TemplateStyleInfo ps in fileTemplateStore.TemplateInfo.Styles)
+                this.originalStyleNames.Add(ps.StyleName);
 
             this.fileTemplateStore = fileTemplateStore;
             this.DataBind(0);
@@ -160,6 +168,8 @@ namespace Galbenia.Report.UI
 
 		private void Cancel_Click(object sender, EventArgs e)
 		{
+            for (int i = 0; i < this.originalStyleNames.Count; i++)
+                this.fileTemplateStore.TemplateInfo.Styles[i].StyleName = this.originalStyleNames[i];
             this.Close();
 		}
 		#endregion
