@@ -669,7 +669,7 @@ namespace Galbenia.Windows.Controls
                     {
                         list.RemoveAt(i); // remove empty item.
                     }
-                    else if (needRowIndex)
+                    else if (needRowIndex && dic != null)
                     {
                         dic["__rowIndex"] = i;
                     }
@@ -733,7 +733,7 @@ namespace Galbenia.Windows.Controls
 
         private static bool IsEmptyData(object data)
         {
-            return IsEmptyData(data as IHashObject);
+            return IsEmptyItem(data);
         }
         internal static bool IsEmptyItem(object item)
         {
