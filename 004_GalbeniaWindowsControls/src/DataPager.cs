@@ -327,7 +327,9 @@ namespace Galbenia.Windows.Controls {
             // Four digits cap the size at 9999. ChangePageSizeToTextBoxValue also caps it at the
             // larger of 1000 and ItemCount, so with 5000 rows up to 5000 is allowed, and with 300
             // rows up to 1000.
-            this._pageSizeTextBox.MaxLength = 4;
+            if (this._pageSizeTextBox != null) {
+                this._pageSizeTextBox.MaxLength = 4;
+            }
 
             if (this._pageSizeTextBox != null) {
                 this._pageSizeTextBox.KeyDown += this.OnPageSizeTextBoxKeyDown;
@@ -1067,7 +1069,7 @@ namespace Galbenia.Windows.Controls {
                                         if (types[i] == (int)DataType.Date) {
                                             //DateTime时间格式需要格式化
                                             DateTime date;
-                                            if (DateTime.TryParse(value.ToString(), out date)) {
+                                            if (value != null && DateTime.TryParse(value.ToString(), out date)) {
                                                 value = date.ToShortDateString();
                                             }
                                         }
