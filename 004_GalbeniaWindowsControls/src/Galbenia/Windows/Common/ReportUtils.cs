@@ -433,6 +433,7 @@ namespace Galbenia.Windows.Common
                     field.hidden = isFieldVisible;
                     field.isDynamic = column.IsDynamic;
                     string name = NormalizeReportField(reportField);
+                    field.name = null;
                     while (IsExistsFiledName(detailFields, name)) name = '_' + name;
                     field.name = name;
                     string caption = column.ReportCaption;
