@@ -182,7 +182,7 @@ namespace Galbenia.Windows.Controls {
         void iFrame_Load(object sender, EventArgs e) {
             DoIFrameLoaded();
 
-            ScriptObjectCollection children = ((iFrame.GetProperty("contentWindow") as ScriptObject).GetProperty("document") as ScriptObject).GetProperty("All") as ScriptObjectCollection;
+            ScriptObjectCollection children = ((iFrame.GetProperty("contentWindow") as ScriptObject).GetProperty("document") as ScriptObject).GetProperty("all") as ScriptObjectCollection;
             foreach (HtmlElement element in children) {
                 if (!string.IsNullOrEmpty(element.TagName) && element.TagName.ToLower() == "html") {
                     element.AttachEvent("onkeydown", iFrame_KeyDown);
