@@ -22,10 +22,10 @@ namespace Galbenia.Windows.Controls
             // when the page was left unsized.
             hasNoUserWidth = double.IsNaN(Width);
             tabControl = GetTemplateChild("InnerControl") as TabControl;
-            // The getter reads the cached field here because IsInitialized may not be true yet;
+            // The cached field is read here because the getter may read the new inner control;
             // the image stored before the template existed is pushed onto the inner tab control
             // now.
-            if (MDITopImage != null)
+            if (mdiTopImage != null)
             {
                 tabControl.TabLeftImage = mdiTopImage;
             }
