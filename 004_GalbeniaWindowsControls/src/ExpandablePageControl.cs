@@ -217,7 +217,7 @@ namespace Galbenia.Windows.Controls {
                     continue;
 
                 p.Clear();
-                RemoveTabAt(i);
+                RemoveTab(IsInitialized ? (TabPage)p.Tag : (TabPage)Items[i]);
             }
             foreach (Galbenia.Windows.Common.ControlNode node in childNodes) {
                 TabPage tp = new TabPage();

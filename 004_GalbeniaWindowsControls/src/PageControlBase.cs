@@ -228,7 +228,9 @@ namespace Galbenia.Windows.Controls
                 return;
             if (!IsInitialized)
                 return;
-            TabItem tabItem = (TabItem)tabControl.Items[index];
+            TabItem tabItem = tab.TabItem as TabItem;
+            if (tabItem == null)
+                return;
             InitTabItem(tabItem, tab);
         }
         /// <summary>
@@ -281,8 +283,10 @@ namespace Galbenia.Windows.Controls
         /// <param name="index">选项卡页索引</param>
         internal void RemoveTabAt(int index)
         {
+            TabPage tab = (TabPage)Items[index];
             Items.RemoveAt(index);
-            tabControl.Items.RemoveAt(index);
+            if (tabControl != null && tab.TabItem != null)
+                tabControl.Items.Remove(tab.TabItem);
         }
         /// <summary>
         /// 获取或设置选项卡头文本换行
