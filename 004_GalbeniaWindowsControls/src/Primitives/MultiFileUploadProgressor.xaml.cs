@@ -81,6 +81,7 @@ namespace Galbenia.Windows.Controls.Primitives
             {
                 this.Visibility = Visibility.Collapsed;
                 waitingPopup.IsOpen = false;                
+                waitingPopup.Child = null;
             }
         }
 
