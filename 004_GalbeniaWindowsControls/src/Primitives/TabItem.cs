@@ -225,6 +225,10 @@ namespace Galbenia.Windows.Controls.Primitives
 					//不换行时使用固定高度
 					this.Height = isImageTop ? 30 : 20;
 				}
+				else
+				{
+					this.Height = double.NaN;
+				}
 			}
 			else
 			{
@@ -355,7 +359,8 @@ namespace Galbenia.Windows.Controls.Primitives
 		{
 			if (this.ShowCloseButton)
 			{
-				this.closeButton.Focus();
+				if (null != this.closeButton)
+					this.closeButton.Focus();
 				this.Dispatcher.BeginInvoke(() =>
 				{
 					//优化：必须和RichTextBox在一个选项卡就会报错
@@ -396,7 +401,7 @@ namespace Galbenia.Windows.Controls.Primitives
 
 		private void InitCloseButtonState(bool isMouseEnter)
 		{
-			if (this.ShowCloseButton)
+			if (this.ShowCloseButton && null != this.closeButton)
 			{
 				// The button shows only while the tab is selected or hovered.
 				this.closeButton.Visibility = this.IsSelected || isMouseEnter
