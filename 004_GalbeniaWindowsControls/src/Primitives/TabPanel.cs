@@ -48,6 +48,7 @@ namespace Galbenia.Windows.Controls.Primitives
                     if (buttons != null)
                     {
                         buttons.ButtonClick -= NavButtons_ButtonClick;
+                        Children.Remove(buttons);
                     }
 
                     buttons = null;
