@@ -115,11 +115,17 @@ namespace Galbenia.Windows.Controls
 
         private void DoValueChanged()
         {
-            // A negative or out-of-range index leaves every button unchanged; this never clears an
-            // existing check.
+            // A negative or out-of-range index clears the check from every button.
             if (selectedIndex >= 0 && selectedIndex < buttons.Length)
             {
                 buttons[selectedIndex].IsChecked = true;
+            }
+            else
+            {
+                for (int i = 0; i < buttons.Length; i++)
+                {
+                    buttons[i].IsChecked = false;
+                }
             }
         }
 
@@ -161,8 +167,8 @@ namespace Galbenia.Windows.Controls
             }
             set
             {
-                // Stored as given, so an out-of-range value has no effect on the buttons but is
-                // still kept.
+                // Stored as given, so an out-of-range value clears every button but is still
+                // kept.
                 selectedIndex = value;
                 if (IsInitialized)
                     DoValueChanged();
