@@ -2172,7 +2172,7 @@ namespace Galbenia.Windows.Controls
                             HashObject dataObj1 = (HashObject)gridList[i];
                             // Expand fields are refreshed for each table because the interceptor
                             // may change them. Entries map to grids by position.
-                            dataObj1["expandFields"] = grids[i].ExpandFields ?? string.Empty;
+                            if (i < grids.Length) dataObj1["expandFields"] = grids[i].ExpandFields ?? string.Empty;
                         }
                     }
                     else dataObj["expandFields"] = FirstGrid.ExpandFields ?? string.Empty;
@@ -2664,9 +2664,8 @@ namespace Galbenia.Windows.Controls
             {
                 list.Sort(delegate(ReportColumnExpandInfo item1, ReportColumnExpandInfo item2)
                 {
-                    // Sorting by FirstCellIndex requires every entry to have one; entries missing
-                    // it would fail here before the null check in the loop.
-                    return item1.FirstCellIndex.Value - item2.FirstCellIndex.Value;
+                    // Entries without a FirstCellIndex sort first and are skipped in the loop.
+                    return Nullable.Compare(item1.FirstCellIndex, item2.FirstCellIndex);
                 });
                 foreach (ReportColumnExpandInfo item in list)
                 {
