@@ -239,7 +239,7 @@ namespace Galbenia.Windows.Controls
            {
                writeData.Invoke("doHttpRequestNoEscape", new object[] { "method", method, data, false });
            }
-           catch (InvalidOperationException)
+           catch (Exception)
            {
                throw new AbortException("不能打印。请检查打印管理器是否正确安装!");
            }
@@ -255,7 +255,7 @@ namespace Galbenia.Windows.Controls
                    return rs.ToString();
                }
            }
-           catch (InvalidOperationException)
+           catch (Exception)
            {
                throw new AbortException("不能打印。请检查打印管理器是否正确安装!");
            }
