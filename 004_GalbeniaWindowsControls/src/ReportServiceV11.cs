@@ -310,9 +310,9 @@ namespace Galbenia.Windows.Controls
         public void AddChart(int chartMode, int valueLabelKind, int decimalScale, string groupFieldName,
             string chartFields, string title, bool isValueVisible, bool isView3D, double width, double height)
         {
-            // A chart takes its own new page, as in ReportV11.
-            this.pageIndex = this.InvokeInt("AddTemplatePage");
-            reportService.ActionInvoke("AddTemplateChart:" + Args(this.pageIndex, chartMode, valueLabelKind, decimalScale, groupFieldName,
+            // A chart takes its own new page, as in ReportV11; PageIndex stays on the table page.
+            int chartPageIndex = this.InvokeInt("AddTemplatePage");
+            reportService.ActionInvoke("AddTemplateChart:" + Args(chartPageIndex, chartMode, valueLabelKind, decimalScale, groupFieldName,
                 chartFields, title, isValueVisible, isView3D, width, height), string.Empty);
         }
 

@@ -273,10 +273,10 @@ namespace Galbenia.Windows.Controls
 		public void AddChart(int chartMode, int valueLabelKind, int decimalScale, string groupFieldName,
 			string chartFields, string title, bool isValueVisible, bool isView3D, double width, double height)
 		{
-			// A chart takes its own new page, and PageIndex moves to it, so later rows use the
-			// chart page with the old table index.
-			this.pageIndex = this.InvokeInt("AddTemplatePage");
-			this.ocx.Invoke("AddTemplateChart", this.pageIndex, chartMode, valueLabelKind, decimalScale, groupFieldName,
+			// A chart takes its own new page, and PageIndex stays on the table page, so later rows
+			// still reach the current table.
+			int chartPageIndex = this.InvokeInt("AddTemplatePage");
+			this.ocx.Invoke("AddTemplateChart", chartPageIndex, chartMode, valueLabelKind, decimalScale, groupFieldName,
 				chartFields, title, isValueVisible, isView3D, width, height);
 		}
 
