@@ -190,6 +190,7 @@ namespace Galbenia.Windows.Controls
         {
             // Depth-first: a node's subtree is filled before the node is attached. Every list
             // element must be an IHashObject, or the cast throws.
+            if (childNodes == null) return;
             foreach (IHashObject childItem in childNodes)
             {
                 TreeNode childNode = new TreeNode();
@@ -522,6 +523,7 @@ namespace Galbenia.Windows.Controls
             // The index is taken from the visual items and reused for the node collection, so both
             // are expected to hold the children in the same order.
             int destIndex = destParentItem.Items.IndexOf(targetItem);
+            if (srcParentItem == destParentItem && destParentItem.Items.IndexOf(srcItem) < destIndex) destIndex--;
 
             TreeNode srcParentNode = node.ParentNode;
             TreeNodeCollection srcParentNodes = srcParentNode != null ? srcParentNode.ChildNodes : ChildNodes;
