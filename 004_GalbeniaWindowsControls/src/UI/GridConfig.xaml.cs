@@ -249,6 +249,8 @@ namespace Galbenia.Windows.Controls.UI {
 			Column toColumn = GetColumn(toRow);
 
 			toColumn.DisplayIndex = fromColumn.DisplayIndex;
+
+			this.SetModified();
 		}
 
 		private void DoReset(Object sender, EventArgs e) {
