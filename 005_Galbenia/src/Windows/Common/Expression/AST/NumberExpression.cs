@@ -139,7 +139,7 @@ namespace Galbenia.Windows.Common.Expression.AST
             {
                 throw new ExpressionParserException("数字的长度不能超过14位有效数字。", 0, 0);
             }
-            return Convert.ToDouble(data);
+            return Convert.ToDouble(data, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }
