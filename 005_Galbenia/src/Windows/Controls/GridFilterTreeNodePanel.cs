@@ -224,11 +224,11 @@ namespace Galbenia.Windows.Controls
             treeNode.FilterField = value;
             treeNode.IsNumberField = column is NumberColumn;
             treeNode.FieldType = GetFieldType(column);
-            this.SaveData();
             // Resetting to IsNull clears any value typed for the old field, since that value may
-            // not suit the new column's editor; this runs after SaveData, so the reset is stored
-            // only on the next save.
+            // not suit the new column's editor; this runs before SaveData, so the reset is stored
+            // with the new field.
             RefreshToCommon(treeNode);
+            this.SaveData();
             this.ReRender(treeNode);
         }
 
@@ -315,6 +315,7 @@ namespace Galbenia.Windows.Controls
                 treeNode.ConditionType = (ConditionType)tempValue;
                 this.SaveData();
                 this.ReRender(treeNode);
+                this.SaveData();
             };
             return dde;
         }
