@@ -207,8 +207,8 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         }
 
         /// <summary>
-        /// Indexes over all NumberTypeInfos, while the drop-down shows only the AllowConfigDisplay
-        /// ones, so the index matches only when no type was skipped; -1 when no name matches.
+        /// Indexes over the AllowConfigDisplay NumberTypeInfos, matching the drop-down; -1 when no
+        /// name matches.
         /// </summary>
         private static int GetSelectIndex(XWGrid xwGrid, ColumnExpressionInfo columnExpr)
         {
@@ -216,6 +216,8 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
             int i = 0;
             foreach (KeyValuePair<string, object> item in numberTypeInfos)
             {
+                if (!((IHashObject)item.Value).GetValue<bool>("AllowConfigDisplay"))
+                    continue;
                 if (((IHashObject)item.Value)[STR_NumberTypeName].ToString() == columnExpr.TypeName)
                 {
                     return i;
@@ -747,7 +749,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
         internal void DoKeyPress(object sender, KeyPressEventArgs e)
         {
-            // Commas are blocked in the formula box.
+            // Commas are blocked in the field-name box.
             e.Handled = e.Char == ',';
         }
     }
