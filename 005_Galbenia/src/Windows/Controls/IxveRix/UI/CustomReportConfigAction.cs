@@ -100,7 +100,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         /// <summary>
         /// The confirmation is asynchronous, so the close is always cancelled first. If the user
         /// agrees, the imported procedure is deleted and the form is closed again from the
-        /// callback, where IsAddState is still true.
+        /// callback, after IsAddState has been cleared.
         /// </summary>
         internal void Form_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
@@ -112,7 +112,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
             {
                 if (result)
                 {
-                    Service.DeleteProc(procName, () => Form.Close());
+                    Service.DeleteProc(procName, () => { IsAddState = null; Form.Close(); });
                 }
 
                 else e.Cancel = true;
@@ -275,7 +275,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
             info.Parameters = new List<CustomReportParameter>();
             info.BuilderParameters(parammsData);
 
-            Service.SaveData(info.ProcedureName, info.Caption, info.DeSerializer(), add, Convert.ToBoolean(info.IsSystemic), () =>
+            Service.SaveData(info.ProcedureName, info.Caption, info.DeSerializer(), add, IsSystemic(info.IsSystemic), () =>
            {
                if (IsAddState != null && IsAddState.Value)
                {
