@@ -53,8 +53,8 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         #region 时间日期分布表 不允许编辑基础信息  私有方法
         private void Grid_AfterDataBind(object sender, System.EventArgs e)
         {
-            // Base info columns with DisableFields have those fields removed from the shared
-            // config's DisplayFields, so the pop-up cannot show or edit them.
+            // Base info columns with DisableFields have those fields removed from the pop-up's own
+            // copy of the config's DisplayFields, so the pop-up cannot show or edit them.
             foreach (Column c in targetGrid.Columns)
             {
                 if (!(c is XWBaseInfoColumn)||string.IsNullOrEmpty(((XWBaseInfoColumn)c).DisableFields))
@@ -62,7 +62,11 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
                     continue;
                 }
 
-                IHashObject configHash = (IHashObject)Form.grid.BaseInfoConfigs[((XWBaseInfoColumn)c).TypeName];
+                IHashObject sharedHash = (IHashObject)Form.grid.BaseInfoConfigs[((XWBaseInfoColumn)c).TypeName];
+                IHashObject configHash = new HashObject();
+                foreach (string key in sharedHash.Keys)
+                    configHash.Add(key, sharedHash[key]);
+                Form.grid.BaseInfoConfigs[((XWBaseInfoColumn)c).TypeName] = configHash;
                 object[] displayFields = configHash.GetValue<object[]>("DisplayFields");
                 List<string> fieldList = new List<string>(((XWBaseInfoColumn)c).DisableFields.Trim().Split(','));
                 List<object> dyfields = new List<object>(displayFields);
@@ -75,8 +79,8 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
                         dyfields.RemoveAt(i);
                     }
                 }
-                // This writes into the config hash that Initialize shared with targetGrid, so the
-                // target grid sees the trimmed list too.
+                // This writes into the pop-up's own copy of the config hash, so the target grid
+                // keeps its full list.
                 configHash["DisplayFields"] = dyfields.ToArray();
             }
 
@@ -163,9 +167,16 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
             base.Initialize();
             #region 时间日期分布表前台展示
             XWGrid grid = Form.grid;
-            // The pop-up grid shares the target's config object, which Grid_AfterDataBind later
-            // edits.
-            grid.BaseInfoConfigs = targetGrid.BaseInfoConfigs;
+            // The pop-up grid gets its own copy of the target's config container, whose entries
+            // Grid_AfterDataBind later replaces.
+            HashObject baseInfoConfigs = null;
+            if (targetGrid.BaseInfoConfigs != null)
+            {
+                baseInfoConfigs = new HashObject();
+                foreach (string key in targetGrid.BaseInfoConfigs.Keys)
+                    baseInfoConfigs.Add(key, targetGrid.BaseInfoConfigs[key]);
+            }
+            grid.BaseInfoConfigs = baseInfoConfigs;
             //建客户列
             Column customer = new Column();
             customer.ColumnName = "Customer";

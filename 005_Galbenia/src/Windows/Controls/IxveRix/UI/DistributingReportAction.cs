@@ -137,8 +137,8 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 
 		private void Grid_AfterDataBind(object sender, EventArgs e)
 		{
-			// Strips each base-info column's disabled fields from the shared display
-			// configuration, iterating backwards so RemoveAt does not skip entries.
+			// Strips each base-info column's disabled fields from the pop-up's own copy of the
+			// display configuration, iterating backwards so RemoveAt does not skip entries.
 			foreach (Column col in targetGrid.Columns)
 			{
 				XWBaseInfoColumn baseInfo = col as XWBaseInfoColumn;
@@ -146,7 +146,11 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 				if (baseInfo == null || string.IsNullOrEmpty(baseInfo.DisableFields)) continue;
                 // Assumes a config exists under the lower-cased type name; a missing key makes the
                 // cast yield null and the next line throws.
-                IHashObject config = (IHashObject)Form.grid.BaseInfoConfigs[baseInfo.TypeName.ToLower()];
+                IHashObject shared = (IHashObject)Form.grid.BaseInfoConfigs[baseInfo.TypeName.ToLower()];
+                IHashObject config = new HashObject();
+                foreach (string key in shared.Keys)
+                    config.Add(key, shared[key]);
+                Form.grid.BaseInfoConfigs[baseInfo.TypeName.ToLower()] = config;
                 object[] displayFields = config.GetValue<object[]>("DisplayFields");
                 List<string> disableFields = new List<string>(baseInfo.DisableFields.Trim().Split(','));
                 List<object> temp = new List<object>(displayFields);
@@ -158,8 +162,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
                         temp.RemoveAt(i);
                     }
                 }
-				// Writes back into the config object shared with the source grid, so the removal
-				// shows there too.
+				// Writes into the pop-up's own copy, so the source grid keeps its full list.
 				config["DisplayFields"] = temp.ToArray();
 			}
 			Form.grid.AllowExport = targetGrid.AllowExport;
@@ -290,7 +293,14 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 			// Caches the distribution values; paging and charting index into this array.
 			distList = (object[])Form.distList.Value;
 			XWGrid grid = Form.grid;
-			grid.BaseInfoConfigs = targetGrid.BaseInfoConfigs;
+			HashObject baseInfoConfigs = null;
+			if (targetGrid.BaseInfoConfigs != null)
+			{
+				baseInfoConfigs = new HashObject();
+				foreach (string key in targetGrid.BaseInfoConfigs.Keys)
+					baseInfoConfigs.Add(key, targetGrid.BaseInfoConfigs[key]);
+			}
+			grid.BaseInfoConfigs = baseInfoConfigs;
 			Column customerCol = new Column() { ColumnName = "Customer" };
 			foreach (Column col in targetGrid.ColumnsInternal.GetVisibleColumns())
 			{
