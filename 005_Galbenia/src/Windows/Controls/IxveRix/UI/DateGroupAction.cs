@@ -313,11 +313,9 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
                                 base.Form.grid.NotifyConfigChanged(true);
                                 base.Form.querymode.Items.RemoveAt(this.Form.querymode.SelectedIndex);
                                 base.Form.querymode.RefreshItems();
-                                // The cast gives a preset's enum value as the list position, which
-                                // only matches when all five presets are listed. With a shorter
-                                // list, as for spans over 365 days, it picks another item or an
-                                // index out of range.
-                                this.Form.querymode.SelectedIndex = (int)this.dateType;
+                                // The default preset is selected by its value, so it is found
+                                // whichever presets are listed.
+                                this.Form.querymode.Value = ((int)this.dateType).ToString();
                                 CustomGroupByBtn(false);
                                 dataGroup.Clear();
 
