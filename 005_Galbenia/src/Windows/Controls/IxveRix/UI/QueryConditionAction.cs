@@ -112,9 +112,8 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
                     // Parameter names carry a one-character prefix that is stripped here, e.g.
                     // "@Year" becomes the data field "Year"; this must match CreateControl.
                     string paramName = format.ParameterName.Substring(1);
-                    // This checks the report page's parameters, not dataSource, so a default of 0
-                    // or "" overwrites any value the form entered for such a parameter.
-                    if (!customAction.PageParams.ContainsKey(paramName))
+                    // Only parameters the form data has no value for get a default of 0 or "".
+                    if (!dataSource.ContainsKey(paramName))
                     {
                         if (format.DataType == DataType.Number)
                         {
