@@ -424,7 +424,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
             if (sparams == null) return;
             // Double-clicking a row makes it the current parent level.
             Form.lbItem.Tag = sparams["typeid"];
-            SetReParentButtonEabled();
+            RershGridPagerSource();
 
         }
 
