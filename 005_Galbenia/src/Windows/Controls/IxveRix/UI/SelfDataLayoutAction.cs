@@ -186,6 +186,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
             foreach (String field in fields)
             {
                 IHashObject info = new HashObject();
+                info["Name"] = field;
                 info["Label"] = descs[index];
                 info["IsVisible"] = true;
                 // TabIndex starts at 1, so fullname is 1 and field4 is 7.
@@ -210,9 +211,9 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
                 if (editKind == XWEditKind.Number)
                 {
                     // For numbers, the "key" of the chosen number type replaces the data-type
-                    // value as TypeName. This throws if no number type is chosen.
+                    // value as TypeName. Without a chosen number type the data-type value is kept.
                     IHashObject precAndDLength = ((SelfDataLayoutForm)Form).drpNumberTypes.Value as HashObject;
-                    typeName = precAndDLength.GetValue<String>("key");
+                    if (null != precAndDLength) typeName = precAndDLength.GetValue<String>("key");
                 }
                 info["EditKind"] = editKind;
                 info["TypeName"] = typeName;
@@ -368,6 +369,10 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         {
             XWEditKind editKind = infos.GetValue<XWEditKind>("EditKind");
             ((SelfDataLayoutForm)Form).chkMust.IsChecked = infos.GetValue<Boolean>("Required");
+            Object maxLength = infos.GetValue<Object>("MaxByteLength");
+            if (null != maxLength) ((SelfDataLayoutForm)Form).edtNumLength.Text = maxLength.ToString();
+            Object scale = infos.GetValue<Object>("DecimalScale");
+            if (null != scale) ((SelfDataLayoutForm)Form).edtNumPrec.Text = scale.ToString();
             switch (editKind)
             {
                 case XWEditKind.Text:
