@@ -192,6 +192,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
                 if (!IsSend)//发送的消息不由自己来记录，由服务器记录
                 {
                     data[STRING_SEND] = tdata[STRING_SEND];
+                    data[STRING_SENDERID] = tdata[STRING_SENDERID];
                     // Assumes the current tab's sender already has a list in senderMessageList.
                     senderMessageList[Form.tlMain.Value.ToString()].Add(data);
                 }
@@ -280,7 +281,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
             HashObject row = GetHashObjectFromRow(xwGrid);
             foreach (HashObject rowBegin in rowRemovedXwGuid)
             {
-                if (Object.Equals(row[STRING_ID], rowBegin[STRING_ID]))
+                if (Object.Equals(row[STRING_ID], Convert.ToString(rowBegin[STRING_ID])))
                 { //已经存在,在以前的列表中移除一个相同的对象
                     rowRemovedXwGuid.Remove(rowBegin);
                     // Only the first match is removed; leaving the loop right away also avoids
