@@ -296,6 +296,7 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
 			else
 			{
 				bool bFind = false;
+				currentSkinKey = string.IsNullOrEmpty(currentSkinKey) ? "0" : currentSkinKey;
 				// currentSkinIndex counts keys up to and including the one that matches
 				// currentSkinKey, giving its position in the list. If no key matches, the index
 				// ends at the last entry, not at -1. With keys "0", "a" and "b" and a current key
