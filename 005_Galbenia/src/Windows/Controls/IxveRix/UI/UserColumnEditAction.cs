@@ -521,8 +521,9 @@ namespace Galbenia.Windows.Controls.IxveRix.UI
         {
             if (base.Form.dataKind.SelectedIndex != 1)
                 return;
-            int digit = Convert.ToInt32(base.Form.digit.Text);
-            int length = Convert.ToInt32(base.Form.lengthText.Text);
+            int digit, length;
+            if (!int.TryParse(base.Form.digit.Text, out digit) || !int.TryParse(base.Form.lengthText.Text, out length))
+                return;
             base.Form.lengthText.MinValue = digit + 1;
             if (18 < length)
             {
