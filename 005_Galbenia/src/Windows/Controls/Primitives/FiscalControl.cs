@@ -810,6 +810,10 @@ namespace Galbenia.Windows.Controls.Primitives
             }
 
             int curIndex = EditingIndex;
+            if (curIndex >= curText.Length)
+            {
+                return;
+            }
             // After removing the leftmost digit, the cursor steps right so it stays inside the
             // shorter text.
             if (EditingIndex == curText.Length - 1)
@@ -850,7 +854,7 @@ namespace Galbenia.Windows.Controls.Primitives
                 return;
             }
 
-            int leftIndex = GetLeftIndex(textLength, curIndex);
+            int leftIndex = Math.Max(GetLeftIndex(textLength, curIndex), -1);
             // The new digit goes just to the right of the cursor's digit, and the cursor keeps its
             // index counted from the right.
             InternalText = curText.Insert(leftIndex + 1, c.ToString());
