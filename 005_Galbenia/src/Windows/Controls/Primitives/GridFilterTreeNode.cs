@@ -268,7 +268,9 @@ namespace Galbenia.Windows.Controls.Primitives
             StringBuilder builder = new StringBuilder();
             builder.Append( '(' );
 
-            builder.Append( ( this.ChildNodes[ 0 ] as GridFilterTreeNode ).ToCondition( filter ) );
+            string firstCondition = ( this.ChildNodes[ 0 ] as GridFilterTreeNode ).ToCondition( filter );
+            builder.Append( firstCondition );
+            bool hasCondition = !string.IsNullOrEmpty( firstCondition );
 
             for ( int i = 1; i < this.ChildNodes.Count; i++ )
             {
@@ -278,10 +280,19 @@ namespace Galbenia.Windows.Controls.Primitives
                 if ( node == null )
                     continue;
 
-                builder.Append( string.Format( " {0} ", combine ) );
+                string condition = node.ToCondition( filter );
+                if ( string.IsNullOrEmpty( condition ) )
+                    continue;
 
-                builder.Append( node.ToCondition( filter ) );
+                if ( hasCondition )
+                    builder.Append( string.Format( " {0} ", combine ) );
+
+                builder.Append( condition );
+                hasCondition = true;
             }
+
+            if ( !hasCondition )
+                return string.Empty;
 
             builder.Append( ')' );
 
@@ -390,7 +401,7 @@ namespace Galbenia.Windows.Controls.Primitives
         {
             IList list = null;
             if ( nodeData == null )
-                list = this.nodeData.GetValue<IList>( STR_ChildNodes );
+                list = ( this.nodeData ?? SaveData() ).GetValue<IList>( STR_ChildNodes );
             else
                 list = nodeData.GetValue<IList>( STR_ChildNodes );
             if ( list == null )
