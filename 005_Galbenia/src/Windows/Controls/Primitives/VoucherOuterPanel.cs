@@ -238,6 +238,7 @@ namespace Galbenia.Windows.Controls.Primitives
             control.ShowZero = true;
 
 			this.Canvas.Children.Add(control);
+			this.debitTotal = control;
 			// The + 1 keeps the total clear of the column's left border line; the credit total
 			// does the same.
 			Canvas.SetLeft(control, this.OwnerGrid.DebitColumnLeft + 1);
@@ -252,6 +253,7 @@ namespace Galbenia.Windows.Controls.Primitives
 
             this.Canvas.Children.Add(control);
             Canvas.SetLeft(control, this.OwnerGrid.CreditColumnLeft + 1);
+            this.crebitTotal = control;
         }
 		private void RenderBillNO()
 		{
