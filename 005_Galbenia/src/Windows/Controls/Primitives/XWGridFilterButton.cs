@@ -81,7 +81,7 @@ namespace Galbenia.Windows.Controls.Primitives
             }
             else
             {
-                VisualStateManager.GoToState(this, "CommonStates", true);
+                VisualStateManager.GoToState(this, "Normal", true);
             }
         }
 
