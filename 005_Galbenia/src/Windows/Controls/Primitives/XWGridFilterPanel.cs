@@ -392,10 +392,11 @@ namespace Galbenia.Windows.Controls.Primitives
             {
                 if (filter != null)
                 {
-                    // The edited filter replaces the button's data; Filters is rebuilt but nothing
-                    // is saved to the server here.
+                    // The edited filter replaces the button's data; Filters is rebuilt and saved
+                    // to the server.
                     currentButton.Filter = action.Filter.SaveData(); 
                     RefreshFilters();
+                    SaveFilters();
                 }
                 else
                     AddFilters(action.Filter);
