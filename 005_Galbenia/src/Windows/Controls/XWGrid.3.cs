@@ -172,8 +172,6 @@ namespace Galbenia.Windows.Controls
 			{
 				refreshDefaultGrouingStatePager = true;
 			}
-			else
-				base.DoPagerRefreshButtonClick(pager);
 			if(UseFilterPanel)
 				filterPanel.ResetFilterButtonShowState();
 		}
