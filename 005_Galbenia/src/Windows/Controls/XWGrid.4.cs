@@ -377,6 +377,7 @@ namespace Galbenia.Windows.Controls {
 			foreach (KeyValuePair<string, object> pair in displayFields) {
 				string displayField = pair.Value.ToString();
 				string oDisplayField = displayField;
+				keyField = oldKeyField;
 				string colKey = pair.Key;
 				if (IsPermitConfig(typeName, displayField)) continue;
 				
@@ -384,6 +385,7 @@ namespace Galbenia.Windows.Controls {
 				if (null != column) {
 					if (isAffixationColumn && ColumnsInternal.LastVisibleColumn is RowDeleteColumn) {
 						Columns.Remove(column);
+						column = null;
 						index--;
 						displayIndex--;
 					}
