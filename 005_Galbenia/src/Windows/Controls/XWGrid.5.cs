@@ -620,11 +620,14 @@ namespace Galbenia.Windows.Controls
 			foreach (object item in displayFields)
 			{
 				HashObject fieldInfo = (HashObject)item;
+				string name = fieldInfo.GetValue<string>("DataField");
+				if (string.IsNullOrEmpty(name) || name.Trim().ToLower() != field.Trim().ToLower())
+					continue;
 				HashObject defaultValues = fieldInfo.GetValue<HashObject>("DefaultValues");
 				if (defaultValues != null)
 					return defaultValues;
 			}
-			// A drop-down column must have default values; the first field that has them is used,
+			// A drop-down column must have default values; the matching field's values are used,
 			// and having none is a configuration error that throws.
 			throw new ArgumentException(string.Format("【{0}】列为DropDown类型，但是没有找到提供的默认值", field));
 		}
@@ -692,7 +695,7 @@ namespace Galbenia.Windows.Controls
 					// when it is not expanded.
 					if (!baseInfoKeyFields.ContainsKey(columnName))
 						baseInfoKeyFields.Add(columnName, baseColumn.DataField);
-					if (baseColumn.OnlyExpandVisible == true)
+					if (baseColumn.OnlyExpandVisible == false)
 						continue;
 					if (!baseColumn.IsVisible && !baseColumn.SaveInitConfig)
 						continue;
