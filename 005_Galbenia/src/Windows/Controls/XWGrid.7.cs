@@ -225,12 +225,12 @@ namespace Galbenia.Windows.Controls
         internal int GetNumberConfigDigits(XWNumberColumn column)
         {
             int ret = 2;
-            // serverInfo must be set before this is called. The TypeName is looked up exactly as
-            // given, with no lower-casing.
+            // serverInfo must be set before this is called. The TypeName is looked up
+            // lower-cased, matching how server configs are keyed.
             IHashObject numberTypeInfos = this.serverInfo.GetValue<HashObject>("numberConfigs");
-            if (column.TypeName != null && numberTypeInfos.ContainsKey(column.TypeName))
+            if (column.TypeName != null && numberTypeInfos.ContainsKey(column.TypeName.ToLower()))
             {
-                IHashObject numberConfigs = (HashObject)numberTypeInfos[column.TypeName];
+                IHashObject numberConfigs = (HashObject)numberTypeInfos[column.TypeName.ToLower()];
                 ret = numberConfigs.GetValue<int>("Digits");
             }
             else
