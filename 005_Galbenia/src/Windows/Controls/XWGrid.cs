@@ -149,8 +149,9 @@ namespace Galbenia.Windows.Controls
         {
             RefreshXWGridStateCommon();
             // Grouping removes the filter panel. This puts it back as the first child of
-            // OuterGrid, but only when a filter panel and a pager are both in use.
-            if (UseFilterPanel && HasPager)
+            // OuterGrid, but only when a filter panel and a pager are both in use and the panel
+            // is not already a child of OuterGrid.
+            if (UseFilterPanel && HasPager && !OuterGrid.Children.Contains(filterPanel))
             {
                 gridBorder = GetGridBorder();
                 SetGridBorder();
