@@ -170,7 +170,7 @@ namespace Galbenia.Windows.Controls
                 Border bd = popup.Child as Border;
                 double horOffset = this.ActualWidth;
 
-                if (horOffset + popupWidth > ctlSize.Width)
+                if (ctlPoint.X + horOffset + popupWidth > ctlSize.Width)
                 {
                     horOffset = ctlPoint.X - popupWidth;
                     if (horOffset < 0)
@@ -180,6 +180,7 @@ namespace Galbenia.Windows.Controls
                         popupWidth += horOffset;
                         horOffset = 0;
                     }
+                    horOffset -= ctlPoint.X;
                 }
 
                 popup.HorizontalOffset = horOffset;
