@@ -238,7 +238,9 @@ namespace Galbenia.Windows.Controls
                 {
                     t = tempControl.PreInnerControl();
                 }
-                this.InnerControl = t == null ? tempControl : t;
+                tempControl = t == null ? tempControl : t;
+                this.OwnerRow = tempControl.OwnerRow;
+                this.InnerControl = tempControl;
             }
             else
             {
@@ -355,7 +357,7 @@ namespace Galbenia.Windows.Controls
 
             // The previous row is laid out again when it ended without an Enter and the caret is
             // not at offset 0, since its text can reflow into it.
-            if (tempRow == null || !tempRow.IsEndEnter || index == 0)
+            if (tempRow == null || tempRow.IsEndEnter || index == 0)
             {
                 OwnerRow.UpdateLayout(OwnerRow.StartPoint, this);
             }
