@@ -152,7 +152,7 @@ namespace Galbenia.Windows.Controls
                 this.controls.Remove(control);
                 control.StartPoint = row.StartPoint;
                 control.OwnerRow = row;
-                row.controls.Add(control);
+                row.Controls.Add(control);
             }
         }
 
@@ -246,7 +246,7 @@ namespace Galbenia.Windows.Controls
                 tempContent.Text = orgContent.Text.Substring(index);
                 orgContent.Text = orgContent.Text.Substring(0, index);
                 tempContent.SetValue(Canvas.ZIndexProperty, 1);
-                newRow.Controls.Add(tempControl);
+                newRow.Controls.Insert(insertIndex, tempControl);
                 RichTextBox.Canvas.Children.Insert(insertIndex, tempContent);
                 insertIndex++;
             }
@@ -290,6 +290,8 @@ namespace Galbenia.Windows.Controls
                 {
                     newRow.Controls.Add(item);
                     item.OwnerRow = newRow;
+                    controls.RemoveAt(i);
+                    i--;
                     continue;
                 }
                 // pt is the running X offset; a non-null result is the overflow part that no
