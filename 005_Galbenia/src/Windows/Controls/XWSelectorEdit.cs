@@ -180,7 +180,7 @@ namespace Galbenia.Windows.Controls
                     IDictionary<string, object> dict = grid.SelectedRowData;
                     // The parent-id column value is assumed to be a string; a missing column
                     // throws.
-                    string parId = string.IsNullOrEmpty(parField) ? "" : (string)dict[parField];
+                    string parId = string.IsNullOrEmpty(parField) ? "" : ((string)dict[parField] ?? "");
                     DataServiceProxy svr = new DataServiceProxy();
 
                     HashObject obj = new HashObject();
