@@ -169,7 +169,7 @@ namespace Galbenia.Windows.Controls
                     }
                     for (int m = 1; m < cell.RowSpan&&m+i<rows.Count; m++)
                     {
-                        cell.Height = rows[m + i].Height;
+                        cell.Height += rows[m + i].Height;
                     }
 
 
