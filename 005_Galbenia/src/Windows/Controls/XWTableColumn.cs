@@ -40,8 +40,8 @@ namespace Galbenia.Windows.Controls
         /// </summary>
         public void Clear()
         {
-            if (leftLine != null) { this.OwnnerTable.Canvas.Children.Remove(leftLine); }
-            if (rightLine != null) { this.OwnnerTable.Canvas.Children.Remove(rightLine); }
+            if (leftLine != null) { this.OwnnerTable.Canvas.Children.Remove(leftLine); leftLine = null; }
+            if (rightLine != null) { this.OwnnerTable.Canvas.Children.Remove(rightLine); rightLine = null; }
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace Galbenia.Windows.Controls
         public void DrawLeftLine()
         {
             Canvas c = this.OwnnerTable.Canvas;
-            // The line is created and added to the canvas only once. Later calls just move it, so
+            // The line is created and added to the canvas only when none is present. Later calls just move it, so
             // repeated drags do not stack extra lines.
             if (leftLine == null)
             {
