@@ -26,12 +26,12 @@ namespace Galbenia.Windows.Controls
         private Line bottomLine;
         /// <summary>
         /// Removes this row's two border lines from the shared canvas and clears each cell. The
-        /// cells stay in the list and the line objects stay referenced.
+        /// cells stay in the list and the line references are dropped so the next draw adds them again.
         /// </summary>
         public void Clear()
         {
-            if (topLine != null) OwnnerTable.Canvas.Children.Remove(topLine);
-            if (bottomLine != null)OwnnerTable.Canvas.Children.Remove(bottomLine);
+            if (topLine != null) { OwnnerTable.Canvas.Children.Remove(topLine); topLine = null; }
+            if (bottomLine != null) { OwnnerTable.Canvas.Children.Remove(bottomLine); bottomLine = null; }
 
             foreach (XWTableCell cell in this) cell.Clear();
         }
@@ -56,7 +56,7 @@ namespace Galbenia.Windows.Controls
         public double Height { get { return height; } internal set { height = value; } }
 
         /// <summary>
-        /// The line is created and added to the canvas once, then only moved on later calls. It
+        /// The line is created and added to the canvas when none is present, then only moved. It
         /// spans the full canvas width, e.g. start X 10 and width 300 give X2 = 310.
         /// </summary>
         public void DrawTopLine()
