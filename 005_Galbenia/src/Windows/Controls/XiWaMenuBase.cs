@@ -212,7 +212,7 @@ namespace Galbenia.Windows.Controls
                 // When the submenu would run past the host's right edge it flips to the left of
                 // the item; if that is off-screen too it is pinned at 0 and narrowed. Example:
                 // width 200 and X 150 give left -50, so width becomes 150 at 0.
-                if (left + width > parentSize.Width)
+                if (parentPoint.X + left + width > parentSize.Width)
                 {
                     left = parentPoint.X - width;
                     if (left < 0)
@@ -220,6 +220,7 @@ namespace Galbenia.Windows.Controls
                         width = width + left;
                         left = 0;
                     }
+                    left -= parentPoint.X;
                 }
                 popup.HorizontalOffset = left;
                 border.Width = width;
