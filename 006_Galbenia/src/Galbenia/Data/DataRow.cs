@@ -215,7 +215,10 @@ namespace Galbenia.Data
 
 		internal void ChangeItemType(DataColumn dataColumn, Type newType)
 		{
-			_items[dataColumn.Index] = Convert.ChangeType(_items[dataColumn.Index], newType, null);
+			if (_items[dataColumn.Index] != null && _items[dataColumn.Index] != DBNull.Value)
+			{
+				_items[dataColumn.Index] = Convert.ChangeType(_items[dataColumn.Index], newType, null);
+			}
 		}
 
 		internal void RemoveItem(DataColumn dataColumn)
