@@ -144,7 +144,7 @@ namespace Galbenia.Data
                 }
             }
 
-            int temp = ((IComparable)value1).CompareTo((IComparable)value2);
+            int temp = Math.Sign(((IComparable)value1).CompareTo((IComparable)value2));
             return stringPartType == StringPartType.Asc ? temp : -temp;
         }
     }
