@@ -104,7 +104,7 @@ namespace Galbenia.Data
                     value = Convert.ToInt32(value);
                 }
 
-                return value.ToString();
+                return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
