@@ -209,6 +209,8 @@ namespace Galbenia.Serialization.Xml
             // The stack holds one entry per open element, including null for unmapped tags, so
             // that every EndElement pops exactly its own start element.
             Stack<object> needEndPop = new Stack<object>();
+            // Start-tag positions of the open elements, for errors found when an element closes.
+            Stack<int[]> startPositions = new Stack<int[]>();
             object firstObject = null;
             while (reader.Read())
             {
@@ -249,6 +251,7 @@ namespace Galbenia.Serialization.Xml
                         // The push happens even for null so the stack depth keeps matching the XML
                         // nesting.
                         needEndPop.Push(currentObject);
+                        startPositions.Push(new int[] { _lineNumber, _linePosition });
                         if (currentObject != null)
                         {
                             // 对象创建成功
@@ -268,15 +271,6 @@ namespace Galbenia.Serialization.Xml
                                 firstObject = currentObject;
                             }
 
-                            // Required-property checks run once per element, right after its
-                            // attributes are set.
-                            ValidateNotEmptyProperties(currentObject);
-                            // 验证
-                            IValidation val = currentObject as IValidation;
-                            if (val != null)
-                            {
-                                val.Validate(new ValidationHelper(this, currentObject));
-                            }
                         }
 
                         // Self-closing elements produce no EndElement node, so their entry is
@@ -284,12 +278,12 @@ namespace Galbenia.Serialization.Xml
                         if (isEmpty)
                         {
                             // 空节点的情况
-                            needEndPop.Pop();
+                            ValidateObject(needEndPop.Pop(), startPositions.Pop());
                         }
                         break;
 
                     case XmlNodeType.EndElement:
-                        needEndPop.Pop();
+                        ValidateObject(needEndPop.Pop(), startPositions.Pop());
                         break;
 
                     case XmlNodeType.Text:
@@ -309,6 +303,31 @@ namespace Galbenia.Serialization.Xml
 
             // 返回反序列化后的对象
             return firstObject;
+        }
+
+        /// <summary>
+        /// Required-property checks run once per element, after its attributes and children are set.
+        /// Errors point at the element's start tag.
+        /// </summary>
+        private void ValidateObject(object obj, int[] startPosition)
+        {
+            if (obj == null)
+            {
+                return;
+            }
+            int lineNumber = _lineNumber;
+            int linePosition = _linePosition;
+            _lineNumber = startPosition[0];
+            _linePosition = startPosition[1];
+            ValidateNotEmptyProperties(obj);
+            // 验证
+            IValidation val = obj as IValidation;
+            if (val != null)
+            {
+                val.Validate(new ValidationHelper(this, obj));
+            }
+            _lineNumber = lineNumber;
+            _linePosition = linePosition;
         }
 
         /// <summary>
