@@ -41,6 +41,7 @@ namespace Galbenia.Windows.Common
         {
             width = double.NaN;
             FrameworkElement parentContainer = control.Parent as FrameworkElement;
+            FrameworkElement child = control;
             // The climb stops at a RootPanel or at a Form that is not a child form; a child form
             // lets the search go on up to its host.
             while (parentContainer != null)
@@ -66,7 +67,7 @@ namespace Galbenia.Windows.Common
                             // In an HBlock the siblings share the row, so their measured widths
                             // come off first; for example a 500 wide block with 120 and 80 wide
                             // siblings leaves 300.
-                            width = width - GetOtherControlWidth(parentContainer as HBlock, control);
+                            width = width - GetOtherControlWidth(parentContainer as HBlock, child);
                         }
                         // If the siblings already fill the block the result is zero or less, and
                         // the search goes on to outer containers.
@@ -96,6 +97,7 @@ namespace Galbenia.Windows.Common
                     }
                 }
 
+                child = parentContainer;
                 parentContainer = parentContainer.Parent as FrameworkElement;
             }
             return false;
@@ -168,6 +170,7 @@ namespace Galbenia.Windows.Common
         {
             height = double.NaN;
             FrameworkElement parentContainer = control.Parent as FrameworkElement;
+            FrameworkElement child = control;
             while (parentContainer != null)
             {
                 if (parentContainer is IInnerTabControl)
@@ -203,7 +206,7 @@ namespace Galbenia.Windows.Common
                         // gets what its stacked siblings leave.
                         if (!(control is RootPanel))
                         {
-                            height = height - GetOtherControlHeight(parentContainer as VBlock, control);
+                            height = height - GetOtherControlHeight(parentContainer as VBlock, child);
                         }
                         if (height > 0)
                         {
@@ -223,6 +226,7 @@ namespace Galbenia.Windows.Common
                     }
                 }
 
+                child = parentContainer;
                 parentContainer = parentContainer.Parent as FrameworkElement;
             }
             return false;
