@@ -44,7 +44,7 @@ namespace Galbenia.Windows.Common
 			uint iRgb;
 			// Leading zeros go too, so "#000000" leaves nothing and returns black.
 			string s = rgb.TrimStart('#', '0');
-			if (string.IsNullOrEmpty(s)) return Colors.Black;
+			if (string.IsNullOrEmpty(s)) return rgb.TrimStart('#').Length == 8 ? Color.FromArgb(0, 0, 0, 0) : Colors.Black;
 			if (uint.TryParse(s, NumberStyles.HexNumber, null, out iRgb))
 			{
 				uint c, r, g, b;
