@@ -34,9 +34,9 @@ namespace Galbenia.Windows.Common
         public static long FpRound(double value)
         {
             if (value < 0)
-                return (int)(value - 0.5);
+                return (long)(value - 0.5);
             else
-                return (int)(value + 0.5);
+                return (long)(value + 0.5);
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace Galbenia.Windows.Common
         {
             // Only the fraction is scaled for decimals, so the whole part stays exact when added
             // back.
-            double vInt = (int)value;
+            double vInt = Math.Truncate(value);
             double vDec = value - vInt;
 
             double vT;
@@ -58,9 +58,9 @@ namespace Galbenia.Windows.Common
 
             double vR;
             if (value < 0)
-                vR = (int)(vT - 0.5);
+                vR = Math.Truncate(vT - 0.5);
             else
-                vR = (int)(vT + 0.5);
+                vR = Math.Truncate(vT + 0.5);
 
             vR *= Math.Exp(Math.Log(10) * digital);
 
