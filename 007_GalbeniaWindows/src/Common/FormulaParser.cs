@@ -282,25 +282,33 @@ namespace Galbenia.Windows.Common
 						break;
 					case FormulaParserType.RealVar:
 						FieldInfo fieldInfo = t.GetField(objFunName);
-						if(fieldInfo.FieldType == typeof(double)){
+						if(fieldInfo ==null)
+							SetErrNo(38);
+						else if(fieldInfo.FieldType == typeof(double)){
 							moneyValue1 = Convert.ToDouble(fieldInfo.GetValue(obj));
 						}
 						break;
 					case FormulaParserType.IntVar:
 						fieldInfo = t.GetField(objFunName);
-						if(fieldInfo.FieldType == typeof(int)){
+						if(fieldInfo ==null)
+							SetErrNo(38);
+						else if(fieldInfo.FieldType == typeof(int)){
 							moneyValue1 = 1d*Convert.ToInt32(fieldInfo.GetValue(obj));
 						}
 						break;
 					case FormulaParserType.BoolVar:
 						fieldInfo = t.GetField(objFunName);
-						if(fieldInfo.FieldType == typeof(bool)){
+						if(fieldInfo ==null)
+							SetErrNo(38);
+						else if(fieldInfo.FieldType == typeof(bool)){
 							moneyValue1 = Convert.ToBoolean(fieldInfo.GetValue(obj))?FormulaParserConstData.FP_TRUE:FormulaParserConstData.FP_FALSE;
 						}
 						break;
 					case FormulaParserType.StrVar:
 						fieldInfo = t.GetField(objFunName);
-						if(fieldInfo.FieldType == typeof(string)){
+						if(fieldInfo ==null)
+							SetErrNo(38);
+						else if(fieldInfo.FieldType == typeof(string)){
 							string strValue = Convert.ToString(fieldInfo.GetValue(obj));
 							// A string field is evaluated as a nested formula: a new state is
 							// pushed so the outer scan position is kept, and it is popped
@@ -479,43 +487,50 @@ namespace Galbenia.Windows.Common
 								SetErrNo(38);
 							// Every reflected function receives this parser as its first argument,
 							// followed by the parsed values for its FormulaParserType.
-							value = Convert.ToDouble(methodInfo.Invoke(obj,new object[]{this}));
+							else
+								value = Convert.ToDouble(methodInfo.Invoke(obj,new object[]{this}));
 							break;
 						case FormulaParserType.OneRealFun:
 							methodInfo = t.GetMethod(objFunName);
 							if(methodInfo ==null)
 								SetErrNo(38);
-							value = Convert.ToDouble(methodInfo.Invoke(obj,new object[]{this, moneyValue1}));
+							else
+								value = Convert.ToDouble(methodInfo.Invoke(obj,new object[]{this, moneyValue1}));
 							break;
 						case FormulaParserType.TwoRealFun:
 							methodInfo = t.GetMethod(objFunName);
 							if(methodInfo ==null)
 								SetErrNo(38);
-							value = Convert.ToDouble(methodInfo.Invoke(obj,new object[]{ this,moneyValue1, moneyValue2}));
+							else
+								value = Convert.ToDouble(methodInfo.Invoke(obj,new object[]{ this,moneyValue1, moneyValue2}));
 							break;
 						case FormulaParserType.NRealFun:
 							methodInfo = t.GetMethod(objFunName);
 							if(methodInfo ==null)
 								SetErrNo(38);
-							value = Convert.ToDouble(methodInfo.Invoke(obj,new object[]{ this,moneyList}));
+							else
+								value = Convert.ToDouble(methodInfo.Invoke(obj,new object[]{ this,moneyList}));
 							break;
 						case FormulaParserType.OneStrFun:
 							methodInfo = t.GetMethod(objFunName);
 							if(methodInfo ==null)
 								SetErrNo(38);
-							value = Convert.ToDouble(methodInfo.Invoke(obj,new object[]{ this,stringValue1}));
+							else
+								value = Convert.ToDouble(methodInfo.Invoke(obj,new object[]{ this,stringValue1}));
 							break;
 						case FormulaParserType.TwoStrFun:
 							methodInfo = t.GetMethod(objFunName);
 							if(methodInfo ==null)
 								SetErrNo(38);
-							value = Convert.ToDouble(methodInfo.Invoke(obj,new object[]{ this,stringValue1, stringValue2}));
+							else
+								value = Convert.ToDouble(methodInfo.Invoke(obj,new object[]{ this,stringValue1, stringValue2}));
 							break;
 						case FormulaParserType.NStrFun:
 							methodInfo = t.GetMethod(objFunName);
 							if(methodInfo ==null)
 								SetErrNo(38);
-							value = Convert.ToDouble(methodInfo.Invoke(obj,new object[]{ this,stringValueList}));
+							else
+								value = Convert.ToDouble(methodInfo.Invoke(obj,new object[]{ this,stringValueList}));
 							break;
 						default:
 							value = moneyValue1;
@@ -628,7 +643,7 @@ namespace Galbenia.Windows.Common
 				{
 					if (!((int)factor == factor)) 
 						SetErrNo(4);
-					if (errNo == FormulaParserConstData.FP_OK && FpCalculateFun.FpRound(factor) % 2 == 1)
+					if (errNo == FormulaParserConstData.FP_OK && FpCalculateFun.FpRound(factor) % 2 != 0)
 						term = -term;
 				}
 			}
