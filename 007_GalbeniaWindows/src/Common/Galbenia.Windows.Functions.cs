@@ -503,7 +503,7 @@ namespace Galbenia.Windows.Common
             int i;
             // Parsing the double's text rejects values outside int range and any with a fraction
             // or exponent, e.g. 2.5 or 1E+20, with error 37.
-            if (!int.TryParse(real.ToString(), out i))
+            if (!int.TryParse(real.ToString(), out i) || i < 0)
                 context.SetErrNo(37);
             else
                 if (i != real)
@@ -511,8 +511,8 @@ namespace Galbenia.Windows.Common
                 else
                 {
                     Random r = new Random();
-                    // The upper bound is exclusive, so RND(10) gives 0..9; a negative value makes
-                    // Next throw rather than set an error code.
+                    // The upper bound is exclusive, so RND(10) gives 0..9; a negative value has
+                    // already set error 37 above.
                     return r.Next(0, (int)real);
                 }
 
