@@ -161,6 +161,7 @@ namespace Galbenia.Windows.Common
             hintBox.TitleBrush = TitleBrush;
             if (control == null)
             {
+                this.control = null;
                 DoShow(text, point);
             }
             else
@@ -259,7 +260,7 @@ namespace Galbenia.Windows.Common
             }
             else
             {
-                var point = UIUtils.GetPosition(control);
+                var point = control == null ? new Point() : UIUtils.GetPosition(control);
                 x = point.X;
                 var pointerOffset = 0d;
                 // When the box would overflow on the right, it is moved left, and the pointer is
