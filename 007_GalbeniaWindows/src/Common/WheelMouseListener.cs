@@ -75,12 +75,17 @@ namespace Galbenia.Windows.Common
         }
 
         /// <summary>
-        /// Pops without checking the sender, relying on leave events arriving in reverse order of
-        /// enter events.
+        /// Removes the sender from the stack, whatever order the leave events arrive in.
         /// </summary>
         private void OnElementMouseLeave(object sender, MouseEventArgs e)
         {
-            elementStack.Pop();
+            var remaining = new List<IMouseWheelObserver>(elementStack);
+            if (!remaining.Remove((IMouseWheelObserver)sender))
+            {
+                return;
+            }
+            remaining.Reverse();
+            elementStack = new Stack<IMouseWheelObserver>(remaining);
         }
 
         private void OnMouseWheel(object sender, HtmlEventArgs args)
@@ -93,7 +98,7 @@ namespace Galbenia.Windows.Common
 
             // "detail" is positive for scrolling down, while "wheelDelta" is positive for
             // scrolling up, hence the sign flip below.
-            if (eventObject.GetProperty("detail") != null)
+            if (eventObject.GetProperty("detail") != null && (double)eventObject.GetProperty("detail") != 0)
             {
                 delta = (double)eventObject.GetProperty("detail");
             }
