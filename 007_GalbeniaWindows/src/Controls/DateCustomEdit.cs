@@ -348,6 +348,11 @@ namespace Galbenia.Windows.Controls {
             if (value == null) {
                 Value = EditValue;
             }
+            var dt = TextToDate(ObjToString(EditValue));
+            var clamped = GetRealValue(dt);
+            if (dt.HasValue && clamped != dt) {
+                Value = DateUtils.DateToStr(clamped);
+            }
         }
 
         /// <summary>
@@ -649,7 +654,7 @@ namespace Galbenia.Windows.Controls {
                             str = string.Format("{0}-{1}", str.Substring(0, 4), d1);
                             break;
                         case 8:
-                            string d2 = int.Parse(str.Substring(4, 2)) > 12 ? "12" : str.Substring(4, 2);
+                            string d2 = int.Parse(str.Substring(4, 2)) > 12 ? "12" : (int.Parse(str.Substring(4, 2)) < 1 ? "01" : str.Substring(4, 2));
                             int d3 = DateTime.DaysInMonth(int.Parse(str.Substring(0, 4)), int.Parse(d2));
                             string d = int.Parse(str.Substring(6, 2)) > d3 ? d3.ToString() : str.Substring(6, 2);
                             str = string.Format("{0}-{1}-{2}", str.Substring(0, 4), d2, d);
@@ -675,7 +680,7 @@ namespace Galbenia.Windows.Controls {
                         if (i == 1)
                         {
                             if (s.Length != 2) return str = string.Empty;
-                            strarr[1] = int.Parse(strarr[1]) > 12 ? "12" : strarr[1];
+                            strarr[1] = int.Parse(strarr[1]) > 12 ? "12" : (int.Parse(strarr[1]) < 1 ? "01" : strarr[1]);
                         }
                         if (i == 2)
                         {
