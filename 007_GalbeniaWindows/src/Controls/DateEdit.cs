@@ -300,7 +300,7 @@ namespace Galbenia.Windows.Controls
 					result = result.AddDays(offset);
 				}
 
-				Value = result;
+				Value = GetRealValue(result);
 
 				// Shifts the caret by the change in text length to keep it in the same field, e.g.
 				// caret 6 in 8 chars becomes 7 if the new text has 9.
