@@ -139,7 +139,17 @@ namespace Galbenia.Windows.Controls
             }        
             HttpWebRequest request = (HttpWebRequest)asyncResult.AsyncState;
 
-            using (Stream requestStream = request.EndGetRequestStream(asyncResult))
+            Stream requestStream;
+            try
+            {
+                requestStream = request.EndGetRequestStream(asyncResult);
+            }
+            catch (Exception e)
+            {
+                DoError(e.ToString());
+                return;
+            }
+            using (requestStream)
             {
                 try
                 {
