@@ -120,6 +120,15 @@ namespace Galbenia.Windows.Controls
             // Uniform fall back to the natural size.
             bool noWidthHeight = double.IsNaN(Width) && double.IsNaN(Height);
 
+            if(DisplayMode != ImageDisplayMode.Thumbnail)
+            {
+                UIUtils.SetElementVisible(image, true);
+                image.ClearValue(FrameworkElement.HorizontalAlignmentProperty);
+                image.ClearValue(FrameworkElement.VerticalAlignmentProperty);
+                image.ClearValue(FrameworkElement.MaxWidthProperty);
+                image.ClearValue(FrameworkElement.MaxHeightProperty);
+            }
+
             if(DisplayMode == ImageDisplayMode.Fill) {
                 image.Stretch = noWidthHeight ? Stretch.None : Stretch.Fill;
             } else if(DisplayMode == ImageDisplayMode.Uniform) {
