@@ -944,7 +944,8 @@ namespace Galbenia.Windows.Controls
         {
             if (timer == null) timer = new DispatcherTimer();
             timer.Interval = TimeSpan.FromMilliseconds(CloseSubMenuDelay);
-            timer.Tick += (o, e) => { CloseSubMenu(); };
+            DispatcherTimer closeTimer = timer;
+            timer.Tick += (o, e) => { closeTimer.Stop(); CloseSubMenu(); };
             timer.Start();
         }
 
@@ -1143,13 +1144,13 @@ namespace Galbenia.Windows.Controls
         }
 
         /// <summary>
-        /// This is a recursive search of the whole subtree. Every item is cast to MenuItem, so
-        /// non-MenuItem items throw here.
+        /// This is a recursive search of the whole subtree. Only MenuItem items are searched
+        /// further; other items are skipped.
         /// </summary>
         private bool IsExist(MenuItem menuItem, MenuItem parentMenuItem)
         {
             if (parentMenuItem.Items.Contains(menuItem)) return true;
-            foreach (MenuItem item in parentMenuItem.Items)
+            foreach (MenuItem item in parentMenuItem.Items.OfType<MenuItem>())
             {
                 if (IsExist(menuItem, item)) return true;
             }
