@@ -167,7 +167,7 @@ namespace Galbenia.Windows.Controls
 				uri = "~/MultiFileReceiver.gspx?Filename=" + HttpUtility.UrlEncode(file.Name)
 					 + "&Start=" + offset;
 				if (ServerDir != string.Empty)
-					uri = "&Dir=" + HttpUtility.UrlEncode(ServerDir);
+					uri += "&Dir=" + HttpUtility.UrlEncode(ServerDir);
 
 				if (file.Length > 102400)
 				{
@@ -211,7 +211,7 @@ namespace Galbenia.Windows.Controls
 					 + "&Start=" + offset;
 
 				if (ServerDir != string.Empty)
-					uri = "&Dir=" + HttpUtility.UrlEncode(ServerDir);
+					uri += "&Dir=" + HttpUtility.UrlEncode(ServerDir);
 
 				// Same check as the small-file branch, using a 1048576-byte chunk.
 				if (start + 1048576 - file.Length > 0)
