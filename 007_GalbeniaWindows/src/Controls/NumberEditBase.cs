@@ -194,7 +194,7 @@ namespace Galbenia.Windows.Controls
             {
                 string beforeTrim = text;
                 text = TrimNumber(text);
-                decimal? newValue = !string.IsNullOrEmpty(text) ? decimal.Parse(text) : v;
+                decimal? newValue = !string.IsNullOrEmpty(text) ? decimal.Parse(text, System.Globalization.CultureInfo.InvariantCulture) : v;
 
                 if (newValue == 0 && newValue != null)
                 {
@@ -206,7 +206,7 @@ namespace Galbenia.Windows.Controls
                 if (this.DecimalDigits > 0)
                 {
                     text = this.FormatValue(newValue);
-                    newValue = !string.IsNullOrEmpty(text) ? decimal.Parse(text) : v;
+                    newValue = !string.IsNullOrEmpty(text) ? decimal.Parse(text, System.Globalization.CultureInfo.InvariantCulture) : v;
                 }
 
                 // The box is rewritten only when cleaning or formatting changed the text;
@@ -335,7 +335,7 @@ namespace Galbenia.Windows.Controls
             // decimal result, which is 0 if evaluation fails.
             if (CaclulateExpression && before0)
             {
-                result = DoCaculateExpression(result).ToString();
+                result = DoCaculateExpression(result).ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
 
             if (!string.IsNullOrEmpty(result))
