@@ -83,13 +83,12 @@ namespace Galbenia.Windows.Controls {
 
 			#region Opened
 			// Gives keyboard focus to the menu and makes the first visible, enabled item current
-			// so arrow keys work at once. Every item is cast to MenuItem, so a non-MenuItem item
-			// throws here.
+			// so arrow keys work at once. Items that are not a MenuItem are skipped.
 			Opened += delegate {
 				if (Items.Count > 0) {
 					for (int i = 0; i < Items.Count; i++) {
-						MenuItem menuItem = (MenuItem)Items[i];
-						if (menuItem.IsVisible && menuItem.IsEnabled) {
+						MenuItem menuItem = Items[i] as MenuItem;
+						if (menuItem != null && menuItem.IsVisible && menuItem.IsEnabled) {
 							MenuBar.CurrentMenuItem = menuItem;
 							break;
 						}
