@@ -84,6 +84,8 @@ namespace Galbenia.Windows.Controls.Primitives
             if (rootGrid != null)
             {
                 rootGrid.Children.Clear();
+                rootGrid.RowDefinitions.Clear();
+                rootGrid.ColumnDefinitions.Clear();
             }
             rootGrid = this.GetTemplateChild("Root") as Grid;
             rootGrid.HorizontalAlignment = HorizontalAlignment;
