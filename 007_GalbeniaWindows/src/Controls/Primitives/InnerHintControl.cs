@@ -180,6 +180,7 @@ namespace Galbenia.Windows.Controls.Primitives
 			base.OnMouseLeftButtonDown(e);
 			// Marking the press handled stops it from reaching parent elements.
 			e.Handled = true;
+			DoRaiseClick(this, EventArgs.Empty);
 		}
 	}
 }
