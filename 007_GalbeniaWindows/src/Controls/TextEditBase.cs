@@ -13,7 +13,7 @@ namespace Galbenia.Windows.Controls
 	public class TextEditBase : EditBase, ITextEditControl, IEditControlSetReadOnly
 	{
 		public static readonly DependencyProperty IsReadOnlyProperty =
-			DependencyProperty.Register("IsIsReadOnly", typeof(bool), typeof(TextEditBase), null);
+			DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(TextEditBase), new PropertyMetadata(false, (d, e) => ((TextEditBase)d).IsReadOnly = (bool)e.NewValue));
 
 		private EventHandler<EnterPressEventArgs> m_EnterPress;
 		public event EventHandler<EnterPressEventArgs> EnterPress
