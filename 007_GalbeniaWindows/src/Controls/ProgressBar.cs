@@ -20,9 +20,13 @@ namespace Galbenia.Windows.Controls {
         protected override void Initialize() {
             base.Initialize();
 
-            // The cached fields are not pushed here, so values set before this point reach the
-            // inner bar only when a property is set again.
+            // The cached fields are pushed here, so values set before this point reach the inner bar.
             progressBar = (System.Windows.Controls.ProgressBar)innerElement;
+            if (progressBar != null) {
+                progressBar.Minimum = minimum;
+                progressBar.Maximum = maximum;
+                progressBar.Value = _value;
+            }
         }
 
         protected override bool GetCanFocus() {
