@@ -125,11 +125,15 @@ namespace Galbenia.Windows.Gaml
                                                                 switch (ch)
                                                                 {
                                                                     case '\\':
-                                                                        // The backslash is appended and the index moves on;
-                                                                        // the escaped character is then copied on the next
-                                                                        // pass, so \" does not close the string.
+                                                                        // The backslash and the escaped character are both
+                                                                        // copied here, so \" does not close the string.
                                                                         i++;
                                                                         expStrBuilder.Append(ch);
+                                                                        if (i < len)
+                                                                        {
+                                                                            expStrBuilder.Append(text[i]);
+                                                                            i++;
+                                                                        }
                                                                         break;
                                                                     case '"':
                                                                         i++;
@@ -155,6 +159,11 @@ namespace Galbenia.Windows.Gaml
                                                                     case '\\':
                                                                         i++;
                                                                         expStrBuilder.Append(ch);
+                                                                        if (i < len)
+                                                                        {
+                                                                            expStrBuilder.Append(text[i]);
+                                                                            i++;
+                                                                        }
                                                                         break;
                                                                     case '\'':
                                                                         i++;
