@@ -96,9 +96,9 @@ namespace Galbenia.Windows.Gaml
 
         private static String AttributeQuote(String value)
         {
-            // Only double quotes are escaped, because the value is always written inside double
-            // quotes.
-            return value.IndexOf('"') < 0 ? value : value.Replace("\"", "&quot;");
+            // Ampersands, less-than signs and double quotes are escaped, because the value is always
+            // written inside double quotes.
+            return value.Replace("&", "&amp;").Replace("<", "&lt;").Replace("\"", "&quot;");
         }
 
         private void DoWriteBeginTag(string tagName, int depth, bool newLine)
