@@ -107,6 +107,11 @@ namespace Galbenia.VSI.Templates
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex.Message);
+                    if (dbConnection != null)
+                    {
+                        dbConnection.Dispose();
+                        dbConnection = null;
+                    }
                     throw ex;
                 }
             }
@@ -250,7 +255,7 @@ namespace Galbenia.VSI.Templates
                 // objects are never attached to this command and receive no output values.
                 for (int i = 0; ASqlParams != null && i < ASqlParams.Length; i++)
                 {
-                    SqlParameter op = new SqlParameter();
+                    IDbDataParameter op = dbCommand.CreateParameter();
                     op.ParameterName = ASqlParams[i].ParameterName;
                     op.DbType = ASqlParams[i].DbType;
                     op.Value = ASqlParams[i].Value;
@@ -280,11 +285,18 @@ namespace Galbenia.VSI.Templates
                 dbCommand.CommandType = CommandType.StoredProcedure;
                 dbCommand.CommandText = AProcName;
 
+                IDbDataParameter[] ops = new IDbDataParameter[ASqlParams == null ? 0 : ASqlParams.Length];
                 for (int i = 0; ASqlParams != null && i < ASqlParams.Length; i++)
                 {
-                    // The caller's own parameter objects are attached, so any values the provider
-                    // writes back appear in them.
-                    dbCommand.Parameters.Add(ASqlParams[i]);
+                    // Values the provider writes back are copied into the caller's parameter
+                    // objects after execution.
+                    ops[i] = dbCommand.CreateParameter();
+                    ops[i].ParameterName = ASqlParams[i].ParameterName;
+                    ops[i].DbType = ASqlParams[i].DbType;
+                    ops[i].Size = ASqlParams[i].Size;
+                    ops[i].Value = ASqlParams[i].Value;
+                    ops[i].Direction = ASqlParams[i].Direction;
+                    dbCommand.Parameters.Add(ops[i]);
                 }
 
                 // SetupConnection opens only a newly created connection, so an existing connection
@@ -295,6 +307,14 @@ namespace Galbenia.VSI.Templates
                 }
 
                 dbCommand.ExecuteNonQuery();
+
+                for (int i = 0; i < ops.Length; i++)
+                {
+                    if (ops[i].Direction != ParameterDirection.Input)
+                    {
+                        ASqlParams[i].Value = ops[i].Value;
+                    }
+                }
             }
             finally
             {
