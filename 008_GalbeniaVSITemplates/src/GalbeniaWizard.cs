@@ -434,9 +434,8 @@ namespace Galbenia.VSI.Templates
                 }
             }
 
-            // Without a chosen web project the method returns early, so the null checks further
-            // down always see a project.
-            if (webProject == null) return;
+            // Without a chosen web project the main action is still generated, only without a
+            // service proxy.
 
             string itemName = "Main";
             // This assumes the project template contains a "Main.gaml" item.
@@ -741,8 +740,10 @@ namespace Galbenia.VSI.Templates
             else
             {
                 // The name is taken up to the first dot, so "a.b.gspx" gives "a". A name without a
-                // dot makes IndexOf return -1, and Substring then throws.
-                inputFilename = replacementsDictionary["$rootname$"].Substring(0, replacementsDictionary["$rootname$"].IndexOf("."));
+                // dot is used whole.
+                string rootName = replacementsDictionary["$rootname$"];
+                int dotIndex = rootName.IndexOf(".");
+                inputFilename = dotIndex < 0 ? rootName : rootName.Substring(0, dotIndex);
             }
 
             // 检查是否是数据库模板
