@@ -46,6 +46,26 @@ namespace Galbenia.Tests.Data
         }
 
         [Fact]
+        public void WritesNumbersWithAPointWhateverTheCulture()
+        {
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                using (ClientDb db = new ClientDb(file))
+                {
+                    db.ExecuteNonQuerySQL("create table Goods (Id integer, Price double)");
+                    db.Insert("Goods", new HashObject(new[] { "Id", "Price" }, 1, 3.5m));
+                    Assert.Equal(3.5m, db.SelectSingleRow("select Price from Goods")["price"]);
+                }
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void RollsBackABatchImportThatFails()
         {
             using (ClientDb db = new ClientDb(file))

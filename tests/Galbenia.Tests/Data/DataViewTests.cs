@@ -116,6 +116,11 @@ namespace Galbenia.Tests.Data
         public void ConvertsRowsWhenAColumnChangesTypeOrGoes()
         {
             DataTable table = CreateGoods();
+            table.Columns["Qty"].DataType = typeof(short);
+            DataView view = table.DefaultView;
+            view.Sort = "Qty, Name";
+            Assert.Equal(new[] { "", "Cherry", "Apple", "Apricot", "Banana" }, Names(view.Rows));
+
             table.Columns["Qty"].DataType = typeof(string);
             Assert.Equal("30", table.Rows[1]["Qty"]);
 

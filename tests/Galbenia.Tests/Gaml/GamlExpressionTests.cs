@@ -30,6 +30,7 @@ namespace Galbenia.Tests.Gaml
             // A whole-text expression keeps the value's own type.
             Assert.Equal(2024, CompositeExpression.Parse("${year}", new GalbeniaExpressionFactory()).EvaluateRecurse(CreateContext()));
             Assert.Equal("a}b", CompositeExpression.Parse("${'a}b'}", new GalbeniaExpressionFactory()).EvaluateRecurse(CreateContext()));
+            Assert.Equal("a\"}b", CompositeExpression.Parse("${\"a\\\"}b\"}", new GalbeniaExpressionFactory()).EvaluateRecurse(CreateContext()));
             Assert.Null(CompositeExpression.Parse("no expression", new GalbeniaExpressionFactory()));
         }
 

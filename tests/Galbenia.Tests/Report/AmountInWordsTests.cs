@@ -10,6 +10,7 @@ namespace Galbenia.Tests.Report
         [InlineData("7463", "柒千肆百陆十叁元整")]
         [InlineData("10000.05", "壹万元零伍分")]
         [InlineData("0", "零元整")]
+        [InlineData("120000000", "壹亿贰千万元整")]
         public void AmountConvertWritesQuantityInWords(string number, string expected)
         {
             Assert.Equal(expected, AmountConvert.GetUpper(number));
@@ -18,6 +19,7 @@ namespace Galbenia.Tests.Report
         [Theory]
         [InlineData("1001", "壹仟零壹元整")]
         [InlineData("12.3", "壹拾贰元叁角整")]
+        [InlineData("120000000", "壹亿贰仟万元整")]
         public void MoneyConvertWritesMoneyInWords(string number, string expected)
         {
             Assert.Equal(expected, MoneyConvert.GetUpper(number));

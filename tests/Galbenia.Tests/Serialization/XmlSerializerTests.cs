@@ -47,6 +47,13 @@ namespace Galbenia.Tests.Serialization
         public int Width { get; set; }
     }
 
+    [XmlTagName("Frame")]
+    public class XmlFrame
+    {
+        [NotEmpty]
+        public XmlStyleItem Border { get; set; }
+    }
+
     public class XmlSerializerTests
     {
         [Fact]
@@ -85,6 +92,9 @@ namespace Galbenia.Tests.Serialization
 
             Assert.Equal(1, ex.LineNumber);
             Assert.Contains("Name", ex.Message);
+
+            // A required property may also be given as a child element.
+            Assert.Equal("x", new XmlSerializer().Deserialize<XmlFrame>("<Frame>\n  <Border Text=\"x\" />\n</Frame>").Border.Text);
         }
     }
 }
