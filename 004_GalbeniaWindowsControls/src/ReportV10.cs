@@ -87,8 +87,8 @@ namespace Galbenia.Windows.Controls
                     }
                     else
                     {
-                        // A comma outside quotes ends the item; after a quoted item or another
-                        // comma this adds null, so two commas in a row give a null entry.
+                        // A comma outside quotes ends the item, so two commas in a row give a
+                        // null entry.
                         result.Add(current);
                         current = null;
                     }
@@ -110,10 +110,8 @@ namespace Galbenia.Windows.Controls
                     {
                         if (finding)
                         {
-                            // A closing quote ends the item at once, so a comma right after it
-                            // also adds a null entry.
-                            result.Add(current);
-                            current = null;
+                            // A closing quote ends the quoting; the comma or the end of the text
+                            // that follows adds the item.
                             finding = false;
                         }
                         else

@@ -17,13 +17,12 @@ namespace Galbenia.Windows.Controls
         }
 
         /// <summary>
-        /// Writes go to the wrapped key event, and any assignment marks it handled, even false, so
-        /// handling cannot be undone here.
+        /// Reads and writes go to the wrapped key event.
         /// </summary>
         public bool Handled
         {
             get { return e.Handled; }
-            set { e.Handled = true; }
+            set { e.Handled = value; }
         }
     }
 }

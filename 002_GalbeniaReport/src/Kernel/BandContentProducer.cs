@@ -143,9 +143,6 @@ namespace Galbenia.Report.Kernel
             // 初始化数据
             this.PrepareBandElementData(targetBandElement);
 
-            //添加到虚拟页
-            contentPage.AddElement(targetBandElement);
-
             //处理自动变换高度的文本(高度不会缩小,默认显示行高的N倍)
             if (targetBandElement is TextElement)
             {
@@ -163,6 +160,9 @@ namespace Galbenia.Report.Kernel
                 if (band.BandKind == BandKind.ReportHeader) Engine.Instance.AddProducedTextElement(textElement, true);
                 else if (band.BandKind == BandKind.ReportFooter) Engine.Instance.AddProducedTextElement(textElement, false);
             }
+
+            //添加到虚拟页: after the text has grown, so the page's content bottom counts its height
+            contentPage.AddElement(targetBandElement);
             return targetBandElement;
         }
         #endregion

@@ -123,7 +123,7 @@ namespace Galbenia.Report.Kernel
                     // first page that does not, the rest of the list from there on is cut and
                     // packed together, and the loop stops, because GetMergedPages handles all
                     // remaining pages.
-                    if (lastElement.Y > (settings.PageRows - 1) * offsetHeight && lastElement.X > (settings.PageColumns - 1) * offsetWidth)
+                    if (lastElement != null && lastElement.Y > (settings.PageRows - 1) * offsetHeight && lastElement.X > (settings.PageColumns - 1) * offsetWidth)
                     {
                         newPageCollection.Add(virtualPage);
                     }
@@ -140,10 +140,9 @@ namespace Galbenia.Report.Kernel
             private ReportElement GetLastElement(VirtualPage virtualPage)
             {
                 ReportElementCollection pageElements = GetPageElements(virtualPage);
-                // This assumes the page and its nested pages hold at least one element; an empty
-                // page makes the index -1. The "last" element is the one added last, not the one
-                // with the largest Y.
-                return pageElements[pageElements.Count - 1];
+                // An empty page, with its nested pages, has no last element (null). The "last"
+                // element is the one added last, not the one with the largest Y.
+                return pageElements.Count == 0 ? null : pageElements[pageElements.Count - 1];
             }
             /// <summary>
             /// Cuts every virtual page from index onward into slot-sized pieces, slots being
@@ -506,6 +505,8 @@ namespace Galbenia.Report.Kernel
                     {
                         virtualPage.masterTableRowIndex = i;
                         ReportElement lastElement = GetLastElement(virtualPage as VirtualPage);
+                        // An empty page fills no slot.
+                        if (lastElement == null) continue;
                         // This counts how many slots the page reaches to, using the slot of its
                         // last element, plus one. Example: 2 columns with the last element in row
                         // 1, column 0 add 2*1+0+1 = 3. The total per master row becomes that

@@ -82,6 +82,20 @@ namespace Galbenia.Tests.Serialization
             Assert.Equal(2, read.Items.Count);
             Assert.Equal(80, read.Items[0].Width);
             Assert.Equal("Total", read.Items[1].Text);
+
+            // Numbers are written and read with a point whatever the current culture.
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            try
+            {
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                xml = new XmlSerializer().Serialize(new XmlStyle { Name = "A5", FontSize = 10.5 });
+                Assert.Contains("FontSize=\"10.5\"", xml);
+                Assert.Equal(10.5d, new XmlSerializer().Deserialize<XmlStyle>(xml).FontSize);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

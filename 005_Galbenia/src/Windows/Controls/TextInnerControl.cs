@@ -301,6 +301,7 @@ namespace Galbenia.Windows.Controls
             if (hash.ContainsKey("underline")) this.textBox.TextDecorations = (TextDecorationCollection)hash["underline"];
             if (hash.ContainsKey("fontsize")) this.textBox.FontSize = Convert.ToDouble(hash["fontsize"]);
             if (hash.ContainsKey("fontfamily")) this.textBox.FontFamily = (FontFamily)hash["fontfamily"];
+            if (hash.ContainsKey("fontcolor")) this.textBox.Foreground = (Brush)hash["fontcolor"];
         }
 
         /// <summary>

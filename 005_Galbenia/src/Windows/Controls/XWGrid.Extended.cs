@@ -146,15 +146,15 @@ namespace Galbenia.Windows.Controls
             //设置是否显示
             HashObject visibleConfig;
             // A saved visibility map, or the AllVisible flag, takes precedence. Columns missing
-            // from the map are hidden, so AllVisible with no map hides every SaveInitConfig
-            // column.
+            // from the map keep the visibility the grid gives them, as the initial map records
+            // only the hidden ones.
             if (ConfigData.ContainsKey(cColumnsVisibleKey) || ConfigData.GetValue<bool>("AllVisible", false))
             {
                 visibleConfig = ConfigData.GetValue<HashObject>(cColumnsVisibleKey) ?? new HashObject();
                 foreach (var column in Columns)
                 {
                     if (column.SaveInitConfig)
-                        column.IsVisible = visibleConfig.GetValue(column.ColumnName, false);
+                        column.IsVisible = visibleConfig.GetValue(column.ColumnName, column.IsVisible);
                 }
             }
             else

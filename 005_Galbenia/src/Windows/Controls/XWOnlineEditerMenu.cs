@@ -208,7 +208,9 @@ namespace Galbenia.Windows.Controls
             this.OnLineEditer.EditerCanvas.Children.Remove(this.selector);
             this.fontColorToolBar.IsChecked = false;
             fontColor.Stroke = selector.SelectedColor;
-            richTextBox.ApplyMenuHandle(selector.SelectedColor);
+            IHashObject prox = new HashObject();
+            prox.Add("fontcolor", selector.SelectedColor);
+            richTextBox.ApplyMenuHandle(prox);
         }
         private static BitmapImage CreateImage(Stream stream)
         {   

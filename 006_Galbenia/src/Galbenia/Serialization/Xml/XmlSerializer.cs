@@ -573,8 +573,9 @@ namespace Galbenia.Serialization.Xml
                 }
                 else
                 {
-                    // 转型
-                    value = Convert.ChangeType(strValue, type, null);
+                    // 转型: numbers are read with a decimal point whatever the current culture,
+                    // as GetPropStr writes them.
+                    value = Convert.ChangeType(strValue, type, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 return true;
             }
@@ -822,7 +823,7 @@ namespace Galbenia.Serialization.Xml
                 return Galbenia.Common.DateUtils.DateTimeToStr(value);
             }
 
-            string strVal = value.ToString();
+            string strVal = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
             if (value is bool)
             {
                 // bool.ToString gives "True" or "False"; the lower-case form matches XML style,

@@ -99,6 +99,10 @@ namespace Galbenia.Windows.Controls.IxveRix.UI{
 
         internal void DoTreeNodeDrop(object sender, TreeNodeDropEventArgs e)
         {
+            // A node dropped into its own subtree is refused: Cancel stays set, and neither the
+            // tree nor the menu model moves it.
+            if (IsParentNode(e.Node, e.TargetNode))
+                return;
             AdjustMenuItemNode(e, AdjustWay.Drop);
             e.Cancel = false;
         }
@@ -451,9 +455,8 @@ namespace Galbenia.Windows.Controls.IxveRix.UI{
         private void DropMenuItem(TreeNodeEventArgsBase nodeEvent)
         {
             // A drop is a remove followed by an insert before the target, so a dropped node always
-            // lands as a sibling of the target, never as its child. If the drop lands inside the
-            // node's own subtree, the insert is refused after the delete has already removed the
-            // node from the menu model.
+            // lands as a sibling of the target, never as its child. A drop inside the node's own
+            // subtree does not reach here (DoTreeNodeDrop refuses it).
             DeleteMenuItem(nodeEvent);
             InsertMenuItem(nodeEvent);
 
